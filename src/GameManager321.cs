@@ -1,0 +1,802 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+using System.Xml.Serialization;
+using Algorithm;
+using InterfaceClass;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, ICalculateCtrl, IDeleteItemCtrl, IExtendCtrl, ISaveCtrl, IAutoSaveCtrl, ISelectedCtrl
+{
+	private void Start()
+	{
+		Umeng.Analytics.Event("闭合水准路线");
+		HeightHItem.Count = 0;
+		this.currentName = "321";
+		this.sprites = new Sprite[3];
+		this.sprites[0] = StaticFunctions.getSpriteInResources("Pics/UIPics/AddBtnBg");
+		this.sprites[1] = StaticFunctions.getSpriteInResources("Pics/UIPics/ExtendBtnImage");
+		this.sprites[2] = StaticFunctions.getSpriteInResources("Pics/UIPics/ShrinkBtnImage");
+		Transform transform = GameObject.Find("Canvas/MainContainer").transform;
+		this.scrollRect = transform.Find("ScrollRect").GetComponent<ScrollRect>();
+		this.horizontalBar = transform.Find("HorizontalBar").GetComponent<Scrollbar>();
+		this.verticalContent1 = (transform.Find("ScrollRect/Content").transform as RectTransform);
+		this.verticalContent2 = (transform.Find("ScrollRect/Content2").transform as RectTransform);
+		this.verticalContent3 = (transform.Find("ScrollRect/Content3").transform as RectTransform);
+		HeightHItem.setVerticalContent(this.verticalContent1);
+		this.horizontalContent = transform.Find("BottomContainer/ScrollRect/Content").transform;
+		this.calculateBtn = transform.Find("CalculateBtn").GetComponent<Button>();
+		this.addBtn = transform.Find("BottomContainer/Button").GetComponent<Button>();
+		this.addBtnImage = transform.Find("BottomContainer/Button/Image").GetComponent<Image>();
+		this.resultLb = transform.Find("BottomContainer/ResultLb").GetComponent<Text>();
+		GameSceneFactory.createGameScene("Xmls/" + this.currentName);
+		string fileName = SettingParas.fileName;
+		if (fileName != string.Empty)
+		{
+			this.loadFile(fileName);
+		}
+		else if (!SettingParas.isAutoSave || !this.isAutoFileExist)
+		{
+			this.createNewFile();
+		}
+		this.addBtn.onClick.AddListener(new UnityAction(this.addBtnClicked));
+		this.popItems = PopContainerFactory.createPopItems("Xmls/" + this.currentName);
+		this.popItems[0].setElement(SettingParas.isShowUnit);
+		this.popItems[0].addListener(new UnityAction<bool>(this.settingsToggles1Changed));
+		this.popItems[1].setElement(SettingParas.isInputDistance);
+		this.popItems[1].addListener(new UnityAction<bool>(this.settingsToggles2Changed));
+		this.popItems[2].setElement(SettingParas.Decimal + string.Empty);
+		this.popItems[2].addListener(new UnityAction<string>(this.settingsInputs1Ended));
+		this.popItems[3].setElement(SettingParas.sightsCount + string.Empty);
+		this.popItems[3].addListener(new UnityAction<string>(this.settingsInputs2Ended));
+		this.popItems[4].setElement(SettingParas.fh_allow + string.Empty);
+		this.popItems[4].addListener(new UnityAction<string>(this.settingsInputs3Ended));
+	}
+
+	public SceneMode mode
+	{
+		get
+		{
+			return this.m_mode;
+		}
+		set
+		{
+			this.m_mode = value;
+		}
+	}
+
+	public string typeStr
+	{
+		get
+		{
+			return this.m_typeStr;
+		}
+		set
+		{
+			this.m_typeStr = value;
+		}
+	}
+
+	public string spriteStr
+	{
+		get
+		{
+			return this.m_spriteStr;
+		}
+		set
+		{
+			this.m_spriteStr = value;
+		}
+	}
+
+	public bool isAutoFileExist
+	{
+		get
+		{
+			string path = Application.persistentDataPath + "/Auto/" + this.currentName + ".xml";
+			return File.Exists(path);
+		}
+	}
+
+	public List<GameObject> selectedItems
+	{
+		get
+		{
+			return this.m_gameInputs;
+		}
+		set
+		{
+			this.m_gameInputs = value;
+		}
+	}
+
+	private HeightVItems currentVItems
+	{
+		get
+		{
+			return HeightHItem.currentVItems;
+		}
+	}
+
+	private int sightsCount
+	{
+		get
+		{
+			return SettingParas.sightsCount;
+		}
+	}
+
+	private int distanceCount
+	{
+		get
+		{
+			// This is 1 when distances are entered and 0 otherwise, so it can be used as a column
+			// count.
+			return (!SettingParas.isInputDistance) ? 0 : 1;
+		}
+	}
+
+	private int pointsCount
+	{
+		get
+		{
+			return this.hItems.Count;
+		}
+	}
+
+	public void returnBtnClicked()
+	{
+		if (this.mode == SceneMode.InputData)
+		{
+			MainManager.nodeID = "32";
+			SceneManager.LoadScene("MainScene");
+		}
+		else
+		{
+			this.setSceneMode(SceneMode.InputData);
+		}
+	}
+
+	public void setInstructElements()
+	{
+		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load("Prefabs/BigResultIems/BigHTitle2") as GameObject);
+		gameObject.transform.SetParent(this.verticalContent3, false);
+		this.verticalContent2.Find("SmallTitle/Label2").GetComponent<Text>().text = "改正后高差";
+	}
+
+	public void calculateBtnClicked()
+	{
+		// This pushes the values from the open input panel into its point first, so the last edits
+		// are included in the snapshot.
+		this.currentVItems.setLevelPoint();
+		int count = this.hItems.Count;
+		this.points = new LevelPoint[count];
+		for (int i = 0; i < count; i++)
+		{
+			// Points are cloned so the calculation and the result views work on a snapshot. Later
+			// edits to the input items do not change the shown results until the next calculation.
+			this.points[i] = this.hItems[i].levelPoint.Clone();
+		}
+		// The loop is closed, so the last point's height is set to the known height of the first
+		// point before calculating. Only the cloned points change; the stored items keep their own
+		// values.
+		this.points[count - 1].height = this.points[0].height;
+		this.cal = new LevelCalculation(LevelRouteType.闭合水准路线, this.points, SettingParas.isInputDistance);
+		this.cal.calculate();
+		this.setSceneMode(SceneMode.SmallResultOutput);
+	}
+
+	private void addBtnClicked()
+	{
+		GameObject gameObject = this.addHorizontalItem();
+		HeightHItem heightHItem = new HeightHItem(2, gameObject);
+		// A new point always goes in just before the last item, so the first and last items stay
+		// the closing pair. With 3 items, it goes in at index 2 and the closing item moves to
+		// index 3.
+		this.hItems.Insert(this.pointsCount - 1, heightHItem);
+		// The count already includes the new item, so count - 2 is the new toggle's index. This
+		// keeps the dot row in the same order as the list.
+		heightHItem.toggle.transform.SetSiblingIndex(this.pointsCount - 2);
+		heightHItem.toggle.isOn = true;
+		// Once there are more than 5 points, the dot row shifts left by 160 units per point. At 6
+		// points that is 960 units.
+		if (this.pointsCount > 5)
+		{
+			RectTransform rectTransform = this.horizontalContent as RectTransform;
+			rectTransform.position = new Vector3(rectTransform.position.x - 160f * (float)this.pointsCount, rectTransform.position.y, rectTransform.position.z);
+		}
+	}
+
+	public void extendBtnClicked()
+	{
+		this.mode = SceneMode.BigResultOutput;
+		this.addBtnImage.sprite = this.sprites[2];
+		// The bottom button has one job per mode: add, extend or shrink. Old listeners are cleared
+		// so one click never runs two handlers.
+		this.addBtn.onClick.RemoveAllListeners();
+		this.addBtn.onClick.AddListener(new UnityAction(this.shrinkBtnClicked));
+		this.horizontalBar.gameObject.SetActive(true);
+		this.destroyContent1();
+		this.destroyContent2();
+		this.verticalContent3.gameObject.SetActive(true);
+		this.scrollRect.horizontal = true;
+		this.scrollRect.horizontalScrollbar = this.horizontalBar;
+		this.scrollRect.content = this.verticalContent3;
+		// In the wide view, the first and last points get one row each, and every middle point
+		// gets two. A middle point's first row uses the station ending at it (i - 1), and its
+		// second row uses the station starting at it (i). So n points give 2n - 2 rows, one for
+		// each end of every station.
+		for (int i = 0; i < this.pointsCount; i++)
+		{
+			ResultItem resultItem;
+			if (i == 0)
+			{
+				resultItem = new ResultItem(this.addBigResultItem(), 7);
+				resultItem.setLabelForBigResult2(0, 0, this.points[i], this.cal.stations[i]);
+			}
+			else if (i == this.pointsCount - 1)
+			{
+				resultItem = new ResultItem(this.addBigResultItem(), 7);
+				resultItem.setLabelForBigResult2(4, i - 1, this.points[i], this.cal.stations[i - 1]);
+			}
+			else
+			{
+				resultItem = new ResultItem(this.addBigResultItem(), 7);
+				resultItem.setLabelForBigResult2(1, i - 1, this.points[i], this.cal.stations[i - 1]);
+				resultItem = new ResultItem(this.addBigResultItem(), 7);
+				resultItem.setLabelForBigResult2(2, i, this.points[i], this.cal.stations[i]);
+			}
+		}
+	}
+
+	public void shrinkBtnClicked()
+	{
+		this.addBtnImage.sprite = this.sprites[1];
+		this.addBtn.onClick.RemoveAllListeners();
+		this.addBtn.onClick.AddListener(new UnityAction(this.extendBtnClicked));
+		this.horizontalBar.gameObject.SetActive(false);
+		this.destroyContent1();
+		this.destroyContent3();
+		this.verticalContent2.gameObject.SetActive(true);
+		this.scrollRect.horizontal = false;
+		this.scrollRect.horizontalScrollbar = null;
+		this.scrollRect.content = this.verticalContent2;
+		// In the compact view, each point after the first shows the station that ends at it.
+		// Because of this, the station list must have one entry fewer than the point list.
+		for (int i = 0; i < this.pointsCount; i++)
+		{
+			ResultItem resultItem = new ResultItem(this.addSmallResultItem(), 3);
+			if (i == 0)
+			{
+				resultItem.setLabelForSmallResult1(this.points[i]);
+			}
+			else
+			{
+				resultItem.setLabelForSmallResut2(this.points[i], this.cal.stations[i - 1]);
+			}
+		}
+	}
+
+	private void settingsToggles1Changed(bool value)
+	{
+		SettingParas.isShowUnit = value;
+		if (this.mode == SceneMode.InputData)
+		{
+			this.currentVItems.setUnitLbAcitve();
+		}
+		else if (this.mode == SceneMode.SmallResultOutput)
+		{
+			// Rebuilding the current result view is how a display setting is applied. The content
+			// is destroyed first so the rebuild starts from an empty list.
+			this.destroyContent2();
+			this.shrinkBtnClicked();
+		}
+		else if (this.mode == SceneMode.BigResultOutput)
+		{
+			this.destroyContent3();
+			this.extendBtnClicked();
+		}
+		new AlertContainer("参数设置成功", false);
+	}
+
+	private void settingsToggles2Changed(bool value)
+	{
+		// Changing this setting changes the input layout, so it is only allowed while entering
+		// data. If the value is rejected, the toggle is set back with its listener detached. This
+		// keeps the set-back from calling this handler again.
+		if (this.mode != SceneMode.InputData)
+		{
+			new AlertContainer("请在输入数据时修改此参数", true);
+			this.popItems[1].removeAllListeners();
+			this.popItems[1].setElement(!value);
+			this.popItems[1].addListener(new UnityAction<bool>(this.settingsToggles2Changed));
+			return;
+		}
+		SettingParas.isInputDistance = value;
+		this.currentVItems.setDistanceInputActive();
+		new AlertContainer("参数设置成功", false);
+	}
+
+	private void settingsInputs1Ended(string valueStr)
+	{
+		int num = 0;
+		if (int.TryParse(valueStr, out num))
+		{
+			// Decimal places are limited to 0 to 10. Text that is not an integer is ignored and
+			// the field keeps what was typed.
+			if (num >= 0 && num <= 10)
+			{
+				SettingParas.Decimal = num;
+				new AlertContainer("参数设置成功", false);
+				if (this.mode == SceneMode.SmallResultOutput)
+				{
+					this.destroyContent2();
+					this.shrinkBtnClicked();
+				}
+				else if (this.mode == SceneMode.BigResultOutput)
+				{
+					this.destroyContent3();
+					this.extendBtnClicked();
+				}
+			}
+			else
+			{
+				new AlertContainer("小数位限制在0~10", true);
+				this.popItems[2].setElement(string.Empty + SettingParas.Decimal);
+			}
+		}
+	}
+
+	private void settingsInputs2Ended(string valueStr)
+	{
+		if (this.mode != SceneMode.InputData)
+		{
+			new AlertContainer("请在输入数据时修改此参数", true);
+			this.popItems[3].setElement(string.Empty + SettingParas.sightsCount);
+			return;
+		}
+		int num = 0;
+		if (int.TryParse(valueStr, out num))
+		{
+			// The number of observations is limited to 1 to 3, which matches the range the loader
+			// accepts. The open panel is saved before the count changes, so readings already typed
+			// are kept.
+			if (num >= 1 && num <= 3)
+			{
+				this.currentVItems.setLevelPoint();
+				SettingParas.sightsCount = num;
+				foreach (HeightHItem heightHItem in this.hItems)
+				{
+					heightHItem.sightsCountChanged();
+				}
+				// The new input panel is built after a short delay, not right away. This gives the
+				// old panel's objects time to be destroyed before the new ones are added.
+				this.currentVItems.destroy2();
+				base.Invoke("addNewVItems", 0.05f);
+				new AlertContainer("参数设置成功", false);
+			}
+			else
+			{
+				new AlertContainer("观测次数限制在1~3", true);
+				this.popItems[3].setElement(string.Empty + SettingParas.sightsCount);
+			}
+		}
+	}
+
+	private void settingsInputs3Ended(string valueStr)
+	{
+		if (this.mode != SceneMode.InputData)
+		{
+			new AlertContainer("请在输入数据时修改此参数", true);
+			this.popItems[4].setElement(string.Empty + SettingParas.fh_allow);
+			return;
+		}
+		double num = 0.0;
+		if (double.TryParse(valueStr, out num))
+		{
+			// The tolerance must be positive. Zero or a negative value brings back the stored one.
+			if (num > 0.0)
+			{
+				SettingParas.fh_allow = num;
+				new AlertContainer("参数设置成功", false);
+			}
+			else
+			{
+				new AlertContainer("闭合差须大于0", true);
+				this.popItems[4].setElement(string.Empty + SettingParas.fh_allow);
+			}
+		}
+	}
+
+	public void deleteCurrentHItem()
+	{
+		int num = 0;
+		// This finds the index of the first item whose toggle is on. If none is on, the index ends
+		// up equal to the count.
+		foreach (HeightHItem heightHItem in this.hItems)
+		{
+			if (heightHItem.toggle.isOn)
+			{
+				break;
+			}
+			num++;
+		}
+		if (num < 0)
+		{
+			num = 0;
+		}
+		// The selection moves to the item before the removed one before that item is destroyed.
+		this.hItems[num].toggle.isOn = false;
+		this.hItems[num - 1].toggle.isOn = true;
+		this.hItems[num].destroy();
+		this.hItems.RemoveAt(num);
+	}
+
+	private void setSceneMode(SceneMode newMode)
+	{
+		this.mode = newMode;
+		switch (this.mode)
+		{
+		case SceneMode.InputData:
+			this.destroyContent2();
+			this.destroyContent3();
+			this.verticalContent1.gameObject.SetActive(true);
+			this.addBtnImage.sprite = this.sprites[0];
+			this.addBtn.onClick.RemoveAllListeners();
+			this.addBtn.onClick.AddListener(new UnityAction(this.addBtnClicked));
+			this.calculateBtn.gameObject.SetActive(true);
+			this.resultLb.gameObject.SetActive(false);
+			this.scrollRect.horizontal = false;
+			this.scrollRect.horizontalScrollbar = null;
+			this.scrollRect.content = this.verticalContent1;
+			this.horizontalBar.gameObject.SetActive(false);
+			this.horizontalContent.parent.gameObject.SetActive(true);
+			// Going back to data input selects the first point, which reopens its input panel.
+			this.hItems[0].toggle.isOn = true;
+			break;
+		case SceneMode.SmallResultOutput:
+			this.calculateBtn.gameObject.SetActive(false);
+			this.resultLb.gameObject.SetActive(true);
+			this.horizontalContent.parent.gameObject.SetActive(false);
+			// The selected item is turned off before the result views are built, so no input panel
+			// stays open.
+			this.currentVItems.hItem.toggle.isOn = false;
+			this.shrinkBtnClicked();
+			this.outputResultLb();
+			break;
+		case SceneMode.BigResultOutput:
+			this.extendBtnClicked();
+			break;
+		}
+	}
+
+	private void outputResultLb()
+	{
+		this.resultLb.text = "线路名：闭合水准路线";
+		Text text = this.resultLb;
+		// The known height shown is the first item's stored height, not the snapshot.
+		text.text = text.text + "\n已知高程：" + this.hItems[0].levelPoint.id + " " + MathTools.RoundStr(this.hItems[0].levelPoint.height, false) + "m";
+		// The misclosure is shown in millimetres (fh × 1000) and compared with the tolerance, also
+		// in millimetres. The line turns red when the check fails.
+		if (this.cal.isfhInRange())
+		{
+			Text text2 = this.resultLb;
+			text2.text = text2.text + "\n闭合差：" + MathTools.SimplifyRoundStr(this.cal.fh * 1000.0) + " < " + SettingParas.fh_allow + "mm";
+		}
+		else
+		{
+			Text text3 = this.resultLb;
+			text3.text = text3.text + "\n<color=#ff0000ff>闭合差：" + MathTools.SimplifyRoundStr(this.cal.fh * 1000.0) + " < " + SettingParas.fh_allow + "mm</color>";
+		}
+		if (SettingParas.isInputDistance)
+		{
+			Text text4 = this.resultLb;
+			text4.text = text4.text + "\n各测段总长度：" + MathTools.SimplifyRoundStr(this.cal.distance_sum);
+		}
+		else
+		{
+			Text text5 = this.resultLb;
+			text5.text = text5.text + "\n总测站数：" + this.cal.stations.Length + "个";
+		}
+	}
+
+	public GameObject addHorizontalItem()
+	{
+		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load("Prefabs/Others/DotToggleItem") as GameObject);
+		gameObject.transform.SetParent(this.horizontalContent, false);
+		return gameObject;
+	}
+
+	public GameObject addSmallResultItem()
+	{
+		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load("Prefabs/BigResultIems/SmallHLabelItem") as GameObject);
+		gameObject.transform.SetParent(this.verticalContent2, false);
+		return gameObject;
+	}
+
+	public GameObject addBigResultItem()
+	{
+		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load("Prefabs/BigResultIems/BigHLabelItem2") as GameObject);
+		gameObject.transform.SetParent(this.verticalContent3, false);
+		return gameObject;
+	}
+
+	private void addNewVItems()
+	{
+		this.currentVItems.addNewItems();
+	}
+
+	private void destroyContent1()
+	{
+		if (this.currentVItems != null)
+		{
+			this.currentVItems.destroy();
+		}
+		this.verticalContent1.gameObject.SetActive(false);
+	}
+
+	private void destroyContent2()
+	{
+		// Child 0 is the header row and is always kept. Only the result rows after it are
+		// destroyed.
+		for (int i = 1; i < this.verticalContent2.childCount; i++)
+		{
+			UnityEngine.Object.Destroy(this.verticalContent2.GetChild(i).gameObject);
+		}
+		this.verticalContent2.gameObject.SetActive(false);
+	}
+
+	private void destroyContent3()
+	{
+		for (int i = 1; i < this.verticalContent3.childCount; i++)
+		{
+			UnityEngine.Object.Destroy(this.verticalContent3.GetChild(i).gameObject);
+		}
+		this.verticalContent3.gameObject.SetActive(false);
+	}
+
+	private void OnDestroy()
+	{
+		// Leaving the scene saves automatically when that setting is on, before the shared item
+		// resources are cleared.
+		this.autoSaveFile();
+		HeightHItem.clearResources();
+	}
+
+	public void saveFile(string fileName)
+	{
+		this.currentVItems.setLevelPoint();
+		XmlDocument xmlDocument = new XmlDocument();
+		// The file-time value serves as both the saved date and part of the file name, so each
+		// manual save writes a new file.
+		string text = DateTime.Now.ToFileTime().ToString();
+		Debug.Log(Application.persistentDataPath);
+		string filename = Application.persistentDataPath + "//" + this.currentName + "." + text + ".xml";
+		XmlElement xmlElement = xmlDocument.CreateElement("SaveFile");
+		xmlElement.SetAttribute("FileName", fileName);
+		xmlElement.SetAttribute("Type", this.currentName);
+		xmlElement.SetAttribute("TypeStr", this.m_typeStr);
+		xmlElement.SetAttribute("SpriteStr", this.m_spriteStr);
+		xmlElement.SetAttribute("Date", text);
+		xmlElement.SetAttribute("Scene", "GameScene_Surveying");
+		xmlElement.SetAttribute("SightsCount", SettingParas.sightsCount.ToString());
+		xmlElement.SetAttribute("IsInputDistance", SettingParas.isInputDistance.ToString());
+		xmlDocument.AppendChild(xmlElement);
+		foreach (HeightHItem heightHItem in this.hItems)
+		{
+			XmlElement xmlElement2 = xmlDocument.CreateElement("Item");
+			xmlElement2.SetAttribute("TypeIndex", heightHItem.typeIndex.ToString());
+			xmlElement2.SetAttribute("ID", heightHItem.levelPoint.id);
+			// Only as many readings are written as the current observation count. The loader reads
+			// SightsCount to know how many to expect.
+			for (int i = 0; i < this.sightsCount; i++)
+			{
+				xmlElement2.SetAttribute("BackSight" + i, heightHItem.levelPoint.backSights[i].ToString());
+				xmlElement2.SetAttribute("ForeSight" + i, heightHItem.levelPoint.foreSights[i].ToString());
+			}
+			xmlElement2.SetAttribute("Distance", heightHItem.levelPoint.distance.ToString());
+			xmlElement2.SetAttribute("Height", heightHItem.levelPoint.height.ToString());
+			xmlElement.AppendChild(xmlElement2);
+		}
+		xmlDocument.Save(filename);
+		new AlertContainer("文件保存成功", false);
+	}
+
+	public void loadFile(string fileName)
+	{
+		if (fileName == string.Empty)
+		{
+			return;
+		}
+		XmlDocument xmlDocument = new XmlDocument();
+		// The given name is joined directly to the data folder, so it must start with its own
+		// separator.
+		string filename = Application.persistentDataPath + fileName;
+		xmlDocument.Load(filename);
+		XmlNode xmlNode = xmlDocument.SelectSingleNode("SaveFile");
+		XmlNodeList childNodes = xmlNode.ChildNodes;
+		if (xmlNode.Attributes["SightsCount"] != null)
+		{
+			int num = 0;
+			int.TryParse(xmlNode.Attributes["SightsCount"].Value, out num);
+			// A stored observation count outside 1 to 3, or one that cannot be read, leaves the
+			// current setting as it is.
+			if (num > 0 && num < 4)
+			{
+				SettingParas.sightsCount = num;
+			}
+		}
+		if (xmlNode.Attributes["IsInputDistance"] != null)
+		{
+			// Only the exact text "True" turns distance input on, which is what bool.ToString
+			// writes. Any other value turns it off.
+			if (xmlNode.Attributes["IsInputDistance"].Value == "True")
+			{
+				SettingParas.isInputDistance = true;
+			}
+			else
+			{
+				SettingParas.isInputDistance = false;
+			}
+		}
+		int count = childNodes.Count;
+		this.hItems = new List<HeightHItem>();
+		for (int i = 0; i < count; i++)
+		{
+			this.hItems.Add(new HeightHItem(childNodes[i], this.addHorizontalItem()));
+		}
+		new AlertContainer("文件已加载成功", false);
+		// The first and last items are linked to each other to form the closed pair. Every file
+		// needs at least one item.
+		this.hItems[0].relevantHItem = this.hItems[this.pointsCount - 1];
+		this.hItems[this.pointsCount - 1].relevantHItem = this.hItems[0];
+		this.hItems[0].addVItems();
+	}
+
+	public void autoSaveFile()
+	{
+		if (!SettingParas.isAutoSave)
+		{
+			return;
+		}
+		this.currentVItems.setLevelPoint();
+		XmlDocument xmlDocument = new XmlDocument();
+		string text = DateTime.Now.ToFileTime().ToString();
+		string text2 = Application.persistentDataPath + "/Auto";
+		// There is one auto-save file per page type, and each save overwrites it.
+		string text3 = text2 + "/" + this.currentName + ".xml";
+		if (!Directory.Exists(text2))
+		{
+			Directory.CreateDirectory(text2);
+		}
+		XmlElement xmlElement = xmlDocument.CreateElement("SaveFile");
+		xmlElement.SetAttribute("Type", this.currentName);
+		xmlElement.SetAttribute("TypeStr", this.m_typeStr);
+		xmlElement.SetAttribute("Date", text);
+		xmlElement.SetAttribute("Scene", "GameScene_Surveying");
+		xmlElement.SetAttribute("SightsCount", SettingParas.sightsCount.ToString());
+		xmlElement.SetAttribute("IsInputDistance", SettingParas.isInputDistance.ToString());
+		xmlDocument.AppendChild(xmlElement);
+		foreach (HeightHItem heightHItem in this.hItems)
+		{
+			XmlElement xmlElement2 = xmlDocument.CreateElement("Item");
+			xmlElement2.SetAttribute("TypeIndex", heightHItem.typeIndex.ToString());
+			xmlElement2.SetAttribute("ID", heightHItem.levelPoint.id);
+			for (int i = 0; i < this.sightsCount; i++)
+			{
+				xmlElement2.SetAttribute("BackSight" + i, heightHItem.levelPoint.backSights[i].ToString());
+				xmlElement2.SetAttribute("ForeSight" + i, heightHItem.levelPoint.foreSights[i].ToString());
+			}
+			xmlElement2.SetAttribute("Distance", heightHItem.levelPoint.distance.ToString());
+			xmlElement2.SetAttribute("Height", heightHItem.levelPoint.height.ToString());
+			xmlElement.AppendChild(xmlElement2);
+		}
+		xmlDocument.Save(text3);
+	}
+
+	public void autoLoadFile()
+	{
+		XmlDocument xmlDocument = new XmlDocument();
+		string filename = Application.persistentDataPath + "/Auto/" + this.currentName + ".xml";
+		xmlDocument.Load(filename);
+		XmlNode xmlNode = xmlDocument.SelectSingleNode("SaveFile");
+		XmlNodeList childNodes = xmlNode.ChildNodes;
+		if (xmlNode.Attributes["SightsCount"] != null)
+		{
+			int num = 0;
+			int.TryParse(xmlNode.Attributes["SightsCount"].Value, out num);
+			if (num > 0 && num < 4)
+			{
+				SettingParas.sightsCount = num;
+			}
+		}
+		if (xmlNode.Attributes["IsInputDistance"] != null)
+		{
+			if (xmlNode.Attributes["IsInputDistance"].Value == "True")
+			{
+				SettingParas.isInputDistance = true;
+			}
+			else
+			{
+				SettingParas.isInputDistance = false;
+			}
+		}
+		// The setting controls are updated here because the auto-loaded file can change both
+		// values.
+		this.popItems[1].setElement(SettingParas.isInputDistance);
+		this.popItems[3].setElement(SettingParas.sightsCount + string.Empty);
+		int count = childNodes.Count;
+		this.hItems = new List<HeightHItem>();
+		for (int i = 0; i < count; i++)
+		{
+			this.hItems.Add(new HeightHItem(childNodes[i], this.addHorizontalItem()));
+		}
+		new AlertContainer("文件已加载成功", false);
+		this.hItems[0].relevantHItem = this.hItems[this.pointsCount - 1];
+		this.hItems[this.pointsCount - 1].relevantHItem = this.hItems[0];
+		this.hItems[0].addVItems();
+	}
+
+	public void createNewFile()
+	{
+		GameObject gameObject = this.addHorizontalItem();
+		// A new survey starts with three items: a start point, one middle point and the closing
+		// point, which is linked back to the start. The numbers 1, 2 and 4 are the item type
+		// indices that are saved as TypeIndex.
+		HeightHItem heightHItem = new HeightHItem(1, gameObject);
+		this.hItems.Add(heightHItem);
+		GameObject gameObject2 = this.addHorizontalItem();
+		HeightHItem heightHItem2 = new HeightHItem(2, gameObject2);
+		this.hItems.Add(heightHItem2);
+		GameObject gameObject3 = this.addHorizontalItem();
+		HeightHItem heightHItem3 = new HeightHItem(4, gameObject3);
+		this.hItems.Add(heightHItem3);
+		heightHItem3.relevantHItem = heightHItem;
+		heightHItem.relevantHItem = heightHItem3;
+		this.hItems[0].addVItems();
+	}
+
+	private List<HeightHItem> hItems = new List<HeightHItem>();
+
+	private PopContainerItem[] popItems;
+
+	private Text resultLb;
+
+	private string currentName;
+
+	private SceneMode m_mode;
+
+	private Sprite[] sprites;
+
+	private LevelPoint[] points;
+
+	private string m_typeStr;
+
+	private string m_spriteStr;
+
+	private List<GameObject> m_gameInputs;
+
+	private ScrollRect scrollRect;
+
+	private Scrollbar horizontalBar;
+
+	private RectTransform verticalContent1;
+
+	private RectTransform verticalContent2;
+
+	private RectTransform verticalContent3;
+
+	private Transform horizontalContent;
+
+	private Button calculateBtn;
+
+	private Button addBtn;
+
+	private Image addBtnImage;
+
+	private LevelCalculation cal;
+}

@@ -1,0 +1,201 @@
+using Algorithm;
+using DG.Tweening;
+using InterfaceClass;
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// Screen that turns the decimal degrees typed into items[1] into degrees, minutes and seconds.
+/// </summary>
+public class GameManager521 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, ISaveCtrl, ICalculateCtrl, ISelectedCtrl {
+    private GameItem[] items;
+    private PopContainerItem[] popItems;
+    private Text resultLb;
+
+    private string currentName;
+
+    //保存表格的标题栏内容
+    private string m_typeStr;
+
+    public string typeStr {
+        get {
+            return m_typeStr;
+        }
+
+        set {
+            m_typeStr = value;
+        }
+    }
+
+    private string m_spriteStr;
+
+    public string spriteStr {
+        get {
+            return m_spriteStr;
+        }
+
+        set {
+            m_spriteStr = value;
+        }
+    }
+
+    private List<GameObject> m_gameInputs;
+
+    public List<GameObject> selectedItems {
+        get {
+            return m_gameInputs;
+        }
+
+        set {
+            m_gameInputs = value;
+        }
+    }
+
+    // Use this for initialization
+    void Start() {
+        // Fires one analytics event each time this screen starts.
+        Umeng.Analytics.Event("角度转度分秒");
+
+        currentName = "521";
+        Transform mainContainer = GameObject.Find("Canvas/MainContainer").transform;
+
+        resultLb = mainContainer.Find("BottomContainer/Label1").GetComponent<Text>();
+
+        // Only items[1] shows its Label2; the other items keep their layout default.
+        items = GameSceneFactory.createGameScene("Xmls/" + currentName);
+        items[1].objTransform.Find("Label2").gameObject.SetActive(true);
+
+        // Runs after items exist because it writes into items by index; an empty file name leaves
+        // the inputs as built.
+        loadFile(SettingParas.fileName);
+
+        popItems = PopContainerFactory.createPopItems("Xmls/" + currentName);
+
+        popItems[0].setElement(SettingParas.isSexagesimalForAngle);
+        popItems[0].addListener(settingsToggles1Changed);
+
+        popItems[1].setElement(SettingParas.Decimal + string.Empty);
+        popItems[1].addListener(settingsInputEnded);
+    }
+
+    public void returnBtnClicked() {
+        MainManager.nodeID = "52";
+        SceneManager.LoadScene("MainScene");
+    }
+
+    public void setInstructElements() {
+        Transform parentTransform = GameObject.Find("Canvas/MainContainer/BottomContainer").transform;
+        Text instructText = parentTransform.Find("Label").GetComponent<Text>();
+        instructText.text = "结果";
+        resultLb.alignment = TextAnchor.MiddleCenter;
+        instructText.gameObject.SetActive(false);
+    }
+
+    /// <summary>
+    /// Unparsable input counts as 0 after an alert, so a result is always shown.
+    /// </summary>
+    public void calculateBtnClicked() {
+        bool noMistakes = true;
+        double degree;
+        if (!double.TryParse(items[1].value, out degree)) {
+            degree = 0;
+            noMistakes = false;
+        }
+
+        if (!noMistakes) {
+            AlertContainer ac = new AlertContainer("有参数格式错误，\n自动处理为0");
+        }
+
+        string result = MathTools.Decimal2SexagesimalStr(degree);
+
+        // The label is emptied first so DOText types the result in over one second from nothing.
+        resultLb.text = string.Empty;
+        resultLb.DOText(result, 1.0f);
+    }
+
+    public void clearBtnClicked() {
+        foreach (GameItem item in items) {
+            LabelCtrl[] labels = item.objTransform.GetComponentsInChildren<LabelCtrl>();
+            foreach (LabelCtrl label in labels) {
+                label.playFadeAnimation();
+            }
+        }
+        resultLb.GetComponent<LabelCtrl>().playFadeAnimation2();
+    }
+
+    private void settingsToggles1Changed(bool value) {
+        SettingParas.isSexagesimalForAngle = value;
+
+        AlertContainer ac = new AlertContainer("参数设置成功");
+    }
+
+    /// <summary>
+    /// Only whole numbers 0 to 10 are kept; out-of-range input shows the stored value again, and
+    /// non-numeric input is ignored without an alert.
+    /// </summary>
+    private void settingsInputEnded(string valueStr) {
+        int value = 0;
+        if (int.TryParse(valueStr, out value)) {
+            if (value >= 0 && value <= 10) {
+                SettingParas.Decimal = value;
+                AlertContainer ac = new AlertContainer("参数设置成功");
+            } else {
+                AlertContainer ac = new AlertContainer("小数位限制在0~10", true);
+                popItems[1].setElement(string.Empty + SettingParas.Decimal);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Each save goes to a new file named after the screen and the current file time, so earlier
+    /// saves are never overwritten.
+    /// </summary>
+    public void saveFile(string fileName) {
+
+        XmlDocument xmlDoc = new XmlDocument();
+        string curDate = DateTime.Now.ToFileTime().ToString();
+        Debug.Log(Application.persistentDataPath);
+        string filePath = Application.persistentDataPath + "//" + currentName + "." + curDate + ".xml";
+        XmlElement element = xmlDoc.CreateElement("SaveFile");
+        element.SetAttribute("FileName", fileName);
+        element.SetAttribute("Type", currentName);
+        element.SetAttribute("TypeStr", m_typeStr);
+        element.SetAttribute("SpriteStr", m_spriteStr);
+        element.SetAttribute("Date", curDate);
+        xmlDoc.AppendChild(element);
+        foreach (GameItem item in items) {
+            XmlElement item1 = xmlDoc.CreateElement("Item");
+            element.AppendChild(item.saveXmlElement(item1));
+        }
+
+        xmlDoc.Save(filePath);
+        AlertContainer ac = new AlertContainer("文件保存成功");
+    }
+
+    /// <summary>
+    /// Child nodes are assigned to items by position, so the save file must list items in the same
+    /// order as the layout, and no more of them than items holds.
+    /// </summary>
+    public void loadFile(string fileName) {
+        if (fileName == string.Empty) {
+            return;
+        }
+        XmlDocument xmlDoc = new XmlDocument();
+        // fileName is appended straight to the data path, so it has to carry its own leading
+        // separator.
+        string filePath = Application.persistentDataPath + fileName;
+        xmlDoc.Load(filePath);
+        XmlNodeList nodeList = xmlDoc.SelectSingleNode("SaveFile").ChildNodes;
+        int i = 0;
+        int count = nodeList.Count;
+        for (; i < count; i++) {
+            items[i].value = nodeList[i].Attributes["Value"].Value;
+        }
+        AlertContainer ac = new AlertContainer("文件已加载成功");
+    }
+}
