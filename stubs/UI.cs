@@ -24,7 +24,12 @@ namespace UnityEngine.UI
         public Sprite sprite { get; set; }
     }
 
-    public class Button : MonoBehaviour
+    /// <summary>What the user can tap: buttons and toggles.</summary>
+    public class Selectable : MonoBehaviour
+    {
+    }
+
+    public class Button : Selectable
     {
         public class ButtonClickedEvent : UnityEvent
         {
@@ -62,7 +67,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : MonoBehaviour
+    public class Toggle : Selectable
     {
         public class ToggleEvent : UnityEvent<bool>
         {

@@ -1,0 +1,36 @@
+using StandIn;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// The scenes, each with only what the scripts cannot make for themselves: the objects that carry a
+    /// component the scripts look up by place, or that must exist before the scripts start.
+    /// </summary>
+    public static class Scenes
+    {
+        public static void Register()
+        {
+            Player.RegisterScene("MainScene", BuildMainScene);
+            Player.RegisterScene("GameScene", BuildGameScene);
+            Player.RegisterScene("GameScene_Surveying", BuildGameScene);
+        }
+
+        static void BuildMainScene()
+        {
+            GameObject manager = new GameObject("GameManager");
+            manager.AddComponent<MainManager>();
+            manager.AddComponent<PurchaseManager>();
+        }
+
+        static void BuildGameScene()
+        {
+            // The help panel starts hidden; HelpImageCtrl sets up its link button each time it is shown.
+            GameObject help = GameObject.Find("Canvas").transform.Find("HelpContainer").gameObject;
+            help.SetActive(false);
+            help.AddComponent<HelpImageCtrl>();
+            GameObject manager = new GameObject("GameManager");
+            manager.AddComponent<GameManagerHelper>();
+        }
+    }
+}
