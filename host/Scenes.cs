@@ -1,5 +1,6 @@
 using StandIn;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -18,6 +19,13 @@ namespace Host
 
         static void BuildMainScene()
         {
+            // The title the menu shows at its top, and the panels that start hidden until MainManager shows them.
+            Transform canvas = GameObject.Find("Canvas").transform;
+            canvas.Find("LogoContainer/Label").GetComponent<Text>().text = "工程测量大师";
+            foreach (string hidden in new[] { "Cover", "LogoContainer/ReturnBtn", "SettingsContainer", "HelpInstructionsContainer", "ProductsContainer", "MoreAppsContainer" })
+            {
+                canvas.Find(hidden).gameObject.SetActive(false);
+            }
             GameObject manager = new GameObject("GameManager");
             manager.AddComponent<MainManager>();
             manager.AddComponent<PurchaseManager>();
