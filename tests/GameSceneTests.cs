@@ -61,6 +61,7 @@ namespace Tests
         {
             Shell shell = open("坐标正算");
             SettingParas.isXYInChina = xVertical;
+            shell.Tap("SetBtn");
             shell.Type("PopItem2/Input", places + string.Empty);
             type(shell, "Item1/Input", "1000", "Item2/Input", "2000", "Item7/Input", "100");
             if (sexagesimal)
@@ -87,6 +88,7 @@ namespace Tests
             shell.Tap("坐标反算");
             type(shell, "Item1/Input", "1000", "Item2/Input", "2000");
             shell.Tap("Item4/Btn2");
+            shell.Tap("SetBtn");
             Assert.Equal("1086.603", input("Item5/Input"));
             Assert.Equal("2050", input("Item6/Input"));
             shell.Tap("CalculateBtn");
@@ -101,8 +103,9 @@ namespace Tests
         {
             Shell shell = open("坐标正算");
             type(shell, "Item1/Input", "abc", "Item2/Input", "2000", "Item5/Input1", "30", "Item7/Input", "100");
-            shell.Tap("CalculateBtn");
-            Assert.Contains("有参数格式错误", shell.Tree());
+            GameObject.Find("Canvas/MainContainer/CalculateBtn").GetComponent<Button>().onClick.Invoke();
+            Assert.Contains("有参数格式错误，\n自动处理为0", text("Canvas/AlertContainer(Clone)/Label"));
+            StandIn.Player.RunUntilIdle();
             Assert.Equal("X=86.603m\nY=2050.000m", result);
         }
 
@@ -151,11 +154,13 @@ namespace Tests
         {
             Shell shell = open("坐标正算");
             type(shell, "Item1/Input", "1000", "Item2/Input", "2000", "Item5/Input1", "30", "Item5/Input2", "15", "Item7/Input", "100");
-            GameObject.Find("GameManager").GetComponent<ISaveCtrl>().saveFile("first");
             Billing.Store.SetPaidForTest(true);
-            shell.Tap("ReturnBtn");
-            shell.Tap("OpenBtn");
+            shell.Tap("SaveBtn");
             shell.Tap("购买");
+            shell.Tap("SaveBtn");
+            shell.Type("AlertWindowInput(Clone)/Input", "first");
+            shell.Tap("确定");
+            shell.Tap("ReturnBtn");
             shell.Tap("OpenBtn");
             shell.Tap("first");
             Assert.Equal("坐标正算", text("Canvas/LogoContainer/Label"));

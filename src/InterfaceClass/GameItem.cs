@@ -53,12 +53,13 @@ namespace InterfaceClass
 
         /// <summary>
         /// An InputField on child inputName whose text child "Text" carries LabelCtrl, so the
-        /// clear button's fade empties the field.
+        /// clear button's fade empties the field; drags on it go on to the scene's ScrollRect.
         /// </summary>
         protected InputField addInput(string inputName, string inputType)
         {
             Transform inputTrans = objTransform.Find(inputName);
             InputField input = inputTrans.GetComponent<InputField>();
+            inputTrans.GetComponent<DragInRectCtrl>();
             StaticFunctions.setInputType(input, inputType);
             inputTrans.Find("Text").GetComponent<Text>();
             inputTrans.Find("Text").GetComponent<LabelCtrl>();
