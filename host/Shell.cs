@@ -49,10 +49,12 @@ namespace Host
                     Type(words[1], words.Length > 2 ? words[2] : string.Empty);
                     break;
                 case "back":
-                    Player.PressEscape();
+                    Player.Frame(true);
+                    RunFrames();
                     break;
                 case "pause":
                     Player.Pause();
+                    RunFrames();
                     break;
                 case "quit":
                     quit = true;
@@ -63,9 +65,26 @@ namespace Host
             return Reports();
         }
 
+        /// <summary>Short messages fade out by themselves within the frames a command runs: they are noted as they appear.</summary>
+        readonly List<string> messages = new List<string>();
+        readonly HashSet<GameObject> seen = new HashSet<GameObject>();
+
+        void NoteMessages()
+        {
+            foreach (GameObject go in Active().Where(g => g.name == "AlertContainer(Clone)" && seen.Add(g)))
+            {
+                messages.Add(string.Join(" ", go.GetComponentsInChildren<Text>().Select(t => t.text.Replace("\n", " "))));
+            }
+        }
+
         string Reports()
         {
             StringBuilder sb = new StringBuilder();
+            foreach (string message in messages)
+            {
+                sb.AppendLine("message: " + message);
+            }
+            messages.Clear();
             foreach (string url in Player.openedUrls)
             {
                 sb.AppendLine("opened URL " + url);
@@ -198,7 +217,17 @@ namespace Host
                 Toggle toggle = Own<Toggle>(target);
                 toggle.isOn = !toggle.isOn;
             }
-            Player.RunUntilIdle();
+            RunFrames();
+        }
+
+        void RunFrames()
+        {
+            NoteMessages();
+            for (int i = 0; i < 2000 && Player.HasPendingWork; i++)
+            {
+                Player.Frame();
+                NoteMessages();
+            }
         }
 
         /// <summary>Sets the InputField found by path, then ends the edit as the keyboard's done key does.</summary>
@@ -212,7 +241,7 @@ namespace Host
             InputField input = Own<InputField>(target);
             input.text = text;
             input.onEndEdit.Invoke(text);
-            Player.RunUntilIdle();
+            RunFrames();
         }
     }
 }

@@ -232,13 +232,6 @@ namespace StandIn
             }
         }
 
-        /// <summary>The back key: Escape in the next frame.</summary>
-        public static void PressEscape()
-        {
-            Frame(true);
-            RunUntilIdle();
-        }
-
         /// <summary>The app goes to the background and comes back.</summary>
         public static void Pause()
         {
@@ -250,7 +243,6 @@ namespace StandIn
             {
                 b.SendMessage("OnApplicationPause", false);
             }
-            RunUntilIdle();
         }
     }
 }
