@@ -103,9 +103,7 @@ namespace Tests
         {
             Shell shell = open("坐标正算");
             type(shell, "Item1/Input", "abc", "Item2/Input", "2000", "Item5/Input1", "30", "Item7/Input", "100");
-            GameObject.Find("Canvas/MainContainer/CalculateBtn").GetComponent<Button>().onClick.Invoke();
-            Assert.Contains("有参数格式错误，\n自动处理为0", text("Canvas/AlertContainer(Clone)/Label"));
-            StandIn.Player.RunUntilIdle();
+            Assert.Contains("message: 有参数格式错误， 自动处理为0", shell.Run("tap CalculateBtn"));
             Assert.Equal("X=86.603m\nY=2050.000m", result);
         }
 
