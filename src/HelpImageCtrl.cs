@@ -19,6 +19,7 @@ public class HelpImageCtrl : MonoBehaviour
         else
         {
             urlBtn.gameObject.SetActive(true);
+            urlBtn.onClick.RemoveAllListeners();
             // HelpUrl is read when the button is clicked, not when the listener is added.
             urlBtn.onClick.AddListener(delegate ()
             {
