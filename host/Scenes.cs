@@ -37,9 +37,6 @@ namespace Host
             GameObject help = GameObject.Find("Canvas").transform.Find("HelpContainer").gameObject;
             help.SetActive(false);
             help.AddComponent<HelpImageCtrl>();
-            // Every screen looks up Canvas/MainContainer by path before it builds anything; a path lookup would
-            // otherwise make a second Canvas.
-            help.transform.parent.Find("MainContainer");
             GameObject manager = new GameObject("GameManager");
             manager.AddComponent<GameManagerHelper>();
         }

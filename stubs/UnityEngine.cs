@@ -263,20 +263,29 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             string[] parts = name.Trim('/').Split('/');
+            string rest = string.Join("/", parts.Skip(1));
             foreach (GameObject root in Player.roots.ToArray())
             {
                 if (root.destroyed)
                 {
                     continue;
                 }
-                Transform found = parts.Length == 1 ? root.transform.FindDeep(parts[0]) : (root.name == parts[0] ? root.transform.FindPath(parts, 1, false) : null);
-                if (found != null)
+                if (parts.Length == 1)
                 {
-                    return found.gameObject.activeInHierarchy ? found.gameObject : null;
+                    Transform found = root.transform.FindDeep(parts[0]);
+                    if (found != null)
+                    {
+                        return found.gameObject;
+                    }
+                }
+                else if (root.name == parts[0] && root.activeInHierarchy)
+                {
+                    GameObject found = root.transform.Find(rest).gameObject;
+                    return found.activeInHierarchy ? found : null;
                 }
             }
             GameObject first = new GameObject(parts[0]);
-            return parts.Length == 1 ? first : first.transform.Find(string.Join("/", parts.Skip(1))).gameObject;
+            return parts.Length == 1 ? first : first.transform.Find(rest).gameObject;
         }
 
         internal GameObject CloneTree(Transform parent)

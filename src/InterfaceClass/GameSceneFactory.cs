@@ -36,7 +36,6 @@ namespace InterfaceClass
             scrollRect = scrollTrans.GetComponent<ScrollRect>();
             Transform content = scrollTrans.Find("Content");
             scrollRect.content = content.GetComponent<RectTransform>();
-            canvas.Find("MainContainer/BottomContainer");
             canvas.Find("LogoContainer/Label").GetComponent<Text>().text = root.GetAttribute("Title");
 
             List<GameItem> items = new List<GameItem>();
@@ -62,7 +61,6 @@ namespace InterfaceClass
             IClearCtrl clearCtrl = manager.GetComponent<IClearCtrl>();
             if (clearCtrl != null)
             {
-                canvas.Find("MainContainer/BottomContainer/Label1").GetComponent<LabelCtrl>();
                 canvas.Find("MainContainer/BottomContainer/ClearBtn").GetComponent<Button>().onClick.AddListener(clearCtrl.clearBtnClicked);
             }
 
