@@ -752,7 +752,7 @@ public class GameManager211 : MonoBehaviour,IReturnCtrl,ISetCtrl,IHelpCtrl,ICalc
                 SettingParas.isTraverseLeft = false;
             }
             // Keeps the settings popup in step with the loaded left/right choice.
-            popItems[2].setElement(SettingParas.isTraverseLeft);
+            popItems[2].setElement(SettingParas.isTraverseLeft ? 0 : 1);
         }
 
         int count = itemNodes.Count;

@@ -865,7 +865,7 @@ public class GameManager2211 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
                 SettingParas.isTraverseLeft = false;
             // The left/right setting stored in the file overrides the current global setting, and
             // the settings control is updated to match.
-            popItems[2].setElement(SettingParas.isTraverseLeft);
+            popItems[2].setElement(SettingParas.isTraverseLeft ? 0 : 1);
         }
 
         int total_number = nodeList.Count;

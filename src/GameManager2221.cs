@@ -161,7 +161,7 @@ public class GameManager2221 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         popItems[2].addListener(settingsToggles3Changed);
         popItems[3].setElement(SettingParas.Decimal + string.Empty);
         popItems[3].addListener(settingsInputs1Ended);
-        popItems[4].setElement(SettingParas.fh_allow + string.Empty);
+        popItems[4].setElement(SettingParas.fb_allow + string.Empty);
         popItems[4].addListener(settingsInputs2Ended);
         popItems[5].setElement(SettingParas.T_allow + string.Empty);
         popItems[5].addListener(settingsInputs3Ended);
@@ -860,7 +860,7 @@ public class GameManager2221 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             {
                 SettingParas.isTraverseLeft = false;
             }
-            popItems[2].setElement(SettingParas.isTraverseLeft);
+            popItems[2].setElement(SettingParas.isTraverseLeft ? 0 : 1);
         }
         int count = nodeList.Count;
         hItems = new List<TraverseHItem>();

@@ -107,7 +107,7 @@ public partial class GameManager2311 : MonoBehaviour, InterfaceClass.IReturnCtrl
 
         popItems[3].setElement(InterfaceClass.SettingParas.Decimal + string.Empty);
         popItems[3].addListener(settingsInputs1Ended);
-        popItems[4].setElement(InterfaceClass.SettingParas.fh_allow + string.Empty);
+        popItems[4].setElement(InterfaceClass.SettingParas.fb_allow + string.Empty);
         popItems[4].addListener(settingsInputs2Ended);
         popItems[5].setElement(InterfaceClass.SettingParas.T_allow + string.Empty);
         popItems[5].addListener(settingsInputs3Ended);
@@ -643,7 +643,7 @@ public partial class GameManager2311 : MonoBehaviour, InterfaceClass.IReturnCtrl
                 InterfaceClass.SettingParas.isTraverseLeft = false;
             }
             // The pop-up is updated too, so it matches the restored setting.
-            popItems[2].setElement(InterfaceClass.SettingParas.isTraverseLeft);
+            popItems[2].setElement(InterfaceClass.SettingParas.isTraverseLeft ? 0 : 1);
         }
 
         int itemCount = xmlItemList.Count;

@@ -889,7 +889,7 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
             {
                 SettingParas.isTraverseLeft = false;
             }
-            popItems[2].setElement(SettingParas.isTraverseLeft);
+            popItems[2].setElement(SettingParas.isTraverseLeft ? 0 : 1);
         }
         int count = itemNodes.Count;
         hItems = new List<TraverseHItem>();

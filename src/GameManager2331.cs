@@ -897,7 +897,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
                 SettingParas.isTraverseLeft = false;
             }
             // The angle-side popup is updated here so that it reflects the loaded value.
-            popItems[2].setElement(SettingParas.isTraverseLeft);
+            popItems[2].setElement(SettingParas.isTraverseLeft ? 0 : 1);
         }
 
 
