@@ -14,7 +14,7 @@ namespace Host
         {
             Player.RegisterScene("MainScene", BuildMainScene);
             Player.RegisterScene("GameScene", BuildGameScene);
-            Player.RegisterScene("GameScene_Surveying", BuildGameScene);
+            Player.RegisterScene("GameScene_Surveying", BuildSurveyingScene);
         }
 
         static void BuildMainScene()
@@ -42,6 +42,23 @@ namespace Host
             help.transform.parent.Find("MainContainer");
             GameObject manager = new GameObject("GameManager");
             manager.AddComponent<GameManagerHelper>();
+        }
+
+        /// <summary>
+        /// The list screens keep child 0 of two panels and find it by name: the point-name row of the input panel
+        /// (its InputField on a child) and the title row of the small result table.
+        /// </summary>
+        static void BuildSurveyingScene()
+        {
+            BuildGameScene();
+            Transform scroll = GameObject.Find("Canvas").transform.Find("MainContainer/ScrollRect");
+            Transform dotInput = scroll.Find("Content/DotInput");
+            dotInput.Find("Input").gameObject.AddComponent<InputField>();
+            Transform smallTitle = scroll.Find("Content2/SmallTitle");
+            for (int i = 1; i <= 3; i++)
+            {
+                smallTitle.Find("Label" + i).gameObject.AddComponent<Text>();
+            }
         }
     }
 }

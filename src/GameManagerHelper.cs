@@ -22,6 +22,23 @@ public class GameManagerHelper : MonoBehaviour
         returnCtrl = script as IReturnCtrl;
     }
 
+    /// <summary>
+    /// A list screen that finds its auto-save file builds no points in its Start. The file is
+    /// loaded once every Start has run, since the screen sets its name and popItems there.
+    /// </summary>
+    private void Start()
+    {
+        Invoke("loadAutoFile", 0);
+    }
+
+    private void loadAutoFile()
+    {
+        if (autoSaveCtrl != null && SettingParas.isAutoSave && SettingParas.fileName == string.Empty && autoSaveCtrl.isAutoFileExist)
+        {
+            autoSaveCtrl.autoLoadFile();
+        }
+    }
+
     private void Update()
     {
         // On Android the back button arrives as Escape.
