@@ -115,7 +115,7 @@ namespace Host
             {
                 return;
             }
-            sb.Append(' ', depth * 2).Append(go.name);
+            sb.Append(' ', depth * 2).Append(NameOf(go));
             Toggle toggle = Own<Toggle>(go);
             if (toggle != null)
             {
@@ -172,12 +172,24 @@ namespace Host
             }
         }
 
-        public static string PathOf(GameObject go)
+        /// <summary>The name, with "[k]" for the k-th of siblings that share it, so that every path is one object's.</summary>
+        static string NameOf(GameObject go)
         {
-            string path = go.name;
+            Transform parent = go.transform.parent;
+            if (parent == null)
+            {
+                return go.name;
+            }
+            List<GameObject> same = Enumerable.Range(0, parent.childCount).Select(i => parent.GetChild(i).gameObject).Where(g => g.name == go.name).ToList();
+            return same.Count > 1 ? go.name + "[" + same.IndexOf(go) + "]" : go.name;
+        }
+
+        static string PathOf(GameObject go)
+        {
+            string path = NameOf(go);
             for (Transform t = go.transform.parent; t != null; t = t.parent)
             {
-                path = t.gameObject.name + "/" + path;
+                path = NameOf(t.gameObject) + "/" + path;
             }
             return path;
         }
