@@ -158,7 +158,7 @@ public class GameManager3111 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interf
     //返回按钮
     public void returnBtnClicked()
     {
-        if (mode == SceneMode.FirstScene)
+        if (mode == SceneMode.InputData)
         {
 
             MainManager.nodeID = "311";

@@ -133,7 +133,7 @@ public class GameManager3121 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
     //return
     public void returnBtnClicked()
     {
-        if (mode == SceneMode.Load)
+        if (mode == SceneMode.InputData)
         {
             MainManager.nodeID = "312";
             SceneManager.LoadScene("MainScene");

@@ -490,7 +490,7 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 		else
 		{
 			Text text3 = this.resultLb;
-			text3.text = text3.text + "\n<color=#ff0000ff>闭合差：" + MathTools.SimplifyRoundStr(this.cal.fh * 1000.0) + " < " + SettingParas.fh_allow + "mm</color>";
+			text3.text = text3.text + "\n<color=#ff0000ff>闭合差：" + MathTools.SimplifyRoundStr(this.cal.fh * 1000.0) + " > " + SettingParas.fh_allow + "mm</color>";
 		}
 		if (SettingParas.isInputDistance)
 		{
