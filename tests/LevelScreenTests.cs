@@ -27,6 +27,7 @@ namespace Tests
 
         private static Shell open(params string[] taps)
         {
+            MainManager.nodeID = string.Empty;
             Shell shell = new Shell(Path.Combine(Path.GetTempPath(), "level-" + Guid.NewGuid().ToString("N")));
             SettingParas.Decimal = 3;
             SettingParas.isShowUnit = true;
