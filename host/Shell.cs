@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using StandIn;
 using UnityEngine;
 using UnityEngine.UI;
@@ -184,7 +185,7 @@ namespace Host
             return same.Count > 1 ? go.name + "[" + same.IndexOf(go) + "]" : go.name;
         }
 
-        static string PathOf(GameObject go)
+        public static string PathOf(GameObject go)
         {
             string path = NameOf(go);
             for (Transform t = go.transform.parent; t != null; t = t.parent)
@@ -198,7 +199,9 @@ namespace Host
         public static GameObject Locate<T>(string pathOrText) where T : Component
         {
             List<GameObject> candidates = Active().Where(g => Own<T>(g) != null).ToList();
-            GameObject byPath = candidates.LastOrDefault(g => ("/" + PathOf(g)).EndsWith("/" + pathOrText));
+            // A path without the [k] indices means the last of the objects it fits.
+            GameObject byPath = candidates.LastOrDefault(g => ("/" + PathOf(g)).EndsWith("/" + pathOrText))
+                ?? candidates.LastOrDefault(g => Regex.Replace("/" + PathOf(g), @"\[\d+\]", string.Empty).EndsWith("/" + pathOrText));
             if (byPath != null)
             {
                 return byPath;
