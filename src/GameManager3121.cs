@@ -460,7 +460,7 @@ public class GameManager3121 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
 
     private void outputResultLb()
     {
-        resultLb.text = "线路名：闭合水准路线";
+        resultLb.text = "线路名：往返支水准路线";
         resultLb.text += "\n已知高程：" + hItems[0].levelPoint.id + " " + MathTools.RoundStr(hItems[0].levelPoint.height, false) + "m";
         // fh is scaled by 1000 for display in mm; fh_allow is printed in mm as well.
         if (cal.isfhInRange())

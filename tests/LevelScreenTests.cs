@@ -173,11 +173,24 @@ namespace Tests
             shell.Tap("BM.A 已知");
             enter(shell, "前视读数1", "1606");
             shell.Tap("CalculateBtn");
+            Assert.StartsWith("线路名：往返支水准路线\n", result);
             Assert.Contains("\n闭合差：-6 < 40mm\n总测站数：2个", result);
             Assert.Equal(new[] { "TP1", "+0.303m", "100.303m" }, row("Content2", 2));
             shell.Run("back");
             shell.Run("back");
             Assert.Equal("支水准路线", GameObject.Find("Canvas/LogoContainer/Label").GetComponent<Text>().text);
+        }
+
+        // A raised sights count reaches both reading arrays of every point: the end point, made a middle point by
+        // an added point, shows its third back reading.
+        [Fact]
+        public void RaisedSightsCountReachesEveryPoint()
+        {
+            Shell shell = open("支水准路线", "无往返支水准路线");
+            setting(3, "3");
+            shell.Tap("BottomContainer/Button");
+            shell.Tap("TP1");
+            Assert.Contains("后视读数3", shell.Tree());
         }
 
         // fh = 0 - 10 mm; distances 200 and 300 m give +4 and +6 mm; B keeps its known height.

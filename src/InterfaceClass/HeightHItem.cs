@@ -210,15 +210,10 @@ namespace InterfaceClass {
         public void sightsCountChanged() {
             switch (typeIndex) {
                 case 1:
-                    double[] values = new double[sightsCount];
-                    for (int i = 0; i < levelPoint.backSights.Length; i++) {
-                        if (i < sightsCount) {
-                            values[i] = levelPoint.backSights[i];
-                        }
-                    }
-                    levelPoint.backSights = values;
-                    break;
                 case 2:
+                case 3:
+                case 4:
+                case 5:
                     double[] values2 = new double[sightsCount];             //后视次数
                     for (int i = 0; i < levelPoint.backSights.Length; i++) {
                         if (i < sightsCount) {
@@ -233,17 +228,6 @@ namespace InterfaceClass {
                         }
                     }
                     levelPoint.foreSights = values2;
-                    break;
-                case 3:
-                case 4:
-                case 5:
-                    double[] values3 = new double[sightsCount];
-                    for (int i = 0; i < levelPoint.foreSights.Length; i++) {
-                        if (i < sightsCount) {
-                            values3[i] = levelPoint.foreSights[i];
-                        }
-                    }
-                    levelPoint.foreSights = values3;
                     break;
             }
         }
