@@ -41,8 +41,18 @@ namespace Tests
             SettingParas.fh_allow = 30;
             SettingParas.T_allow = 2000;
             SettingParas.traversePointPrefix = "T";
-            SettingParas.isSeniorAccount = paid;
-            SettingParas.isAutoSave = paid;
+            SettingParas.isSeniorAccount = false;
+            SettingParas.isAutoSave = false;
+            Billing.Store.SetPaidForTest(paid);
+            if (paid)
+            {
+                // The user buys the paid features through the store, then turns auto-save on.
+                shell.Tap("MoreBtn");
+                shell.Tap("高级功能");
+                shell.Tap("MoreBtn");
+                shell.Tap("自动保存");
+                Assert.True(SettingParas.isAutoSave);
+            }
             shell.Tap("导线测量");
             foreach (string leaf in menu[screen])
             {
