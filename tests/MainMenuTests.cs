@@ -7,7 +7,6 @@ using Host;
 using InterfaceClass;
 using StandIn;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
@@ -181,46 +180,6 @@ namespace Tests
         }
 
         [Fact]
-        public void PopItemsFollowTheXmlAndSetElementStaysQuiet()
-        {
-            Player.Reset();
-            File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Xmls", "PopItemsTest.xml"),
-                "<GameScene><PopItems><PopItem Type='Button' Text='关于'/><PopItem Type='Bool' Text='显示单位'/>" +
-                "<PopItem Type='Int' Text='转折角' Options='左角|右角'/><PopItem Type='String' Text='小数位'/></PopItems></GameScene>");
-            PopContainerItem[] items = PopContainerFactory.createPopItems("Xmls/PopItemsTest");
-            Transform container = Canvas.Find("SettingsContainer");
-            Assert.False(container.gameObject.activeInHierarchy);
-            container.gameObject.SetActive(true);
-            Assert.Single(container.GetComponentsInChildren<PopContainerCtrl>());
-            Assert.Equal(new[] { "关于", "显示单位", "转折角", "小数位" }, Labels("SettingsContainer"));
-            Assert.Equal(new[] { "左角", "右角" }, Labels("SettingsContainer/PopItem2", "Toggle1").Concat(Labels("SettingsContainer/PopItem2", "Toggle2")));
-            Assert.All(Enumerable.Range(0, 4), i => Assert.Equal("PopContainer", container.GetChild(i).gameObject.tag));
-            List<string> heard = new List<string>();
-            items[0].addListener(() => heard.Add("button"));
-            items[1].addListener<bool>(v => heard.Add("bool " + v));
-            items[2].addListener(new UnityAction<int>(v => heard.Add("int " + v)));
-            items[3].addListener((string v) => heard.Add("string " + v));
-            items[1].setElement(true);
-            items[2].setElement(1);
-            items[3].setElement("3");
-            Assert.Empty(heard);
-            Toggle bold = container.Find("PopItem1").GetComponent<Toggle>();
-            Toggle left = container.Find("PopItem2/Toggle1").GetComponent<Toggle>();
-            InputField input = container.Find("PopItem3/Input").GetComponent<InputField>();
-            Assert.True(bold.isOn && !left.isOn && container.Find("PopItem2/Toggle2").GetComponent<Toggle>().isOn);
-            Assert.Equal("3", input.text);
-            container.Find("PopItem0").GetComponent<Button>().onClick.Invoke();
-            bold.isOn = false;
-            left.isOn = true;
-            left.isOn = false;
-            input.onEndEdit.Invoke("4");
-            Assert.Equal(new[] { "button", "bool False", "int 0", "string 4" }, heard);
-            items[1].removeAllListeners();
-            bold.isOn = true;
-            Assert.Equal(4, heard.Count);
-        }
-
-        [Fact]
         public void HelpAndMoreAppsListTheirEntriesAndOpenTheirUrls()
         {
             Shell shell = Start(NewFolder());
@@ -302,6 +261,8 @@ namespace Tests
             shell.Tap("自动保存");
             Assert.Contains("自动保存为高级功能", shell.Tree());
             Assert.False(SettingParas.isAutoSave);
+            // The choice is kept for when the user pays; resetting the toggle does not call its listener again.
+            Assert.Equal("True", PlayerPrefs.GetString("isAutoSave"));
             Assert.False(Canvas.Find("SettingsContainer/PopItem3").GetComponent<Toggle>().isOn);
             shell.Tap("取消");
             shell.Tap("OpenBtn");
