@@ -376,7 +376,7 @@ public class GameManager2211 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             // fields, so nothing entered is lost.
             if (currentVItems.typeIndex == 5)
             {
-                currentVItems.inputs[4].gameObject.SetActive(!SettingParas.isSexagesimalForAngle);
+                currentVItems.inputs[4].transform.parent.gameObject.SetActive(!SettingParas.isSexagesimalForAngle);
                 currentVItems.sexagesInputs[1].setActive(SettingParas.isSexagesimalForAngle);
 
                 if (SettingParas.isSexagesimalForAngle)

@@ -289,6 +289,19 @@ namespace Tests
             Assert.Equal(new[] { "2", "1103.939m", "2103.933m" }, smallRows()[1]);
         }
 
+        // Switched to decimal degrees, the start point's azimuth row is shown with the value typed as d-m-s.
+        [Fact]
+        public void StartAzimuthFollowsTheAngleFormat()
+        {
+            open("2211", true, true);
+            fill(0, "1000", "2000", "147.02", "103 2 48", "45 30 0");
+            shell.Tap("SetBtn");
+            shell.Tap("角度格式(度分秒)");
+            GameObject azimuth = GameObject.Find("Canvas/MainContainer/ScrollRect/Content/InputItem1" + TraverseHItem.Count + "-5");
+            Assert.NotNull(azimuth);
+            Assert.Equal("45.5", azimuth.transform.Find("Input").GetComponent<InputField>().text);
+        }
+
         [Fact]
         public void PaidAutoSaveIsLoadedAfterStartWithItsSide()
         {
