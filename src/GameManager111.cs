@@ -163,7 +163,8 @@ public class GameManager111 : MonoBehaviour,IReturnCtrl,IHelpCtrl,ISetCtrl,IClea
 		}
 		else
 		{
-			GameManagerHelper.coordinate = resultCor;
+			// The clipboard holds X/Y as the user sees them: the same swap as the input turns resultCor back.
+			GameManagerHelper.coordinate = new Coordinate(resultCor.x,resultCor.y,true);
 			new AlertContainer("计算结果已复制到剪贴板",false);
 		}
 	}

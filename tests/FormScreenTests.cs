@@ -17,12 +17,8 @@ namespace Tests
 
         private Shell open(string menuPath, bool sexagesimal)
         {
-            Shell shell = new Shell(data);
-            SettingParas.Decimal = 3;
-            SettingParas.isShowUnit = true;
+            Shell shell = App.Start(data);
             SettingParas.isSexagesimalForAngle = sexagesimal;
-            SettingParas.isXYInChina = true;
-            SettingParas.isTraverseLeft = false;
             foreach (string caption in menuPath.Split('>'))
             {
                 shell.Tap(caption);

@@ -17,14 +17,7 @@ namespace Tests
 
         private Shell open(string leaf)
         {
-            Shell shell = new Shell(data);
-            SettingParas.Decimal = 3;
-            SettingParas.isShowUnit = true;
-            SettingParas.isSexagesimalForAngle = true;
-            SettingParas.isXYInChina = true;
-            SettingParas.isSeniorAccount = false;
-            Billing.Store.SetPaidForTest(false);
-            GameManagerHelper.coordinate = null;
+            Shell shell = App.Start(data);
             shell.Tap("坐标计算");
             shell.Tap(leaf);
             return shell;
@@ -54,10 +47,10 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(true, true, 3, "X=1086.603m\nY=2050.000m")]
-        [InlineData(false, true, 3, "X=1050.000m\nY=2086.603m")]
-        [InlineData(true, false, 2, "X=1086.60\nY=2050.00")]
-        public void ForwardGivesThePoint(bool xVertical, bool sexagesimal, int places, string expected)
+        [InlineData(true, true, 3, "X=1086.603m\nY=2050.000m", "1086.603")]
+        [InlineData(false, true, 3, "X=1050.000m\nY=2086.603m", "1050")]
+        [InlineData(true, false, 2, "X=1086.60\nY=2050.00", "1086.6")]
+        public void ForwardGivesThePoint(bool xVertical, bool sexagesimal, int places, string expected, string pastedX)
         {
             Shell shell = open("坐标正算");
             SettingParas.isXYInChina = xVertical;
@@ -76,6 +69,10 @@ namespace Tests
             }
             shell.Tap("CalculateBtn");
             Assert.Equal(expected, result);
+            // The result is copied as the user sees it, and pasted into the start point.
+            shell.Tap("ClearBtn");
+            shell.Tap("Item0/Btn2");
+            Assert.Equal(pastedX, input("Item1/Input"));
         }
 
         [Fact]

@@ -32,11 +32,7 @@ namespace Tests
             "X=50.000m\nY=50.000m")]
         public void ScreenGivesTheIntersection(string leaf, string steps, string expected)
         {
-            Shell shell = new Shell(Path.Combine(Path.GetTempPath(), "isect-" + Guid.NewGuid().ToString("N")));
-            SettingParas.Decimal = 3;
-            SettingParas.isShowUnit = true;
-            SettingParas.isSexagesimalForAngle = true;
-            SettingParas.isXYInChina = true;
+            Shell shell = App.Start(Path.Combine(Path.GetTempPath(), "isect-" + Guid.NewGuid().ToString("N")));
             shell.Tap("交会测量");
             shell.Tap(leaf);
             foreach (string step in steps.Split(';'))

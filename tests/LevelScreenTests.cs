@@ -27,17 +27,7 @@ namespace Tests
 
         private static Shell open(params string[] taps)
         {
-            MainManager.nodeID = string.Empty;
-            Shell shell = new Shell(Path.Combine(Path.GetTempPath(), "level-" + Guid.NewGuid().ToString("N")));
-            SettingParas.Decimal = 3;
-            SettingParas.isShowUnit = true;
-            SettingParas.isImperialUnit = false;
-            SettingParas.isAutoSave = false;
-            SettingParas.isInputDistance = false;
-            SettingParas.sightsCount = 2;
-            SettingParas.fh_allow = 40;
-            SettingParas.levelPointPrefix = "TP";
-            HeightHItem.dotCount = 1;
+            Shell shell = App.Start(Path.Combine(Path.GetTempPath(), "level-" + Guid.NewGuid().ToString("N")));
             shell.Tap("水准测量");
             foreach (string tap in taps)
             {

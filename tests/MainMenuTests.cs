@@ -22,13 +22,10 @@ namespace Tests
             return Path.Combine(Path.GetTempPath(), "mainmenu-" + Guid.NewGuid().ToString("N"));
         }
 
-        /// <summary>A new user: not paid, X vertical, no menu node to reopen.</summary>
+        /// <summary>A new user, with a menu node to reopen if given.</summary>
         static Shell Start(string folder, string nodeID = "")
         {
-            Application.persistentDataPath = folder;
-            SettingParas.isSeniorAccount = false;
-            SettingParas.isXYInChina = true;
-            Billing.Store.SetPaidForTest(false);
+            App.Reset();
             MainManager.nodeID = nodeID;
             return new Shell(folder);
         }
@@ -274,7 +271,7 @@ namespace Tests
             Assert.Equal(new[] { "X/Y轴已倒置\nX轴为横轴，Y轴为纵轴" }, Labels(null, "AlertContainer(Clone)"));
             Assert.False(SettingParas.isXYInChina);
             Algorithm.Coordinate.isXVerticalAxis = true;
-            new Shell(folder);
+            App.Start(folder);
             Assert.False(SettingParas.isXYInChina);
             Assert.True(Canvas.Find("SettingsContainer/PopItem4/Toggle2").GetComponent<Toggle>().isOn);
             Assert.False(Canvas.Find("SettingsContainer/PopItem4/Toggle1").GetComponent<Toggle>().isOn);

@@ -32,17 +32,8 @@ namespace Tests
 
         private void open(string screen, bool isLeft, bool sexagesimal, bool paid = false)
         {
-            shell = new Shell(data);
-            SettingParas.Decimal = 3;
-            SettingParas.isShowUnit = true;
+            shell = App.Start(data);
             SettingParas.isSexagesimalForAngle = sexagesimal;
-            SettingParas.isXYInChina = true;
-            SettingParas.fb_allow = 40;
-            SettingParas.fh_allow = 30;
-            SettingParas.T_allow = 2000;
-            SettingParas.traversePointPrefix = "T";
-            SettingParas.isSeniorAccount = false;
-            SettingParas.isAutoSave = false;
             Billing.Store.SetPaidForTest(paid);
             if (paid)
             {
