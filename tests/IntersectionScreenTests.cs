@@ -32,7 +32,7 @@ namespace Tests
             "X=50.000m\nY=50.000m")]
         public void ScreenGivesTheIntersection(string leaf, string steps, string expected)
         {
-            Shell shell = App.Start(Path.Combine(Path.GetTempPath(), "isect-" + Guid.NewGuid().ToString("N")));
+            Shell shell = App.Start();
             shell.Tap("交会测量");
             shell.Tap(leaf);
             foreach (string step in steps.Split(';'))

@@ -27,7 +27,7 @@ namespace Tests
 
         private static Shell open(params string[] taps)
         {
-            Shell shell = App.Start(Path.Combine(Path.GetTempPath(), "level-" + Guid.NewGuid().ToString("N")));
+            Shell shell = App.Start();
             shell.Tap("水准测量");
             foreach (string tap in taps)
             {
