@@ -127,9 +127,7 @@ namespace Algorithm
 
         private static double Distance(Coordinate a, Coordinate b)
         {
-            double dx = b.x - a.x;
-            double dy = b.y - a.y;
-            return Math.Sqrt(dx * dx + dy * dy);
+            return CoorConversion.BackwardCalculate(a, b)[1];
         }
 
         private static double Az(Coordinate from, Coordinate to)

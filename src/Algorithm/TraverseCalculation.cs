@@ -77,7 +77,7 @@ namespace Algorithm
             if (type != TraverseRouteType.Closed && type != TraverseRouteType.closedTraverse && type != TraverseRouteType.join)
                 return true;
             // The small margin keeps a value equal to the limit from failing on rounding.
-            return Math.Abs(outputs[0]) * 180 / Math.PI * 3600 <= fb_allow + 1e-6;
+            return MathTools.Rad2Deg(Math.Abs(outputs[0])) * 3600 <= fb_allow + 1e-6;
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace Algorithm
         /// </summary>
         public static double getAzimuth(double alpha_b, double beta, bool isLeft)
         {
-            return Propagate(alpha_b * Math.PI / 180, beta * Math.PI / 180, isLeft);
+            return Propagate(MathTools.Deg2Rad(alpha_b), MathTools.Deg2Rad(beta), isLeft);
         }
 
         private static double Propagate(double back, double beta, bool isLeft)
@@ -123,7 +123,7 @@ namespace Algorithm
 
         private static double Bearing(Coordinate from, Coordinate to)
         {
-            return Normalize(Math.Atan2(to.y - from.y, to.x - from.x));
+            return CoorConversion.Azimuth(to.x - from.x, to.y - from.y);
         }
 
         private static void Set(Coordinate c, double x, double y)
@@ -270,9 +270,10 @@ namespace Algorithm
             Legs(0, az, m, out double sumD, out double sx, out double sy);
             Coordinate start = points[0].actualCor, end = points[m].actualCor;
             double lAssumed = Math.Sqrt(sx * sx + sy * sy);
-            double aAssumed = Normalize(Math.Atan2(sy, sx));
-            double lKnown = Math.Sqrt((end.x - start.x) * (end.x - start.x) + (end.y - start.y) * (end.y - start.y));
-            double aKnown = Bearing(start, end);
+            double aAssumed = CoorConversion.Azimuth(sx, sy);
+            double[] known = CoorConversion.BackwardCalculate(start, end);
+            double aKnown = known[0];
+            double lKnown = known[1];
             double theta = lAssumed > 0 ? aKnown - aAssumed : 0;
             double k = lAssumed > 0 ? lKnown / lAssumed : 1;
             for (int i = 0; i < m; i++)

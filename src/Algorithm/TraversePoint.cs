@@ -54,10 +54,7 @@ namespace Algorithm
 
         private static Coordinate Copy(Coordinate c)
         {
-            Coordinate copy = new Coordinate();
-            copy.x = c.x;
-            copy.y = c.y;
-            return copy;
+            return new Coordinate(c.x, c.y);
         }
     }
 }
