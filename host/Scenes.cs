@@ -15,13 +15,15 @@ namespace Host
             Player.RegisterScene("MainScene", BuildMainScene);
             Player.RegisterScene("GameScene", BuildGameScene);
             Player.RegisterScene("GameScene_Surveying", BuildSurveyingScene);
+            // A point row shows its delete button only once the screen shows it for the selected point.
+            Player.RegisterPrefab("Prefabs/Others/DotToggleItem", row => row.transform.Find("DeleteBtn").gameObject.SetActive(false));
         }
 
         static void BuildMainScene()
         {
             // The title the menu shows at its top, and the panels that start hidden until MainManager shows them.
             Transform canvas = GameObject.Find("Canvas").transform;
-            canvas.Find("LogoContainer/Label").GetComponent<Text>().text = "工程测量大师";
+            canvas.Find("LogoContainer/Label").GetComponent<Text>().text = "测量计算";
             foreach (string hidden in new[] { "Cover", "LogoContainer/ReturnBtn", "SettingsContainer", "HelpInstructionsContainer", "ProductsContainer", "MoreAppsContainer" })
             {
                 canvas.Find(hidden).gameObject.SetActive(false);
@@ -39,11 +41,12 @@ namespace Host
             help.AddComponent<HelpImageCtrl>();
             GameObject manager = new GameObject("GameManager");
             manager.AddComponent<GameManagerHelper>();
+            manager.AddComponent<PurchaseManager>();
         }
 
         /// <summary>
         /// The list screens keep child 0 of two panels and find it by name: the point-name row of the input panel
-        /// (its InputField on a child) and the title row of the small result table.
+        /// (its InputField on a child) and the title row of the small result table. The result panels start hidden.
         /// </summary>
         static void BuildSurveyingScene()
         {
@@ -56,6 +59,8 @@ namespace Host
             {
                 smallTitle.Find("Label" + i).gameObject.AddComponent<Text>();
             }
+            scroll.Find("Content2").gameObject.SetActive(false);
+            scroll.Find("Content3").gameObject.SetActive(false);
         }
     }
 }

@@ -45,7 +45,7 @@ namespace Host
                 case "type":
                     if (words.Length < 2)
                     {
-                        return "usage: type PATH TEXT";
+                        return "usage: type PATH TEXT\n";
                     }
                     Type(words[1], words.Length > 2 ? words[2] : string.Empty);
                     break;
@@ -61,7 +61,7 @@ namespace Host
                     quit = true;
                     return string.Empty;
                 default:
-                    return "commands: tree | tap PATH-OR-TEXT | type PATH TEXT | back | pause | quit";
+                    return "commands: tree | tap PATH-OR-TEXT | type PATH TEXT | back | pause | quit\n";
             }
             return Reports();
         }

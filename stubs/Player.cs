@@ -24,6 +24,7 @@ namespace StandIn
         internal static readonly List<Pending> invokes = new List<Pending>();
         internal static readonly List<DG.Tweening.Tween> tweens = new List<DG.Tweening.Tween>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>();
         static string sceneToLoad;
         internal static bool escapeThisFrame;
         internal static float time;
@@ -46,6 +47,7 @@ namespace StandIn
             invokes.Clear();
             tweens.Clear();
             scenes.Clear();
+            prefabs.Clear();
             openedUrls.Clear();
             log.Clear();
             sceneToLoad = null;
@@ -56,6 +58,20 @@ namespace StandIn
         public static void RegisterScene(string name, Action build)
         {
             scenes[name] = build;
+        }
+
+        /// <summary>build gives the empty prefab loaded from path what the prefab would hold.</summary>
+        public static void RegisterPrefab(string path, Action<GameObject> build)
+        {
+            prefabs[path] = build;
+        }
+
+        internal static void BuildPrefab(string path, GameObject prefab)
+        {
+            if (prefabs.TryGetValue(path, out Action<GameObject> build))
+            {
+                build(prefab);
+            }
         }
 
         /// <summary>Takes effect at the end of the current frame.</summary>

@@ -660,8 +660,10 @@ namespace UnityEngine
             string file = Directory.Exists(dir) ? Directory.GetFiles(dir, stem + ".*").FirstOrDefault() : null;
             if (file == null)
             {
-                // Prefabs are not written: an empty one named after the path, outside the scene.
-                return new GameObject(stem, false);
+                // Prefabs are not written: an empty one named after the path, outside the scene, with what the host gives it.
+                GameObject prefab = new GameObject(stem, false);
+                StandIn.Player.BuildPrefab(path, prefab);
+                return prefab;
             }
             byte[] data = File.ReadAllBytes(file);
             switch (Path.GetExtension(file).ToLowerInvariant())

@@ -65,7 +65,7 @@ namespace Tests
             Assert.Equal("导线测量", Title);
             Assert.Equal(new[] { "支导线", "闭合导线", "附合导线", "方位角推算" }, Labels("ItemParent"));
             shell.Run("back");
-            Assert.Equal("工程测量大师", Title);
+            Assert.Equal("测量计算", Title);
             Assert.Equal(5, Labels("ItemParent").Length);
             Assert.False(Canvas.Find("LogoContainer/ReturnBtn").gameObject.activeInHierarchy);
             shell.Run("back");

@@ -260,6 +260,29 @@ namespace Tests
             Assert.Contains("<color=#ff0000ff>\n" + line, result);
         }
 
+        // The input view opens with no result panel and no delete button; only a selected unknown point shows one. Help opens its URL.
+        [Fact]
+        public void InputViewStartsBareAndHelpOpensItsUrl()
+        {
+            open("211", true, true);
+            Transform canvas = GameObject.Find("Canvas").transform;
+            Assert.False(canvas.Find("MainContainer/ScrollRect/Content2").gameObject.activeInHierarchy);
+            Assert.False(canvas.Find("MainContainer/ScrollRect/Content3").gameObject.activeInHierarchy);
+            Assert.All(points, p => Assert.False(p.deleteBtn.gameObject.activeInHierarchy));
+            points[2].toggle.isOn = true;
+            Player.RunUntilIdle();
+            Assert.True(points[2].deleteBtn.gameObject.activeInHierarchy);
+            points[1].toggle.isOn = true;
+            Player.RunUntilIdle();
+            Assert.All(points, p => Assert.False(p.deleteBtn.gameObject.activeInHierarchy));
+
+            shell.Run("tap HelpBtn");
+            Assert.True(canvas.Find("HelpContainer").gameObject.activeInHierarchy);
+            Assert.Equal("opened URL https://example.com/survey/help/211" + Environment.NewLine, shell.Run("tap UrlBtn"));
+            shell.Tap("CloseBtn");
+            Assert.False(canvas.Find("HelpContainer").gameObject.activeInHierarchy);
+        }
+
         [Fact]
         public void ClosedTraverseHandCheck()
         {
