@@ -219,11 +219,11 @@ public class GameManager3111 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interf
         // before it is demoted to type 2. When there are exactly two points, the earlier one is
         // the start point and keeps its type.
         if (pointsCount != 2) hItems[pointsCount - 2].typeIndex = 2;
-        // Once there are more than five points, the strip shifts left by 160 units per point, so
-        // with 6 points it moves 960 units.
+        // Once there are more than five points, each added point shifts the strip left by one
+        // dot, 160 units.
         if (pointsCount > 5)
         {
-            (horizontalContent as RectTransform).position -= new Vector3(160 * pointsCount, 0, 0);
+            (horizontalContent as RectTransform).position -= new Vector3(160, 0, 0);
         }
     }
     public void extendBtnClicked()
@@ -267,6 +267,7 @@ public class GameManager3111 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interf
     }
     public void shrinkBtnClicked()
     {
+        mode = SceneMode.SmallResultOutput;
 
         addBtnImage.sprite = sprites[1];
         addBtn.onClick.RemoveAllListeners();
@@ -424,8 +425,9 @@ public class GameManager3111 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interf
             selectedIndex++;
         }
         if (selectedIndex < 0) selectedIndex = 0;
-        // Deleting the last point passes the end-point type 3 to the point before it.
-        if (selectedIndex == hItems.Count - 1)
+        // Deleting the last point passes the end-point type 3 to the point before it, unless that
+        // is the start point.
+        if (selectedIndex == hItems.Count - 1 && selectedIndex > 1)
         {
             hItems[selectedIndex - 1].typeIndex = 3;
         }

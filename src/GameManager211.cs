@@ -254,9 +254,10 @@ public class GameManager211 : MonoBehaviour,IReturnCtrl,ISetCtrl,IHelpCtrl,ICalc
         t.toggle.isOn = true;
 
         // The item that was last until now becomes a middle item (type 3), and the new item takes
-        // the end type 4. The test needs at least 3 items after the add, so index 0 (type 1) is
-        // never retyped. For example, going from 3 to 4 items retypes index 2.
-        if (pointsCount - 2 >= 1)
+        // the end type 4. The known points at index 0 (type 1) and index 1 (type 2) are never
+        // retyped, even after the end point was deleted. For example, going from 3 to 4 items
+        // retypes index 2.
+        if (pointsCount - 2 >= 2)
         {
             hItems[pointsCount - 2].typeIndex = 3;
         }
@@ -264,9 +265,8 @@ public class GameManager211 : MonoBehaviour,IReturnCtrl,ISetCtrl,IHelpCtrl,ICalc
         if (pointsCount > 5)
         {
             RectTransform r = horizontalContent as RectTransform;
-            // Past 5 points, the strip is shifted left by 160 per point. With 6 points it moves
-            // 960 units.
-            r.position = new Vector3(r.position.x - 160 * pointsCount, r.position.y, r.position.z);
+            // Past 5 points, each added point shifts the strip left by one dot, 160 units.
+            r.position = new Vector3(r.position.x - 160, r.position.y, r.position.z);
         }
     }
     //IExtendCtrl
@@ -296,6 +296,7 @@ public class GameManager211 : MonoBehaviour,IReturnCtrl,ISetCtrl,IHelpCtrl,ICalc
 
     public void shrinkBtnClicked()
     {
+        mode = SceneMode.SmallResultOutput;
         addBtnImage.sprite = sprites[1];
         // Listeners are swapped so the same button toggles between the full and compact tables.
         addBtn.onClick.RemoveAllListeners();

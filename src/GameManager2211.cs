@@ -268,12 +268,12 @@ public class GameManager2211 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
 
         hItem.toggle.isOn = true;
 
-        // With more than five dots the bottom row is shifted left by 160 units per point, which
-        // brings the newly added dot into view. For example, 6 points shift it by 960.
+        // With more than five dots each added point shifts the bottom row left by one dot, 160
+        // units, which brings the newly added dot into view.
         if (pointsCount > 5)
         {
             RectTransform rect = horizontalContent as RectTransform;
-            rect.position = new Vector3(rect.position.x - 160f * pointsCount,
+            rect.position = new Vector3(rect.position.x - 160f,
                 rect.position.y, rect.position.z);
         }
     }
@@ -312,6 +312,7 @@ public class GameManager2211 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
 
     public void shrinkBtnClicked()
     {
+        mode = SceneMode.SmallResultOutput;
         addBtnImage.sprite = sprites[1];
         addBtn.onClick.RemoveAllListeners();
         addBtn.onClick.AddListener(extendBtnClicked);

@@ -265,9 +265,9 @@ public class GameManager2221 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         if (pointsCount > 5)
         {
             RectTransform rt = horizontalContent as RectTransform;
-            // With more than five points, the bottom strip is shifted left by 160 units per point
-            // so that the new dot can be seen.
-            rt.position = new Vector3(rt.position.x - 160f * pointsCount, rt.position.y, rt.position.z);
+            // With more than five points, each added point shifts the bottom strip left by one dot,
+            // 160 units, so that the new dot can be seen.
+            rt.position = new Vector3(rt.position.x - 160f, rt.position.y, rt.position.z);
         }
     }
     /// <summary>
@@ -313,6 +313,7 @@ public class GameManager2221 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
     /// </summary>
     public void shrinkBtnClicked()
     {
+        mode = SceneMode.SmallResultOutput;
         addBtnImage.sprite = sprites[1];
         addBtn.onClick.RemoveAllListeners();
         addBtn.onClick.AddListener(extendBtnClicked);

@@ -177,9 +177,9 @@ public partial class GameManager2311 : MonoBehaviour, InterfaceClass.IReturnCtrl
         // 每次增加坐标点，需要伴随着移动content位置来避免跳跃
         if (pointsCount > 5) {
             RectTransform content = horizontalContent as RectTransform;
-            // The content is shifted left by 160 units per point to stop the row jumping. With 6
-            // points that is 960 units. It only applies once there are more than 5 points.
-            content.position = new Vector3(content.position.x - 160 * pointsCount, content.position.y, content.position.z);
+            // Each added point shifts the content left by one dot, 160 units, to stop the row
+            // jumping. It only applies once there are more than 5 points.
+            content.position = new Vector3(content.position.x - 160, content.position.y, content.position.z);
         }
     }
 
@@ -209,6 +209,7 @@ public partial class GameManager2311 : MonoBehaviour, InterfaceClass.IReturnCtrl
     }
 
     public void shrinkBtnClicked() {
+        mode = InterfaceClass.SceneMode.SmallResultOutput;
         addBtnImage.sprite = sprites[1];
         addBtn.onClick.RemoveAllListeners();
         addBtn.onClick.AddListener(extendBtnClicked);

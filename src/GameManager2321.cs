@@ -331,9 +331,8 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
         if (pointsCount > 5)
         {
             RectTransform trans = horizontalContent as RectTransform;
-            // Moves the bar by 160 times the whole count, not by one step. With 6 points it shifts
-            // 960 to the left.
-            trans.position = new Vector3(trans.position.x - 160 * pointsCount, trans.position.y, trans.position.z);
+            // Each added point moves the bar left by one dot, 160 units.
+            trans.position = new Vector3(trans.position.x - 160, trans.position.y, trans.position.z);
         }
     }
     /// <summary>
@@ -368,6 +367,7 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
     /// </summary>
     public void shrinkBtnClicked()
     {
+        mode = SceneMode.SmallResultOutput;
         addBtnImage.sprite = sprites[1];
         addBtn.onClick.RemoveAllListeners();
         addBtn.onClick.AddListener(extendBtnClicked);

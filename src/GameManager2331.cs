@@ -363,12 +363,11 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         li.toggle.transform.SetSiblingIndex(pointsCount - 2);
 
         li.toggle.isOn = true;
-        // Past five points the bottom strip is shifted left by 160 units times the point count.
-        // For example, with 6 points it moves 960 units.
+        // Past five points each added point shifts the bottom strip left by one dot, 160 units.
         if (pointsCount > 5)
         {
             var temp = horizontalContent as RectTransform;
-            temp.position = new Vector3(temp.position.x - 160 * pointsCount, temp.position.y, temp.position.z);
+            temp.position = new Vector3(temp.position.x - 160, temp.position.y, temp.position.z);
         }
 
     }
@@ -411,6 +410,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
     }
     public void shrinkBtnClicked()
     {
+        mode = SceneMode.SmallResultOutput;
         addBtnImage.sprite = sprites[1];
 
         addBtn.onClick.RemoveAllListeners();

@@ -185,12 +185,12 @@ public class GameManager3121 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         hItem.toggle.transform.SetSiblingIndex(pointsCount - 2);
         hItem.toggle.isOn = true;
 
-        // Past five toggles the strip is shifted left, 160 units per point, so the new toggle
-        // comes into view. With 6 points it moves 960 units.
+        // Past five toggles each added point shifts the strip left by one toggle, 160 units, so
+        // the new toggle comes into view.
         if (pointsCount > 5)
         {
             RectTransform tempContent = horizontalContent as RectTransform;
-            tempContent.position = new Vector3(tempContent.position.x - 160 * (pointsCount), tempContent.position.y, tempContent.position.z);
+            tempContent.position = new Vector3(tempContent.position.x - 160, tempContent.position.y, tempContent.position.z);
         }
     }
 
@@ -237,6 +237,7 @@ public class GameManager3121 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
 
     public void shrinkBtnClicked()
     {
+        mode = SceneMode.SmallResultOutput;
         addBtnImage.sprite = sprites[1];
         addBtn.onClick.RemoveAllListeners();
         addBtn.onClick.AddListener(extendBtnClicked);

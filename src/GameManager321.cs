@@ -202,12 +202,12 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 		// keeps the dot row in the same order as the list.
 		heightHItem.toggle.transform.SetSiblingIndex(this.pointsCount - 2);
 		heightHItem.toggle.isOn = true;
-		// Once there are more than 5 points, the dot row shifts left by 160 units per point. At 6
-		// points that is 960 units.
+		// Once there are more than 5 points, each added point shifts the dot row left by one dot,
+		// 160 units.
 		if (this.pointsCount > 5)
 		{
 			RectTransform rectTransform = this.horizontalContent as RectTransform;
-			rectTransform.position = new Vector3(rectTransform.position.x - 160f * (float)this.pointsCount, rectTransform.position.y, rectTransform.position.z);
+			rectTransform.position = new Vector3(rectTransform.position.x - 160f, rectTransform.position.y, rectTransform.position.z);
 		}
 	}
 
@@ -255,6 +255,7 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 
 	public void shrinkBtnClicked()
 	{
+		this.mode = SceneMode.SmallResultOutput;
 		this.addBtnImage.sprite = this.sprites[1];
 		this.addBtn.onClick.RemoveAllListeners();
 		this.addBtn.onClick.AddListener(new UnityAction(this.extendBtnClicked));

@@ -337,6 +337,7 @@ public class GameManager331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 
     public void shrinkBtnClicked()
     {
+        this.mode = SceneMode.SmallResultOutput;
         addBtnImage.sprite = sprites[1];
         addBtn.onClick.RemoveAllListeners();
         addBtn.onClick.AddListener(extendBtnClicked);
@@ -544,9 +545,9 @@ public class GameManager331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
         if (pointsCount > 5)
         {
             RectTransform rt = horizontalContent as RectTransform;
-            // Once more than five items exist the bottom bar is shifted left by 160 units per item
-            // so the new toggle comes into view; with 6 items it moves 960 units.
-            rt.position = new Vector3(rt.position.x - 160 * pointsCount, rt.position.y, rt.position.z);
+            // Once more than five items exist each added item shifts the bottom bar left by one
+            // toggle, 160 units, so the new toggle comes into view.
+            rt.position = new Vector3(rt.position.x - 160, rt.position.y, rt.position.z);
         }
     }
 

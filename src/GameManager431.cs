@@ -245,12 +245,13 @@ public class GameManager431 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
     private void settingsToggles1Changed(bool value)
     {
         SettingParas.isShowUnit = value;
-        // Only the four coordinate fields take the unit label; distance fields are left as they
-        // are.
+        // The coordinate and distance fields take the unit label.
         this.items[1].objTransform.Find("Label2").gameObject.SetActive(value);
         this.items[2].objTransform.Find("Label2").gameObject.SetActive(value);
         this.items[7].objTransform.Find("Label2").gameObject.SetActive(value);
         this.items[8].objTransform.Find("Label2").gameObject.SetActive(value);
+        this.items[4].objTransform.Find("Label2").gameObject.SetActive(value);
+        this.items[10].objTransform.Find("Label2").gameObject.SetActive(value);
         new AlertContainer("参数设置成功");
     }
 

@@ -251,6 +251,59 @@ namespace Tests
             Assert.Contains(menu[screen].Last(), shell.Tree());
         }
 
+        // Deleting the end point of three and adding one leaves B a known point.
+        [Fact]
+        public void OpenTraverseKeepsBKnownWhenItsEndIsReplaced()
+        {
+            open("211", false, true);
+            shell.Tap("T1");
+            shell.Tap("DeleteBtn");
+            shell.Tap("确定");
+            shell.Tap("BottomContainer/Button");
+            Assert.Equal(new[] { 1, 2, 4 }, points.Select(p => p.typeIndex));
+        }
+
+        // Each list screen: past five points an add shifts the strip by one dot; after the big table is shrunk, a
+        // setting redraws the small one.
+        [Theory]
+        [InlineData("导线测量/支导线", null)]
+        [InlineData("导线测量/闭合导线/闭合导线1", "是，为内角")]
+        [InlineData("导线测量/闭合导线/闭合导线2", "是，为内角")]
+        [InlineData("导线测量/附合导线/双定向附合导线", null)]
+        [InlineData("导线测量/附合导线/单定向附合导线", null)]
+        [InlineData("导线测量/附合导线/无定向附合导线", "确定")]
+        [InlineData("水准测量/支水准路线/无往返支水准路线", null)]
+        [InlineData("水准测量/支水准路线/往返支水准路线", null)]
+        [InlineData("水准测量/闭合水准路线", null)]
+        [InlineData("水准测量/附合水准路线", null)]
+        public void StripScrollsADotAPointAndShrinkKeepsTheSmallTable(string menuPath, string answer)
+        {
+            shell = App.Start(data);
+            foreach (string leaf in menuPath.Split('/'))
+            {
+                shell.Tap(leaf);
+            }
+            Transform strip = GameObject.Find("Canvas/MainContainer/BottomContainer/ScrollRect/Content").transform;
+            float x = strip.position.x;
+            while (strip.childCount < 7)
+            {
+                shell.Tap("BottomContainer/Button");
+            }
+            Assert.Equal(x - 320, strip.position.x);
+            shell.Tap("CalculateBtn");
+            if (answer != null)
+            {
+                shell.Tap(answer);
+            }
+            shell.Tap("BottomContainer/Button");
+            shell.Tap("BottomContainer/Button");
+            shell.Tap("SetBtn");
+            shell.Tap("显示单位");
+            Transform view = GameObject.Find("Canvas/MainContainer/ScrollRect").transform;
+            Assert.False(view.Find("Content3").gameObject.activeInHierarchy);
+            Assert.True(view.Find("Content2").gameObject.activeInHierarchy);
+        }
+
         [Theory]
         [InlineData("2221", false, true, 1, "角度闭合差fβ")] // right angles are exterior here, answered as interior
         [InlineData("2321", true, true, 100, "导线全长相对闭合差T")] // C is 5 m off
