@@ -304,7 +304,8 @@ public class MainManager : MonoBehaviour {
     public void loadNext(XmlNode node)
     {
         setCurrentNode(node);
-        logoLb.text = node.Attributes[2].Value;
+        // As in returnBtnClicked, the root keeps its title in attribute 0, other nodes in 2.
+        logoLb.text = node.Attributes[node.Name == "MainItems" ? 0 : 2].Value;
         destroyAllItems();
         XmlNodeList nodeList = node.ChildNodes;
         int count = nodeList.Count;

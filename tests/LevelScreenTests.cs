@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Host;
 using InterfaceClass;
 using StandIn;
@@ -141,6 +142,18 @@ namespace Tests
             Assert.Equal("支水准路线", GameObject.Find("Canvas/LogoContainer/Label").GetComponent<Text>().text);
         }
 
+        // Deleting the end point of two leaves the start point known, with no delete button.
+        [Fact]
+        public void DeletingTheEndOfTwoKeepsTheStartKnown()
+        {
+            Shell shell = open("支水准路线", "无往返支水准路线");
+            shell.Tap("TP1");
+            shell.Tap("DeleteBtn");
+            shell.Tap("确定");
+            Assert.Contains("已知高程", shell.Tree());
+            Assert.DoesNotContain("DeleteBtn", shell.Tree());
+        }
+
         // One sight per point after the settings refuse 0 and 4; fh = -6 mm, +3 mm a station.
         [Fact]
         public void ThereAndBackTakesTheSightsCountAndReturns()
@@ -183,11 +196,19 @@ namespace Tests
             Assert.Contains("后视读数3", shell.Tree());
         }
 
-        // fh = 0 - 10 mm; distances 200 and 300 m give +4 and +6 mm; B keeps its known height.
+        // fh = 0 - 10 mm; distances 200 and 300 m give +4 and +6 mm; B keeps its known height. A paid user's
+        // auto-save keeps the distances, and B, which has no distance row, keeps none.
         [Fact]
         public void AttachedRouteGivesItsMisclosure()
         {
-            Shell shell = open("附合水准路线");
+            Shell shell = App.Start();
+            Billing.Store.SetPaidForTest(true);
+            shell.Tap("MoreBtn");
+            shell.Tap("高级功能");
+            shell.Tap("MoreBtn");
+            shell.Tap("自动保存");
+            shell.Tap("水准测量");
+            shell.Tap("附合水准路线");
             shell.Tap("SetBtn");
             shell.Tap("输入距离");
             shell.Tap("SetBtn");
@@ -200,6 +221,10 @@ namespace Tests
             Assert.Equal("线路名：附合水准路线\n已知高程：BM.A 100.000m ; BM.B 100.010m\n闭合差：-10 < 40mm\n各测段总长度：500m", result);
             Assert.Equal(new[] { "TP1", "+0.304m", "100.304m" }, row("Content2", 2));
             Assert.Equal(new[] { "BM.B", "-0.294m", "100.010m" }, row("Content2", 3));
+            shell.Tap("ReturnBtn");
+            shell.Tap("ReturnBtn");
+            XDocument saved = XDocument.Load(Path.Combine(Application.persistentDataPath, "Auto", "331.xml"));
+            Assert.Equal(new[] { "200", "300", "0" }, saved.Root.Elements("Item").Select(e => (string)e.Attribute("Distance")));
         }
     }
 }

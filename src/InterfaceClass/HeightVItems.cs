@@ -199,8 +199,9 @@ namespace InterfaceClass {
                     break;
             }
 
-            // Type 3 rows and a hidden distance row leave the stored distance unchanged.
-            if (typeIndex == 3 || !isDistance)
+            // Types 3 to 5 have no distance row, and a hidden distance row leaves the stored
+            // distance unchanged.
+            if (typeIndex > 2 || !isDistance)
                 return;
             value = 0;
             double.TryParse(inputs[inputs.Length - 1].text, out value);
@@ -252,12 +253,13 @@ namespace InterfaceClass {
 
             int count = str.Length;
             for (int i = 0; i < str.Length; i++) {
-                int value = 0;
+                int value = 0, longer;
                 if (int.TryParse(str.Substring(i, 1), out value)) {
                     if (i + 1 < count) {
-                        if(int.TryParse(str.Substring(i, 2), out value)) {
-                            if(i + 2 < count) {
-                                int.TryParse(str.Substring(i, 3), out value);
+                        if(int.TryParse(str.Substring(i, 2), out longer)) {
+                            value = longer;
+                            if(i + 2 < count && int.TryParse(str.Substring(i, 3), out longer)) {
+                                value = longer;
                             }
                         }
                     }

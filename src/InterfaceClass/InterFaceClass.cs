@@ -929,7 +929,7 @@ namespace InterfaceClass
             point.id = valueStr;
             // Only the point types listed here keep the "已知" suffix. Any other type feeds its new
             // id back into the numbering, so points added after it continue from the edited id.
-            if (typeIndex == 1 || typeIndex == 2 || typeIndex == 5 || typeIndex == 6 || typeIndex == 7 || typeIndex == 8 || typeIndex == 9 || typeIndex == 10 || typeIndex == 11 || typeIndex == 12 || typeIndex == 13)
+            if (typeIndex == 1 || typeIndex == 2 || typeIndex == 5 || typeIndex == 6 || typeIndex == 7 || typeIndex == 8 || typeIndex == 9 || typeIndex == 10 || typeIndex == 11 || typeIndex == 12 || typeIndex == 13 || typeIndex == 14)
             {
                 hItem.hItemLb.text += "\n" + "已知";
             }
