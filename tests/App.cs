@@ -43,6 +43,16 @@ namespace Tests
             Billing.Store.SetPaidForTest(false);
         }
 
+        /// <summary>The store answers paid by the test's own call; the user buys the paid features, then turns auto-save on.</summary>
+        public static void BuyAndTurnOnAutoSave(Shell shell)
+        {
+            Billing.Store.SetPaidForTest(true);
+            shell.Tap("MoreBtn");
+            shell.Tap("高级功能");
+            shell.Tap("MoreBtn");
+            shell.Tap("自动保存");
+        }
+
         public static Shell Start(string folder = null)
         {
             Reset();

@@ -202,11 +202,7 @@ namespace Tests
         public void AttachedRouteGivesItsMisclosure()
         {
             Shell shell = App.Start();
-            Billing.Store.SetPaidForTest(true);
-            shell.Tap("MoreBtn");
-            shell.Tap("高级功能");
-            shell.Tap("MoreBtn");
-            shell.Tap("自动保存");
+            App.BuyAndTurnOnAutoSave(shell);
             shell.Tap("水准测量");
             shell.Tap("附合水准路线");
             shell.Tap("SetBtn");

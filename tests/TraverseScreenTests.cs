@@ -34,14 +34,9 @@ namespace Tests
         {
             shell = App.Start(data);
             SettingParas.isSexagesimalForAngle = sexagesimal;
-            Billing.Store.SetPaidForTest(paid);
             if (paid)
             {
-                // The user buys the paid features through the store, then turns auto-save on.
-                shell.Tap("MoreBtn");
-                shell.Tap("高级功能");
-                shell.Tap("MoreBtn");
-                shell.Tap("自动保存");
+                App.BuyAndTurnOnAutoSave(shell);
                 Assert.True(SettingParas.isAutoSave);
             }
             shell.Tap("导线测量");
