@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using Algorithm;
 using InterfaceClass;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -43,18 +42,18 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 		{
 			this.createNewFile();
 		}
-		this.addBtn.onClick.AddListener(new UnityAction(this.addBtnClicked));
+		this.addBtn.onClick.AddListener(this.addBtnClicked);
 		this.popItems = PopContainerFactory.createPopItems("Xmls/" + this.currentName);
 		this.popItems[0].setElement(SettingParas.isShowUnit);
-		this.popItems[0].addListener(new UnityAction<bool>(this.settingsToggles1Changed));
+		this.popItems[0].addListener(this.settingsToggles1Changed);
 		this.popItems[1].setElement(SettingParas.isInputDistance);
-		this.popItems[1].addListener(new UnityAction<bool>(this.settingsToggles2Changed));
+		this.popItems[1].addListener(this.settingsToggles2Changed);
 		this.popItems[2].setElement(SettingParas.Decimal + string.Empty);
-		this.popItems[2].addListener(new UnityAction<string>(this.settingsInputs1Ended));
+		this.popItems[2].addListener(this.settingsInputs1Ended);
 		this.popItems[3].setElement(SettingParas.sightsCount + string.Empty);
-		this.popItems[3].addListener(new UnityAction<string>(this.settingsInputs2Ended));
+		this.popItems[3].addListener(this.settingsInputs2Ended);
 		this.popItems[4].setElement(SettingParas.fh_allow + string.Empty);
-		this.popItems[4].addListener(new UnityAction<string>(this.settingsInputs3Ended));
+		this.popItems[4].addListener(this.settingsInputs3Ended);
 	}
 
 	public SceneMode mode
@@ -218,7 +217,7 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 		// The bottom button has one job per mode: add, extend or shrink. Old listeners are cleared
 		// so one click never runs two handlers.
 		this.addBtn.onClick.RemoveAllListeners();
-		this.addBtn.onClick.AddListener(new UnityAction(this.shrinkBtnClicked));
+		this.addBtn.onClick.AddListener(this.shrinkBtnClicked);
 		this.horizontalBar.gameObject.SetActive(true);
 		this.destroyContent1();
 		this.destroyContent2();
@@ -258,7 +257,7 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 		this.mode = SceneMode.SmallResultOutput;
 		this.addBtnImage.sprite = this.sprites[1];
 		this.addBtn.onClick.RemoveAllListeners();
-		this.addBtn.onClick.AddListener(new UnityAction(this.extendBtnClicked));
+		this.addBtn.onClick.AddListener(this.extendBtnClicked);
 		this.horizontalBar.gameObject.SetActive(false);
 		this.destroyContent1();
 		this.destroyContent3();
@@ -314,7 +313,7 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 			new AlertContainer("请在输入数据时修改此参数", true);
 			this.popItems[1].removeAllListeners();
 			this.popItems[1].setElement(!value);
-			this.popItems[1].addListener(new UnityAction<bool>(this.settingsToggles2Changed));
+			this.popItems[1].addListener(this.settingsToggles2Changed);
 			return;
 		}
 		SettingParas.isInputDistance = value;
@@ -448,7 +447,7 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 			this.verticalContent1.gameObject.SetActive(true);
 			this.addBtnImage.sprite = this.sprites[0];
 			this.addBtn.onClick.RemoveAllListeners();
-			this.addBtn.onClick.AddListener(new UnityAction(this.addBtnClicked));
+			this.addBtn.onClick.AddListener(this.addBtnClicked);
 			this.calculateBtn.gameObject.SetActive(true);
 			this.resultLb.gameObject.SetActive(false);
 			this.scrollRect.horizontal = false;
@@ -478,30 +477,25 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 	private void outputResultLb()
 	{
 		this.resultLb.text = "线路名：闭合水准路线";
-		Text text = this.resultLb;
 		// The known height shown is the first item's stored height, not the snapshot.
-		text.text = text.text + "\n已知高程：" + this.hItems[0].levelPoint.id + " " + MathTools.RoundStr(this.hItems[0].levelPoint.height, false) + "m";
+		this.resultLb.text += "\n已知高程：" + this.hItems[0].levelPoint.id + " " + MathTools.RoundStr(this.hItems[0].levelPoint.height, false) + "m";
 		// The misclosure is shown in millimetres (fh × 1000) and compared with the tolerance, also
 		// in millimetres. The line turns red when the check fails.
 		if (this.cal.isfhInRange())
 		{
-			Text text2 = this.resultLb;
-			text2.text = text2.text + "\n闭合差：" + MathTools.SimplifyRoundStr(this.cal.fh * 1000.0) + " < " + SettingParas.fh_allow + "mm";
+			this.resultLb.text += "\n闭合差：" + MathTools.SimplifyRoundStr(this.cal.fh * 1000.0) + " < " + SettingParas.fh_allow + "mm";
 		}
 		else
 		{
-			Text text3 = this.resultLb;
-			text3.text = text3.text + "\n<color=#ff0000ff>闭合差：" + MathTools.SimplifyRoundStr(this.cal.fh * 1000.0) + " > " + SettingParas.fh_allow + "mm</color>";
+			this.resultLb.text += "\n<color=#ff0000ff>闭合差：" + MathTools.SimplifyRoundStr(this.cal.fh * 1000.0) + " > " + SettingParas.fh_allow + "mm</color>";
 		}
 		if (SettingParas.isInputDistance)
 		{
-			Text text4 = this.resultLb;
-			text4.text = text4.text + "\n各测段总长度：" + MathTools.SimplifyRoundStr(this.cal.distance_sum);
+			this.resultLb.text += "\n各测段总长度：" + MathTools.SimplifyRoundStr(this.cal.distance_sum);
 		}
 		else
 		{
-			Text text5 = this.resultLb;
-			text5.text = text5.text + "\n总测站数：" + this.cal.stations.Length + "个";
+			this.resultLb.text += "\n总测站数：" + this.cal.stations.Length + "个";
 		}
 	}
 
