@@ -235,19 +235,19 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 			if (i == 0)
 			{
 				resultItem = new ResultItem(this.addBigResultItem(), 7);
-				resultItem.setLabelForBigResult2(0, 0, this.points[i], this.cal.stations[i]);
+				resultItem.setLabelForBigResult2((int)LevelType.stationFirstPoint, 0, this.points[i], this.cal.stations[i]);
 			}
 			else if (i == this.pointsCount - 1)
 			{
 				resultItem = new ResultItem(this.addBigResultItem(), 7);
-				resultItem.setLabelForBigResult2(4, i - 1, this.points[i], this.cal.stations[i - 1]);
+				resultItem.setLabelForBigResult2((int)LevelType.stationPointNonCalFlag, i - 1, this.points[i], this.cal.stations[i - 1]);
 			}
 			else
 			{
 				resultItem = new ResultItem(this.addBigResultItem(), 7);
-				resultItem.setLabelForBigResult2(1, i - 1, this.points[i], this.cal.stations[i - 1]);
+				resultItem.setLabelForBigResult2((int)LevelType.stationPoint, i - 1, this.points[i], this.cal.stations[i - 1]);
 				resultItem = new ResultItem(this.addBigResultItem(), 7);
-				resultItem.setLabelForBigResult2(2, i, this.points[i], this.cal.stations[i]);
+				resultItem.setLabelForBigResult2((int)LevelType.changePoint, i, this.points[i], this.cal.stations[i]);
 			}
 		}
 	}
