@@ -20,18 +20,18 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 		this.sprites[0] = StaticFunctions.getSpriteInResources("Pics/UIPics/AddBtnBg");
 		this.sprites[1] = StaticFunctions.getSpriteInResources("Pics/UIPics/ExtendBtnImage");
 		this.sprites[2] = StaticFunctions.getSpriteInResources("Pics/UIPics/ShrinkBtnImage");
-		Transform transform = GameObject.Find("Canvas/MainContainer").transform;
-		this.scrollRect = transform.Find("ScrollRect").GetComponent<ScrollRect>();
-		this.horizontalBar = transform.Find("HorizontalBar").GetComponent<Scrollbar>();
-		this.verticalContent1 = (transform.Find("ScrollRect/Content").transform as RectTransform);
-		this.verticalContent2 = (transform.Find("ScrollRect/Content2").transform as RectTransform);
-		this.verticalContent3 = (transform.Find("ScrollRect/Content3").transform as RectTransform);
+		Transform mainContainer = GameObject.Find("Canvas/MainContainer").transform;
+		this.scrollRect = mainContainer.Find("ScrollRect").GetComponent<ScrollRect>();
+		this.horizontalBar = mainContainer.Find("HorizontalBar").GetComponent<Scrollbar>();
+		this.verticalContent1 = (mainContainer.Find("ScrollRect/Content").transform as RectTransform);
+		this.verticalContent2 = (mainContainer.Find("ScrollRect/Content2").transform as RectTransform);
+		this.verticalContent3 = (mainContainer.Find("ScrollRect/Content3").transform as RectTransform);
 		HeightHItem.setVerticalContent(this.verticalContent1);
-		this.horizontalContent = transform.Find("BottomContainer/ScrollRect/Content").transform;
-		this.calculateBtn = transform.Find("CalculateBtn").GetComponent<Button>();
-		this.addBtn = transform.Find("BottomContainer/Button").GetComponent<Button>();
-		this.addBtnImage = transform.Find("BottomContainer/Button/Image").GetComponent<Image>();
-		this.resultLb = transform.Find("BottomContainer/ResultLb").GetComponent<Text>();
+		this.horizontalContent = mainContainer.Find("BottomContainer/ScrollRect/Content").transform;
+		this.calculateBtn = mainContainer.Find("CalculateBtn").GetComponent<Button>();
+		this.addBtn = mainContainer.Find("BottomContainer/Button").GetComponent<Button>();
+		this.addBtnImage = mainContainer.Find("BottomContainer/Button/Image").GetComponent<Image>();
+		this.resultLb = mainContainer.Find("BottomContainer/ResultLb").GetComponent<Text>();
 		GameSceneFactory.createGameScene("Xmls/" + this.currentName);
 		string fileName = SettingParas.fileName;
 		if (fileName != string.Empty)
@@ -162,8 +162,8 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 
 	public void setInstructElements()
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load("Prefabs/BigResultIems/BigHTitle2") as GameObject);
-		gameObject.transform.SetParent(this.verticalContent3, false);
+		GameObject titleRow = UnityEngine.Object.Instantiate<GameObject>(Resources.Load("Prefabs/BigResultIems/BigHTitle2") as GameObject);
+		titleRow.transform.SetParent(this.verticalContent3, false);
 		this.verticalContent2.Find("SmallTitle/Label2").GetComponent<Text>().text = "改正后高差";
 	}
 
@@ -191,8 +191,8 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 
 	private void addBtnClicked()
 	{
-		GameObject gameObject = this.addHorizontalItem();
-		HeightHItem heightHItem = new HeightHItem(2, gameObject);
+		GameObject dotToggle = this.addHorizontalItem();
+		HeightHItem heightHItem = new HeightHItem(2, dotToggle);
 		// A new point always goes in just before the last item, so the first and last items stay
 		// the closing pair. With 3 items, it goes in at index 2 and the closing item moves to
 		// index 3.
@@ -323,14 +323,14 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 
 	private void settingsInputs1Ended(string valueStr)
 	{
-		int num = 0;
-		if (int.TryParse(valueStr, out num))
+		int decimalPlaces = 0;
+		if (int.TryParse(valueStr, out decimalPlaces))
 		{
 			// Decimal places are limited to 0 to 10. Text that is not an integer is ignored and
 			// the field keeps what was typed.
-			if (num >= 0 && num <= 10)
+			if (decimalPlaces >= 0 && decimalPlaces <= 10)
 			{
-				SettingParas.Decimal = num;
+				SettingParas.Decimal = decimalPlaces;
 				new AlertContainer("参数设置成功", false);
 				if (this.mode == SceneMode.SmallResultOutput)
 				{
@@ -359,16 +359,16 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 			this.popItems[3].setElement(string.Empty + SettingParas.sightsCount);
 			return;
 		}
-		int num = 0;
-		if (int.TryParse(valueStr, out num))
+		int newSightsCount = 0;
+		if (int.TryParse(valueStr, out newSightsCount))
 		{
 			// The number of observations is limited to 1 to 3, which matches the range the loader
 			// accepts. The open panel is saved before the count changes, so readings already typed
 			// are kept.
-			if (num >= 1 && num <= 3)
+			if (newSightsCount >= 1 && newSightsCount <= 3)
 			{
 				this.currentVItems.setLevelPoint();
-				SettingParas.sightsCount = num;
+				SettingParas.sightsCount = newSightsCount;
 				foreach (HeightHItem heightHItem in this.hItems)
 				{
 					heightHItem.sightsCountChanged();
@@ -395,13 +395,13 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 			this.popItems[4].setElement(string.Empty + SettingParas.fh_allow);
 			return;
 		}
-		double num = 0.0;
-		if (double.TryParse(valueStr, out num))
+		double tolerance = 0.0;
+		if (double.TryParse(valueStr, out tolerance))
 		{
 			// The tolerance must be positive. Zero or a negative value brings back the stored one.
-			if (num > 0.0)
+			if (tolerance > 0.0)
 			{
-				SettingParas.fh_allow = num;
+				SettingParas.fh_allow = tolerance;
 				new AlertContainer("参数设置成功", false);
 			}
 			else
@@ -414,7 +414,7 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 
 	public void deleteCurrentHItem()
 	{
-		int num = 0;
+		int selectedIndex = 0;
 		// This finds the index of the first item whose toggle is on. If none is on, the index ends
 		// up equal to the count.
 		foreach (HeightHItem heightHItem in this.hItems)
@@ -423,17 +423,17 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 			{
 				break;
 			}
-			num++;
+			selectedIndex++;
 		}
-		if (num < 0)
+		if (selectedIndex < 0)
 		{
-			num = 0;
+			selectedIndex = 0;
 		}
 		// The selection moves to the item before the removed one before that item is destroyed.
-		this.hItems[num].toggle.isOn = false;
-		this.hItems[num - 1].toggle.isOn = true;
-		this.hItems[num].destroy();
-		this.hItems.RemoveAt(num);
+		this.hItems[selectedIndex].toggle.isOn = false;
+		this.hItems[selectedIndex - 1].toggle.isOn = true;
+		this.hItems[selectedIndex].destroy();
+		this.hItems.RemoveAt(selectedIndex);
 	}
 
 	private void setSceneMode(SceneMode newMode)
@@ -501,23 +501,23 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 
 	public GameObject addHorizontalItem()
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load("Prefabs/Others/DotToggleItem") as GameObject);
-		gameObject.transform.SetParent(this.horizontalContent, false);
-		return gameObject;
+		GameObject dotToggle = UnityEngine.Object.Instantiate<GameObject>(Resources.Load("Prefabs/Others/DotToggleItem") as GameObject);
+		dotToggle.transform.SetParent(this.horizontalContent, false);
+		return dotToggle;
 	}
 
 	public GameObject addSmallResultItem()
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load("Prefabs/BigResultIems/SmallHLabelItem") as GameObject);
-		gameObject.transform.SetParent(this.verticalContent2, false);
-		return gameObject;
+		GameObject resultRow = UnityEngine.Object.Instantiate<GameObject>(Resources.Load("Prefabs/BigResultIems/SmallHLabelItem") as GameObject);
+		resultRow.transform.SetParent(this.verticalContent2, false);
+		return resultRow;
 	}
 
 	public GameObject addBigResultItem()
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load("Prefabs/BigResultIems/BigHLabelItem2") as GameObject);
-		gameObject.transform.SetParent(this.verticalContent3, false);
-		return gameObject;
+		GameObject resultRow = UnityEngine.Object.Instantiate<GameObject>(Resources.Load("Prefabs/BigResultIems/BigHLabelItem2") as GameObject);
+		resultRow.transform.SetParent(this.verticalContent3, false);
+		return resultRow;
 	}
 
 	private void addNewVItems()
@@ -568,36 +568,36 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 		XmlDocument xmlDocument = new XmlDocument();
 		// The file-time value serves as both the saved date and part of the file name, so each
 		// manual save writes a new file.
-		string text = DateTime.Now.ToFileTime().ToString();
+		string saveDate = DateTime.Now.ToFileTime().ToString();
 		Debug.Log(Application.persistentDataPath);
-		string filename = Application.persistentDataPath + "//" + this.currentName + "." + text + ".xml";
+		string filePath = Application.persistentDataPath + "//" + this.currentName + "." + saveDate + ".xml";
 		XmlElement xmlElement = xmlDocument.CreateElement("SaveFile");
 		xmlElement.SetAttribute("FileName", fileName);
 		xmlElement.SetAttribute("Type", this.currentName);
 		xmlElement.SetAttribute("TypeStr", this.m_typeStr);
 		xmlElement.SetAttribute("SpriteStr", this.m_spriteStr);
-		xmlElement.SetAttribute("Date", text);
+		xmlElement.SetAttribute("Date", saveDate);
 		xmlElement.SetAttribute("Scene", "GameScene_Surveying");
 		xmlElement.SetAttribute("SightsCount", SettingParas.sightsCount.ToString());
 		xmlElement.SetAttribute("IsInputDistance", SettingParas.isInputDistance.ToString());
 		xmlDocument.AppendChild(xmlElement);
 		foreach (HeightHItem heightHItem in this.hItems)
 		{
-			XmlElement xmlElement2 = xmlDocument.CreateElement("Item");
-			xmlElement2.SetAttribute("TypeIndex", heightHItem.typeIndex.ToString());
-			xmlElement2.SetAttribute("ID", heightHItem.levelPoint.id);
+			XmlElement itemElement = xmlDocument.CreateElement("Item");
+			itemElement.SetAttribute("TypeIndex", heightHItem.typeIndex.ToString());
+			itemElement.SetAttribute("ID", heightHItem.levelPoint.id);
 			// Only as many readings are written as the current observation count. The loader reads
 			// SightsCount to know how many to expect.
 			for (int i = 0; i < this.sightsCount; i++)
 			{
-				xmlElement2.SetAttribute("BackSight" + i, heightHItem.levelPoint.backSights[i].ToString());
-				xmlElement2.SetAttribute("ForeSight" + i, heightHItem.levelPoint.foreSights[i].ToString());
+				itemElement.SetAttribute("BackSight" + i, heightHItem.levelPoint.backSights[i].ToString());
+				itemElement.SetAttribute("ForeSight" + i, heightHItem.levelPoint.foreSights[i].ToString());
 			}
-			xmlElement2.SetAttribute("Distance", heightHItem.levelPoint.distance.ToString());
-			xmlElement2.SetAttribute("Height", heightHItem.levelPoint.height.ToString());
-			xmlElement.AppendChild(xmlElement2);
+			itemElement.SetAttribute("Distance", heightHItem.levelPoint.distance.ToString());
+			itemElement.SetAttribute("Height", heightHItem.levelPoint.height.ToString());
+			xmlElement.AppendChild(itemElement);
 		}
-		xmlDocument.Save(filename);
+		xmlDocument.Save(filePath);
 		new AlertContainer("文件保存成功", false);
 	}
 
@@ -610,19 +610,19 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 		XmlDocument xmlDocument = new XmlDocument();
 		// The given name is joined directly to the data folder, so it must start with its own
 		// separator.
-		string filename = Application.persistentDataPath + fileName;
-		xmlDocument.Load(filename);
+		string filePath = Application.persistentDataPath + fileName;
+		xmlDocument.Load(filePath);
 		XmlNode xmlNode = xmlDocument.SelectSingleNode("SaveFile");
 		XmlNodeList childNodes = xmlNode.ChildNodes;
 		if (xmlNode.Attributes["SightsCount"] != null)
 		{
-			int num = 0;
-			int.TryParse(xmlNode.Attributes["SightsCount"].Value, out num);
+			int storedSightsCount = 0;
+			int.TryParse(xmlNode.Attributes["SightsCount"].Value, out storedSightsCount);
 			// A stored observation count outside 1 to 3, or one that cannot be read, leaves the
 			// current setting as it is.
-			if (num > 0 && num < 4)
+			if (storedSightsCount > 0 && storedSightsCount < 4)
 			{
-				SettingParas.sightsCount = num;
+				SettingParas.sightsCount = storedSightsCount;
 			}
 		}
 		if (xmlNode.Attributes["IsInputDistance"] != null)
@@ -660,53 +660,53 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 		}
 		this.currentVItems.setLevelPoint();
 		XmlDocument xmlDocument = new XmlDocument();
-		string text = DateTime.Now.ToFileTime().ToString();
-		string text2 = Application.persistentDataPath + "/Auto";
+		string saveDate = DateTime.Now.ToFileTime().ToString();
+		string autoFolder = Application.persistentDataPath + "/Auto";
 		// There is one auto-save file per page type, and each save overwrites it.
-		string text3 = text2 + "/" + this.currentName + ".xml";
-		if (!Directory.Exists(text2))
+		string filePath = autoFolder + "/" + this.currentName + ".xml";
+		if (!Directory.Exists(autoFolder))
 		{
-			Directory.CreateDirectory(text2);
+			Directory.CreateDirectory(autoFolder);
 		}
 		XmlElement xmlElement = xmlDocument.CreateElement("SaveFile");
 		xmlElement.SetAttribute("Type", this.currentName);
 		xmlElement.SetAttribute("TypeStr", this.m_typeStr);
-		xmlElement.SetAttribute("Date", text);
+		xmlElement.SetAttribute("Date", saveDate);
 		xmlElement.SetAttribute("Scene", "GameScene_Surveying");
 		xmlElement.SetAttribute("SightsCount", SettingParas.sightsCount.ToString());
 		xmlElement.SetAttribute("IsInputDistance", SettingParas.isInputDistance.ToString());
 		xmlDocument.AppendChild(xmlElement);
 		foreach (HeightHItem heightHItem in this.hItems)
 		{
-			XmlElement xmlElement2 = xmlDocument.CreateElement("Item");
-			xmlElement2.SetAttribute("TypeIndex", heightHItem.typeIndex.ToString());
-			xmlElement2.SetAttribute("ID", heightHItem.levelPoint.id);
+			XmlElement itemElement = xmlDocument.CreateElement("Item");
+			itemElement.SetAttribute("TypeIndex", heightHItem.typeIndex.ToString());
+			itemElement.SetAttribute("ID", heightHItem.levelPoint.id);
 			for (int i = 0; i < this.sightsCount; i++)
 			{
-				xmlElement2.SetAttribute("BackSight" + i, heightHItem.levelPoint.backSights[i].ToString());
-				xmlElement2.SetAttribute("ForeSight" + i, heightHItem.levelPoint.foreSights[i].ToString());
+				itemElement.SetAttribute("BackSight" + i, heightHItem.levelPoint.backSights[i].ToString());
+				itemElement.SetAttribute("ForeSight" + i, heightHItem.levelPoint.foreSights[i].ToString());
 			}
-			xmlElement2.SetAttribute("Distance", heightHItem.levelPoint.distance.ToString());
-			xmlElement2.SetAttribute("Height", heightHItem.levelPoint.height.ToString());
-			xmlElement.AppendChild(xmlElement2);
+			itemElement.SetAttribute("Distance", heightHItem.levelPoint.distance.ToString());
+			itemElement.SetAttribute("Height", heightHItem.levelPoint.height.ToString());
+			xmlElement.AppendChild(itemElement);
 		}
-		xmlDocument.Save(text3);
+		xmlDocument.Save(filePath);
 	}
 
 	public void autoLoadFile()
 	{
 		XmlDocument xmlDocument = new XmlDocument();
-		string filename = Application.persistentDataPath + "/Auto/" + this.currentName + ".xml";
-		xmlDocument.Load(filename);
+		string filePath = Application.persistentDataPath + "/Auto/" + this.currentName + ".xml";
+		xmlDocument.Load(filePath);
 		XmlNode xmlNode = xmlDocument.SelectSingleNode("SaveFile");
 		XmlNodeList childNodes = xmlNode.ChildNodes;
 		if (xmlNode.Attributes["SightsCount"] != null)
 		{
-			int num = 0;
-			int.TryParse(xmlNode.Attributes["SightsCount"].Value, out num);
-			if (num > 0 && num < 4)
+			int storedSightsCount = 0;
+			int.TryParse(xmlNode.Attributes["SightsCount"].Value, out storedSightsCount);
+			if (storedSightsCount > 0 && storedSightsCount < 4)
 			{
-				SettingParas.sightsCount = num;
+				SettingParas.sightsCount = storedSightsCount;
 			}
 		}
 		if (xmlNode.Attributes["IsInputDistance"] != null)
@@ -738,20 +738,20 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 
 	public void createNewFile()
 	{
-		GameObject gameObject = this.addHorizontalItem();
+		GameObject startToggle = this.addHorizontalItem();
 		// A new survey starts with three items: a start point, one middle point and the closing
 		// point, which is linked back to the start. The numbers 1, 2 and 4 are the item type
 		// indices that are saved as TypeIndex.
-		HeightHItem heightHItem = new HeightHItem(1, gameObject);
-		this.hItems.Add(heightHItem);
-		GameObject gameObject2 = this.addHorizontalItem();
-		HeightHItem heightHItem2 = new HeightHItem(2, gameObject2);
-		this.hItems.Add(heightHItem2);
-		GameObject gameObject3 = this.addHorizontalItem();
-		HeightHItem heightHItem3 = new HeightHItem(4, gameObject3);
-		this.hItems.Add(heightHItem3);
-		heightHItem3.relevantHItem = heightHItem;
-		heightHItem.relevantHItem = heightHItem3;
+		HeightHItem startItem = new HeightHItem(1, startToggle);
+		this.hItems.Add(startItem);
+		GameObject middleToggle = this.addHorizontalItem();
+		HeightHItem middleItem = new HeightHItem(2, middleToggle);
+		this.hItems.Add(middleItem);
+		GameObject closingToggle = this.addHorizontalItem();
+		HeightHItem closingItem = new HeightHItem(4, closingToggle);
+		this.hItems.Add(closingItem);
+		closingItem.relevantHItem = startItem;
+		startItem.relevantHItem = closingItem;
 		this.hItems[0].addVItems();
 	}
 
