@@ -129,10 +129,10 @@ public class GameManager441 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
     //帮助IHelpCtrl方法
     public void setInstructElements()
     {
-        Transform bootomContainer = GameObject.Find("Canvas/MainContainer/BottomContainer").transform;
-        Text instucttext = bootomContainer.Find("Label").GetComponent<Text>();
-        instucttext.text = "待求坐标";
-        instucttext.gameObject.SetActive(false);
+        Transform bottomContainer = GameObject.Find("Canvas/MainContainer/BottomContainer").transform;
+        Text instructText = bottomContainer.Find("Label").GetComponent<Text>();
+        instructText.text = "待求坐标";
+        instructText.gameObject.SetActive(false);
     }
 
     //计算ICalculateCtrl方法
@@ -451,18 +451,18 @@ public class GameManager441 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
         // file.
         string xmlFilePath = Application.persistentDataPath + "//" + this.currentName + "." + lastSaveDate + ".xml";
         //ITEM元素
-        XmlElement fileName1 = doc.CreateElement("SaveFile");
-        fileName1.SetAttribute("FileName", fileName);
-        fileName1.SetAttribute("Type", this.currentName);
-        fileName1.SetAttribute("TypeStr", this.m_typeStr);
-        fileName1.SetAttribute("SpriteStr", this.m_spriteStr);
-        fileName1.SetAttribute("Date", lastSaveDate.ToString());
-        doc.AppendChild(fileName1);
+        XmlElement saveFileElement = doc.CreateElement("SaveFile");
+        saveFileElement.SetAttribute("FileName", fileName);
+        saveFileElement.SetAttribute("Type", this.currentName);
+        saveFileElement.SetAttribute("TypeStr", this.m_typeStr);
+        saveFileElement.SetAttribute("SpriteStr", this.m_spriteStr);
+        saveFileElement.SetAttribute("Date", lastSaveDate.ToString());
+        doc.AppendChild(saveFileElement);
         // Items are saved in array order, and loadFile maps child nodes back to items by position.
         foreach (GameItem gameItem in this.items)
         {
             XmlElement eachItem = doc.CreateElement("Item");
-            fileName1.AppendChild(gameItem.saveXmlElement(eachItem));
+            saveFileElement.AppendChild(gameItem.saveXmlElement(eachItem));
         }
         doc.Save(xmlFilePath);
         new AlertContainer("文件保存成功");
@@ -480,13 +480,13 @@ public class GameManager441 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
         doc.XmlResolver = null;
         string xmlFilePath = Application.persistentDataPath + fileName;
         doc.Load(xmlFilePath);
-        XmlNodeList gameItems = doc.SelectSingleNode("SaveFile").ChildNodes;
-        int length = gameItems.Count;
+        XmlNodeList itemNodes = doc.SelectSingleNode("SaveFile").ChildNodes;
+        int length = itemNodes.Count;
         // Values are assigned by position, so a saved file from a scene with a different item
         // layout would fill the wrong fields or go out of range.
         for (int i = 0; i < length; i++)
         {
-            this.items[i].value = gameItems[i].Attributes["Value"].Value;
+            this.items[i].value = itemNodes[i].Attributes["Value"].Value;
         }
         new AlertContainer("文件已加载成功");
     }
