@@ -302,24 +302,24 @@ public class GameManager441 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
 
             // Each decimal angle is split into whole degree, minute and second boxes; an
             // unparsable value gives zeros.
-            double angleCA1 = 0;
-            double.TryParse(this.items[12].value, out angleCA1);
-            int[] sexagesimals = MathTools.Decimal2Sexagesimal(angleCA1);
+            double decimalAngle = 0;
+            double.TryParse(this.items[12].value, out decimalAngle);
+            int[] sexagesimals = MathTools.Decimal2Sexagesimal(decimalAngle);
             GameInputs1 input1 = this.items[13] as GameInputs1;
             input1.input1.text = string.Empty + sexagesimals[0];
             input1.input2.text = string.Empty + sexagesimals[1];
             input1.input3.text = string.Empty + sexagesimals[2];
-            // angleCA1 is reset and reused as scratch for the second and third angles.
-            angleCA1 = 0;
-            double.TryParse(this.items[15].value, out angleCA1);
-            sexagesimals = MathTools.Decimal2Sexagesimal(angleCA1);
+            // decimalAngle is reset and reused for the second and third angles.
+            decimalAngle = 0;
+            double.TryParse(this.items[15].value, out decimalAngle);
+            sexagesimals = MathTools.Decimal2Sexagesimal(decimalAngle);
             input1 = this.items[16] as GameInputs1;
             input1.input1.text = string.Empty + sexagesimals[0];
             input1.input2.text = string.Empty + sexagesimals[1];
             input1.input3.text = string.Empty + sexagesimals[2];
-            angleCA1 = 0;
-            double.TryParse(this.items[18].value, out angleCA1);
-            sexagesimals = MathTools.Decimal2Sexagesimal(angleCA1);
+            decimalAngle = 0;
+            double.TryParse(this.items[18].value, out decimalAngle);
+            sexagesimals = MathTools.Decimal2Sexagesimal(decimalAngle);
             input1 = this.items[19] as GameInputs1;
             input1.input1.text = string.Empty + sexagesimals[0];
             input1.input2.text = string.Empty + sexagesimals[1];
@@ -420,23 +420,23 @@ public class GameManager441 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
         else
         {
 
-            double angleCA1 = 0;
-            double.TryParse(this.items[12].value, out angleCA1);
-            int[] sexagesimals = MathTools.Decimal2Sexagesimal(angleCA1);
+            double decimalAngle = 0;
+            double.TryParse(this.items[12].value, out decimalAngle);
+            int[] sexagesimals = MathTools.Decimal2Sexagesimal(decimalAngle);
             GameInputs1 input1 = this.items[13] as GameInputs1;
             input1.input1.text = string.Empty + sexagesimals[0];
             input1.input2.text = string.Empty + sexagesimals[1];
             input1.input3.text = string.Empty + sexagesimals[2];
-            angleCA1 = 0;
-            double.TryParse(this.items[15].value, out angleCA1);
-            sexagesimals = MathTools.Decimal2Sexagesimal(angleCA1);
+            decimalAngle = 0;
+            double.TryParse(this.items[15].value, out decimalAngle);
+            sexagesimals = MathTools.Decimal2Sexagesimal(decimalAngle);
             input1 = this.items[16] as GameInputs1;
             input1.input1.text = string.Empty + sexagesimals[0];
             input1.input2.text = string.Empty + sexagesimals[1];
             input1.input3.text = string.Empty + sexagesimals[2];
-            angleCA1 = 0;
-            double.TryParse(this.items[18].value, out angleCA1);
-            sexagesimals = MathTools.Decimal2Sexagesimal(angleCA1);
+            decimalAngle = 0;
+            double.TryParse(this.items[18].value, out decimalAngle);
+            sexagesimals = MathTools.Decimal2Sexagesimal(decimalAngle);
             input1 = this.items[19] as GameInputs1;
             input1.input1.text = string.Empty + sexagesimals[0];
             input1.input2.text = string.Empty + sexagesimals[1];
