@@ -357,9 +357,7 @@ public class GameManager441 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
             {
                 double.TryParse(strArr[i], out angleArr[i]);
             }
-            // The third angle is converted with an extra false argument, unlike the first two and
-            // unlike the same angle in saveFile.
-            this.items[18].value = MathTools.Sexagesimal2DecimalStr(angleArr[0], angleArr[1], angleArr[2],false);
+            this.items[18].value = MathTools.Sexagesimal2DecimalStr(angleArr[0], angleArr[1], angleArr[2]);
         }
         new AlertContainer("参数设置成功");
     }
