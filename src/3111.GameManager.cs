@@ -192,9 +192,9 @@ public class GameManager3111 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interf
         //记录当前数据
         currentVItems.setLevelPoint();
         //开始计算前获取levelPoint数据
-        int num = hItems.Count;
-        points = new LevelPoint[num];
-        for (int i = 0; i < num; i++)
+        int count = hItems.Count;
+        points = new LevelPoint[count];
+        for (int i = 0; i < count; i++)
         {
             points[i] = hItems[i].levelPoint.Clone();
         }
