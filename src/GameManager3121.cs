@@ -147,10 +147,10 @@ public class GameManager3121 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
     public void setInstructElements()
     {
         //SmallTitle，两行。修改SmallTitle/Label2为改正后高差
-        GameObject smallTitle2 = Instantiate((GameObject)Resources.Load("Prefabs/BigResultIems/BigHTitle2"));
-        smallTitle2.transform.SetParent(verticalContent3, false);
-        Text label21 = verticalContent2.Find("SmallTitle/Label2").GetComponent<Text>();
-        label21.text = "改正后高差";
+        GameObject bigTitle = Instantiate((GameObject)Resources.Load("Prefabs/BigResultIems/BigHTitle2"));
+        bigTitle.transform.SetParent(verticalContent3, false);
+        Text smallTitleLabel = verticalContent2.Find("SmallTitle/Label2").GetComponent<Text>();
+        smallTitleLabel.text = "改正后高差";
     }
 
     public void calculateBtnClicked()
@@ -163,7 +163,7 @@ public class GameManager3121 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         {
             // Clone so the calculation works on a snapshot; later edits in the input items do not
             // change shown results until the next calculation.
-            points[i] = hItems[i].levelPoint.Clone() as LevelPoint;
+            points[i] = hItems[i].levelPoint.Clone();
         }
         // The route is closed on its start point, so the last point takes the first point's known
         // height before calculation; the copies above keep this from touching the input items.
@@ -189,8 +189,7 @@ public class GameManager3121 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         // the new toggle comes into view.
         if (pointsCount > 5)
         {
-            RectTransform tempContent = horizontalContent as RectTransform;
-            tempContent.position = new Vector3(tempContent.position.x - 160, tempContent.position.y, tempContent.position.z);
+            (horizontalContent as RectTransform).position -= new Vector3(160, 0, 0);
         }
     }
 
