@@ -544,10 +544,9 @@ public class GameManager331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
         // 恰当地移动背景
         if (pointsCount > 5)
         {
-            RectTransform rt = horizontalContent as RectTransform;
             // Once more than five items exist each added item shifts the bottom bar left by one
             // toggle, 160 units, so the new toggle comes into view.
-            rt.position = new Vector3(rt.position.x - 160, rt.position.y, rt.position.z);
+            (horizontalContent as RectTransform).position -= new Vector3(160, 0, 0);
         }
     }
 
@@ -739,8 +738,8 @@ public class GameManager331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
         // 删除垂直结果行
         for( int i=1;i<verticalContent2.childCount;i++ )
         {
-            GameObject tmp = verticalContent2.GetChild(i).gameObject;
-            Destroy(tmp);
+            GameObject row = verticalContent2.GetChild(i).gameObject;
+            Destroy(row);
         }
 
         verticalContent2.gameObject.SetActive(false);
@@ -754,8 +753,8 @@ public class GameManager331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
         // 删除垂直结果行
         for (int i = 1; i < verticalContent3.childCount; i++)
         {
-            GameObject tmp = verticalContent3.GetChild(i).gameObject;
-            Destroy(tmp);                                    //destroy会在生命周期的最后执行。
+            GameObject row = verticalContent3.GetChild(i).gameObject;
+            Destroy(row);                                    //destroy会在生命周期的最后执行。
         }
 
         verticalContent3.gameObject.SetActive(false);
@@ -879,13 +878,13 @@ public class GameManager331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
         currentVItems.setLevelPoint();
         XmlDocument doc = new XmlDocument();
         String fileTime = System.DateTime.Now.ToFileTime() + "";
-        String dicPath = Application.persistentDataPath + "/Auto";
+        String folderPath = Application.persistentDataPath + "/Auto";
         // The auto-save file has a fixed name per scene, so each auto-save replaces the last one.
-        String filePath = dicPath +  "/" + currentName + ".xml";
+        String filePath = folderPath +  "/" + currentName + ".xml";
 
-        if (!System.IO.Directory.Exists(dicPath))
+        if (!System.IO.Directory.Exists(folderPath))
         {
-            System.IO.Directory.CreateDirectory(dicPath);
+            System.IO.Directory.CreateDirectory(folderPath);
         }
 
         XmlElement root = doc.CreateElement("SaveFile");
