@@ -251,17 +251,17 @@ public class GameManager3111 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interf
             {
                 // The first argument selects the row style (0 start, 1 middle close, 2 middle
                 // open, 3 end). The second argument is the station index that style reads.
-                result.setLabelForBigResult1(0, 0, points[i], cal.stations[i]);
+                result.setLabelForBigResult1((int)LevelType.stationFirstPoint, 0, points[i], cal.stations[i]);
             }
             else if (i == pointsCount - 1)
             {
-                result.setLabelForBigResult1(3, i - 1, points[i], cal.stations[i - 1]);
+                result.setLabelForBigResult1((int)LevelType.stationFirstPointNonCalFlag, i - 1, points[i], cal.stations[i - 1]);
             }
             else
             {
-                result.setLabelForBigResult1(1, i - 1, points[i], cal.stations[i - 1]);
+                result.setLabelForBigResult1((int)LevelType.stationPoint, i - 1, points[i], cal.stations[i - 1]);
                 result = new ResultItem(addBigResultItem(), 6);
-                result.setLabelForBigResult1(2, i, points[i], cal.stations[i]);
+                result.setLabelForBigResult1((int)LevelType.changePoint, i, points[i], cal.stations[i]);
             }
         }
     }

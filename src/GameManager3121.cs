@@ -219,17 +219,17 @@ public class GameManager3121 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             {
                 // Row type codes 0, 1, 2 and 4 pick the label layout in ResultItem; the second
                 // argument is the station index shown on the row.
-                rItem.setLabelForBigResult2(0, 0, points[i], cal.stations[i]);
+                rItem.setLabelForBigResult2((int)LevelType.stationFirstPoint, 0, points[i], cal.stations[i]);
             }
             else if (i == pointsCount - 1)
             {
-                rItem.setLabelForBigResult2(4, i - 1, points[i], cal.stations[i - 1]);
+                rItem.setLabelForBigResult2((int)LevelType.stationPointNonCalFlag, i - 1, points[i], cal.stations[i - 1]);
             }
             else
             {
-                rItem.setLabelForBigResult2(1, i - 1, points[i], cal.stations[i - 1]);
+                rItem.setLabelForBigResult2((int)LevelType.stationPoint, i - 1, points[i], cal.stations[i - 1]);
                 rItem = new ResultItem(addBigResultItem(), 7);
-                rItem.setLabelForBigResult2(2, i, points[i], cal.stations[i]);
+                rItem.setLabelForBigResult2((int)LevelType.changePoint, i, points[i], cal.stations[i]);
             }
         }
     }

@@ -320,17 +320,17 @@ public class GameManager331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
             ResultItem item = new ResultItem(addBigResultItem(), 7);
             if (i == 0)
             {
-                item.setLabelForBigResult2(0, 0, points[i], cal.stations[i]);
+                item.setLabelForBigResult2((int)LevelType.stationFirstPoint, 0, points[i], cal.stations[i]);
             }
             else if (i == pointsCount - 1)
             {
-                item.setLabelForBigResult2(4, i - 1, points[i], cal.stations[i - 1]);
+                item.setLabelForBigResult2((int)LevelType.stationPointNonCalFlag, i - 1, points[i], cal.stations[i - 1]);
             }
             else
             {
-                item.setLabelForBigResult2(1, i - 1, points[i], cal.stations[i - 1]);
+                item.setLabelForBigResult2((int)LevelType.stationPoint, i - 1, points[i], cal.stations[i - 1]);
                 item = new ResultItem(addBigResultItem(), 7);
-                item.setLabelForBigResult2(2, i, points[i], cal.stations[i]);
+                item.setLabelForBigResult2((int)LevelType.changePoint, i, points[i], cal.stations[i]);
             }
         }
     }
