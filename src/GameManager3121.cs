@@ -147,10 +147,10 @@ public class GameManager3121 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
     public void setInstructElements()
     {
         //SmallTitle，两行。修改SmallTitle/Label2为改正后高差
-        GameObject smallTitle2 = Instantiate((GameObject)Resources.Load("Prefabs/BigResultIems/BigHTitle2"));
-        smallTitle2.transform.SetParent(verticalContent3, false);
-        Text label21 = verticalContent2.Find("SmallTitle/Label2").GetComponent<Text>();
-        label21.text = "改正后高差";
+        GameObject bigTitle = Instantiate((GameObject)Resources.Load("Prefabs/BigResultIems/BigHTitle2"));
+        bigTitle.transform.SetParent(verticalContent3, false);
+        Text smallTitleLabel = verticalContent2.Find("SmallTitle/Label2").GetComponent<Text>();
+        smallTitleLabel.text = "改正后高差";
     }
 
     public void calculateBtnClicked()
@@ -163,7 +163,7 @@ public class GameManager3121 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         {
             // Clone so the calculation works on a snapshot; later edits in the input items do not
             // change shown results until the next calculation.
-            points[i] = hItems[i].levelPoint.Clone() as LevelPoint;
+            points[i] = hItems[i].levelPoint.Clone();
         }
         // The route is closed on its start point, so the last point takes the first point's known
         // height before calculation; the copies above keep this from touching the input items.
@@ -189,8 +189,7 @@ public class GameManager3121 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         // the new toggle comes into view.
         if (pointsCount > 5)
         {
-            RectTransform tempContent = horizontalContent as RectTransform;
-            tempContent.position = new Vector3(tempContent.position.x - 160, tempContent.position.y, tempContent.position.z);
+            (horizontalContent as RectTransform).position -= new Vector3(160, 0, 0);
         }
     }
 
@@ -220,17 +219,17 @@ public class GameManager3121 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             {
                 // Row type codes 0, 1, 2 and 4 pick the label layout in ResultItem; the second
                 // argument is the station index shown on the row.
-                rItem.setLabelForBigResult2(0, 0, points[i], cal.stations[i]);
+                rItem.setLabelForBigResult2((int)LevelType.stationFirstPoint, 0, points[i], cal.stations[i]);
             }
             else if (i == pointsCount - 1)
             {
-                rItem.setLabelForBigResult2(4, i - 1, points[i], cal.stations[i - 1]);
+                rItem.setLabelForBigResult2((int)LevelType.stationPointNonCalFlag, i - 1, points[i], cal.stations[i - 1]);
             }
             else
             {
-                rItem.setLabelForBigResult2(1, i - 1, points[i], cal.stations[i - 1]);
+                rItem.setLabelForBigResult2((int)LevelType.stationPoint, i - 1, points[i], cal.stations[i - 1]);
                 rItem = new ResultItem(addBigResultItem(), 7);
-                rItem.setLabelForBigResult2(2, i, points[i], cal.stations[i]);
+                rItem.setLabelForBigResult2((int)LevelType.changePoint, i, points[i], cal.stations[i]);
             }
         }
     }
