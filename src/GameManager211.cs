@@ -249,9 +249,9 @@ public class GameManager211 : MonoBehaviour,IReturnCtrl,ISetCtrl,IHelpCtrl,ICalc
     //添加导线项
     private void addBtnClicked()
     {
-        TraverseHItem t = new TraverseHItem(4, addHorizontalItem());
-        hItems.Add(t);
-        t.toggle.isOn = true;
+        TraverseHItem newHItem = new TraverseHItem(4, addHorizontalItem());
+        hItems.Add(newHItem);
+        newHItem.toggle.isOn = true;
 
         // The item that was last until now becomes a middle item (type 3), and the new item takes
         // the end type 4. The known points at index 0 (type 1) and index 1 (type 2) are never
@@ -402,14 +402,14 @@ public class GameManager211 : MonoBehaviour,IReturnCtrl,ISetCtrl,IHelpCtrl,ICalc
 
     private void settingsInputs1Ended(string valueStr)
     {
-        int i;
-        if (int.TryParse(valueStr, out i))
+        int decimals;
+        if (int.TryParse(valueStr, out decimals))
         {
             // Decimal places are accepted only from 0 to 10 inclusive. Text that does not parse as
             // an int changes nothing and shows no alert.
-            if (i >= 0 && i <= 10)
+            if (decimals >= 0 && decimals <= 10)
             {
-                SettingParas.Decimal = i;
+                SettingParas.Decimal = decimals;
                 new AlertContainer("参数设置成功", false);
                // Result tables are rebuilt so rounding uses the new number of decimals. Input mode
                // needs no rebuild.
@@ -522,23 +522,23 @@ public class GameManager211 : MonoBehaviour,IReturnCtrl,ISetCtrl,IHelpCtrl,ICalc
 
     public GameObject addHorizontalItem()
     {
-        GameObject temp = Instantiate(Resources.Load("Prefabs/Others/DotToggleItem")) as GameObject;
-        temp.transform.SetParent(horizontalContent, false);
-        return temp;
+        GameObject item = Instantiate(Resources.Load("Prefabs/Others/DotToggleItem")) as GameObject;
+        item.transform.SetParent(horizontalContent, false);
+        return item;
     }
 
     public GameObject addSmallResultItem()
     {
-        GameObject temp = Instantiate(Resources.Load("Prefabs/BigResultIems/SmallHLabelItem")) as GameObject;
-        temp.transform.SetParent(verticalContent2, false);
-        return temp;
+        GameObject item = Instantiate(Resources.Load("Prefabs/BigResultIems/SmallHLabelItem")) as GameObject;
+        item.transform.SetParent(verticalContent2, false);
+        return item;
     }
 
     public GameObject addBigResultItem()
     {
-        GameObject temp = Instantiate(Resources.Load("Prefabs/BigResultIems/BigTLabelItem1")) as GameObject;
-        temp.transform.SetParent(verticalContent3, false);
-        return temp;
+        GameObject item = Instantiate(Resources.Load("Prefabs/BigResultIems/BigTLabelItem1")) as GameObject;
+        item.transform.SetParent(verticalContent3, false);
+        return item;
     }
 
 
@@ -559,8 +559,8 @@ public class GameManager211 : MonoBehaviour,IReturnCtrl,ISetCtrl,IHelpCtrl,ICalc
         // the frame, so childCount does not shrink while this loop runs.
         for (int i = 1; i < verticalContent2.childCount; i++)
         {
-            GameObject t = verticalContent2.GetChild(i).gameObject;
-            Destroy(t);
+            GameObject child = verticalContent2.GetChild(i).gameObject;
+            Destroy(child);
         }
         verticalContent2.gameObject.SetActive(false);
     }
@@ -570,8 +570,8 @@ public class GameManager211 : MonoBehaviour,IReturnCtrl,ISetCtrl,IHelpCtrl,ICalc
         // Child 0 (the title row) is kept, as in destroyContent2.
         for (int i = 1; i < verticalContent3.childCount; i++)
         {
-            GameObject t = verticalContent3.GetChild(i).gameObject;
-            Destroy(t);
+            GameObject child = verticalContent3.GetChild(i).gameObject;
+            Destroy(child);
         }
         verticalContent3.gameObject.SetActive(false);
     }
@@ -770,14 +770,14 @@ public class GameManager211 : MonoBehaviour,IReturnCtrl,ISetCtrl,IHelpCtrl,ICalc
     {
         // A new traverse starts with three points of types 1, 2 and 4. The first of them opens the
         // input view.
-        TraverseHItem t = new TraverseHItem(1, addHorizontalItem());
-        hItems.Add(t);
-        TraverseHItem t1 = new TraverseHItem(2, addHorizontalItem());
-        hItems.Add(t1);
-        t1 = new TraverseHItem(4, addHorizontalItem());
-        hItems.Add(t1);
+        TraverseHItem startItem = new TraverseHItem(1, addHorizontalItem());
+        hItems.Add(startItem);
+        TraverseHItem item = new TraverseHItem(2, addHorizontalItem());
+        hItems.Add(item);
+        item = new TraverseHItem(4, addHorizontalItem());
+        hItems.Add(item);
 
-        t.addVItems();
+        startItem.addVItems();
     }
 
 
