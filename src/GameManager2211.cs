@@ -787,9 +787,9 @@ public class GameManager2211 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             }
         }
 
-        int total_number = nodeList.Count;
+        int count = nodeList.Count;
         hItems = new List<TraverseHItem>();
-        for (int i = 0; i < total_number; i++)
+        for (int i = 0; i < count; i++)
         hItems.Add(new TraverseHItem(nodeList[i], addHorizontalItem()));
 
         // The first and last entries are linked as a pair, the same way createNewFile links them,
@@ -869,9 +869,9 @@ public class GameManager2211 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             popItems[2].setElement(SettingParas.isTraverseLeft ? 0 : 1);
         }
 
-        int total_number = nodeList.Count;
+        int count = nodeList.Count;
         hItems = new List<TraverseHItem>();
-        for (int i = 0; i < total_number; i++)
+        for (int i = 0; i < count; i++)
         hItems.Add(new TraverseHItem(nodeList[i], addHorizontalItem()));
 
         hItems[0].relevantHItem = hItems[pointsCount - 1];
@@ -888,20 +888,20 @@ public class GameManager2211 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
     /// </summary>
     public void createNewFile()
     {
-        TraverseHItem item1 = new TraverseHItem(5, addHorizontalItem());
-        hItems.Add(item1);
+        TraverseHItem startItem = new TraverseHItem(5, addHorizontalItem());
+        hItems.Add(startItem);
 
-        TraverseHItem item2 = new TraverseHItem(3, addHorizontalItem());
-        hItems.Add(item2);
+        TraverseHItem unknownItem = new TraverseHItem(3, addHorizontalItem());
+        hItems.Add(unknownItem);
 
-        item2 = new TraverseHItem(3, addHorizontalItem());
-        hItems.Add(item2);
+        unknownItem = new TraverseHItem(3, addHorizontalItem());
+        hItems.Add(unknownItem);
 
-        TraverseHItem item3 = new TraverseHItem(6, addHorizontalItem());
-        hItems.Add(item3);
+        TraverseHItem closingItem = new TraverseHItem(6, addHorizontalItem());
+        hItems.Add(closingItem);
 
-        item1.relevantHItem = item3;
-        item3.relevantHItem = item1;
-        item1.addVItems();
+        startItem.relevantHItem = closingItem;
+        closingItem.relevantHItem = startItem;
+        startItem.addVItems();
     }
 }
