@@ -376,10 +376,10 @@ public class GameManager2221 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
                 currentVItems.sexagesInputs[1].setActive(SettingParas.isSexagesimalForAngle);
                 if (SettingParas.isSexagesimalForAngle)
                 {
-                    double value1 = 0;
+                    double angle = 0;
                     // A value that does not parse is passed on as 0.
-                    double.TryParse(currentVItems.inputs[4].text, out value1);
-                    currentVItems.sexagesInputs[1].setInputsForDeg(value1);
+                    double.TryParse(currentVItems.inputs[4].text, out angle);
+                    currentVItems.sexagesInputs[1].setInputsForDeg(angle);
                 }
                 else
                 {
@@ -471,7 +471,7 @@ public class GameManager2221 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         }
         else
         {
-            double value = 0.0f;
+            double value = 0;
             if (double.TryParse(valueStr, out value))
             {
                 // The tolerance must be greater than zero. Zero, negative numbers and text that
@@ -498,7 +498,7 @@ public class GameManager2221 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         }
         else
         {
-            double value = 0.0f;
+            double value = 0;
             if (double.TryParse(valueStr, out value))
             {
                 // The tolerance must be greater than zero. Zero, negative numbers and text that
@@ -540,31 +540,31 @@ public class GameManager2221 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         // the closing point. Below six items, a delete would leave fewer than two unknown points.
         if(pointsCount<6)
         {
-            AlertContainer alert = new AlertContainer("删除失败，必须保证有两个未知点\n以构成一个闭合的多边形", true);
+            new AlertContainer("删除失败，必须保证有两个未知点\n以构成一个闭合的多边形", true);
             return;
         }
         // This finds the index of the first selected toggle. If no toggle is on, it ends equal to
         // hItems.Count.
-        int lastToggleIndex = 0;
+        int selectedIndex = 0;
         foreach (TraverseHItem item in hItems)
         {
             if (item.toggle.isOn)
             {
                 break;
             }
-            lastToggleIndex++;
+            selectedIndex++;
         }
-        if (lastToggleIndex < 0)
+        if (selectedIndex < 0)
         {
-            lastToggleIndex = 0;
+            selectedIndex = 0;
         }
 
         // The selection moves to the previous item before this one is destroyed and removed, so a
         // current item still exists afterwards.
-        hItems[lastToggleIndex].toggle.isOn = false;
-        hItems[lastToggleIndex - 1].toggle.isOn = true;
-        hItems[lastToggleIndex].destroy();
-        hItems.RemoveAt(lastToggleIndex);
+        hItems[selectedIndex].toggle.isOn = false;
+        hItems[selectedIndex - 1].toggle.isOn = true;
+        hItems[selectedIndex].destroy();
+        hItems.RemoveAt(selectedIndex);
 
     }
     /// <summary>
@@ -688,8 +688,8 @@ public class GameManager2221 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         // at the end of the frame, so childCount does not shrink while the loop runs.
         for (int i = 1; i < verticalContent2.childCount; i++)
         {
-            GameObject prefab = verticalContent2.GetChild(i).gameObject;
-            UnityEngine.Object.Destroy(prefab);
+            GameObject child = verticalContent2.GetChild(i).gameObject;
+            UnityEngine.Object.Destroy(child);
         }
         verticalContent2.gameObject.SetActive(false);
     }
@@ -698,8 +698,8 @@ public class GameManager2221 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         // The loop starts at 1 so child 0, the title row, survives a refresh.
         for (int i = 1; i < verticalContent3.childCount; i++)
         {
-            GameObject prefab = verticalContent3.GetChild(i).gameObject;
-            UnityEngine.Object.Destroy(prefab);
+            GameObject child = verticalContent3.GetChild(i).gameObject;
+            UnityEngine.Object.Destroy(child);
         }
         verticalContent3.gameObject.SetActive(false);
     }
@@ -880,20 +880,20 @@ public class GameManager2221 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
     public void createNewFile()
     {
         /// 默认添加一个带有默认参数和两个未知点的Item
-        TraverseHItem titem1 = new TraverseHItem(12, addHorizontalItem());
-        hItems.Add(titem1);
-        TraverseHItem titem2 = new TraverseHItem(13, addHorizontalItem());
-        hItems.Add(titem2);
-        TraverseHItem titem3 = new TraverseHItem(3, addHorizontalItem());
-        hItems.Add(titem3);
-        titem3 = new TraverseHItem(3, addHorizontalItem());
-        hItems.Add(titem3);
-        TraverseHItem titem4 = new TraverseHItem(14, addHorizontalItem());
-        hItems.Add(titem4);
+        TraverseHItem itemA = new TraverseHItem(12, addHorizontalItem());
+        hItems.Add(itemA);
+        TraverseHItem itemB = new TraverseHItem(13, addHorizontalItem());
+        hItems.Add(itemB);
+        TraverseHItem unknownItem = new TraverseHItem(3, addHorizontalItem());
+        hItems.Add(unknownItem);
+        unknownItem = new TraverseHItem(3, addHorizontalItem());
+        hItems.Add(unknownItem);
+        TraverseHItem closingItem = new TraverseHItem(14, addHorizontalItem());
+        hItems.Add(closingItem);
         // The second and last items are linked to each other so that they stay paired as the same
         // closed station.
-        titem2.relevantHItem = titem4;
-        titem4.relevantHItem = titem2;
-        titem1.addVItems();
+        itemB.relevantHItem = closingItem;
+        closingItem.relevantHItem = itemB;
+        itemA.addVItems();
     }
 }
