@@ -345,11 +345,11 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
         addBtnImage.sprite = sprites[2];
         addBtn.onClick.RemoveAllListeners();
         addBtn.onClick.AddListener(shrinkBtnClicked);
-        (horizontalBar ).gameObject.SetActive(true);
+        horizontalBar.gameObject.SetActive(true);
 
         destroyContent1();
         destroyContent2();
-        (verticalContent3 ).gameObject.SetActive(true);
+        verticalContent3.gameObject.SetActive(true);
 
         scrollRect.horizontal = true;
         scrollRect.horizontalScrollbar = horizontalBar;
@@ -371,11 +371,11 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
         addBtnImage.sprite = sprites[1];
         addBtn.onClick.RemoveAllListeners();
         addBtn.onClick.AddListener(extendBtnClicked);
-        (horizontalBar ).gameObject.SetActive(false);
+        horizontalBar.gameObject.SetActive(false);
 
         destroyContent1();
         destroyContent3();
-        (verticalContent2 ).gameObject.SetActive(true);
+        verticalContent2.gameObject.SetActive(true);
 
         scrollRect.horizontal = false;
         scrollRect.horizontalScrollbar = null;
@@ -588,7 +588,7 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
             case SceneMode.InputData:
                 destroyContent2();
                 destroyContent3();
-                (verticalContent1 ).gameObject.SetActive(true);
+                verticalContent1.gameObject.SetActive(true);
 
                 addBtnImage.sprite = sprites[0];
 
@@ -602,9 +602,9 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
                 scrollRect.horizontalScrollbar = null;
                 scrollRect.content = verticalContent1;
 
-                (horizontalBar ).gameObject.SetActive(false);
+                horizontalBar.gameObject.SetActive(false);
 
-                (horizontalContent.parent ).gameObject.SetActive(true);
+                horizontalContent.parent.gameObject.SetActive(true);
 
                 // Selecting the first dot on return to input brings back a set of vertical items,
                 // since destroyContent1 removed them when results were shown.
@@ -615,7 +615,7 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
                 resultLb.gameObject.SetActive(true);
 
                 //为了隐藏use dot , 初始化横向容器
-                (horizontalContent.parent ).gameObject.SetActive(false);
+                horizontalContent.parent.gameObject.SetActive(false);
 
                 // Turns off the current dot's toggle before its vertical items are cleared by
                 // shrinkBtnClicked.
@@ -696,7 +696,7 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
         {
             currentVItems.destroy();
         }
-        (verticalContent1).gameObject.SetActive(false);
+        verticalContent1.gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -711,7 +711,7 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
             GameObject itemObj = verticalContent2.GetChild(indexH).gameObject;
             GameObject.Destroy(itemObj);
         }
-        (verticalContent2 ).gameObject.SetActive(false);
+        verticalContent2.gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -725,7 +725,7 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
             GameObject itemObj = verticalContent3.GetChild(indexH).gameObject;
             GameObject.Destroy(itemObj);
         }
-        (verticalContent3 ).gameObject.SetActive(false);
+        verticalContent3.gameObject.SetActive(false);
     }
     #endregion
     #region 销毁时要做的清理工作 场景ctrl切换成主场景
