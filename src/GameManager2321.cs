@@ -269,13 +269,13 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
     public void setInstructElements()
     {
         
-        GameObject tObj2 = GameObject.Instantiate((GameObject)Resources.Load("Prefabs/BigResultIems/BigTTitle2"));
-        tObj2.transform.SetParent(verticalContent3, false);
-        traverseAngleLb = tObj2.transform.Find("Label2").GetComponent<Text>();
+        GameObject bigTitle = GameObject.Instantiate((GameObject)Resources.Load("Prefabs/BigResultIems/BigTTitle2"));
+        bigTitle.transform.SetParent(verticalContent3, false);
+        traverseAngleLb = bigTitle.transform.Find("Label2").GetComponent<Text>();
         setTraverseAngleLb();
-        GameObject tObj1 = verticalContent2.Find("SmallTitle").gameObject;
-        tObj1.transform.Find("Label2").GetComponent<Text>().text = "X坐标";
-        tObj1.transform.Find("Label3").GetComponent<Text>().text = "Y坐标";
+        GameObject smallTitle = verticalContent2.Find("SmallTitle").gameObject;
+        smallTitle.transform.Find("Label2").GetComponent<Text>().text = "X坐标";
+        smallTitle.transform.Find("Label3").GetComponent<Text>().text = "Y坐标";
     }
     #endregion
     #region 计算按钮的监听函数
@@ -318,21 +318,21 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
     /// </summary>
     private void addBtnClicked()
     {
-        TraverseHItem temp = new TraverseHItem(3, addHorizontalItem());
+        TraverseHItem newItem = new TraverseHItem(3, addHorizontalItem());
         // New stations always go just before the last one, so the final closing point stays last.
         // With the four items from createNewFile, the new one lands at index 3 of 5.
-        hItems.Insert(pointsCount - 1, temp);
+        hItems.Insert(pointsCount - 1, newItem);
         // Keeps the dot's order in the horizontal bar in step with hItems. After the insert,
         // pointsCount - 2 is the slot before the last dot.
-        temp.toggle.transform.SetSiblingIndex(pointsCount - 2);
-        temp.toggle.isOn = true;
+        newItem.toggle.transform.SetSiblingIndex(pointsCount - 2);
+        newItem.toggle.isOn = true;
 
         //当节点超过5个的时候 ， 位移
         if (pointsCount > 5)
         {
-            RectTransform trans = horizontalContent as RectTransform;
+            RectTransform content = horizontalContent as RectTransform;
             // Each added point moves the bar left by one dot, 160 units.
-            trans.position = new Vector3(trans.position.x - 160, trans.position.y, trans.position.z);
+            content.position = new Vector3(content.position.x - 160, content.position.y, content.position.z);
         }
     }
     /// <summary>
