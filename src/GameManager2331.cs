@@ -459,7 +459,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             destroyContent3();
             extendBtnClicked();
         }
-        AlertContainer ac = new AlertContainer("参数设置成功");
+        new AlertContainer("参数设置成功");
     }
     private void settingsToggles2Changed(bool value)
     {
@@ -478,7 +478,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             destroyContent3();
             extendBtnClicked();
         }
-        AlertContainer ac = new AlertContainer("参数设置成功");
+        new AlertContainer("参数设置成功");
     }
     private void settingsToggles3Changed(int value)
     {
@@ -486,7 +486,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         // Changing the side now would make them disagree with the label.
         if (mode != SceneMode.InputData)
         {
-            AlertContainer ac4 = new AlertContainer("请在输入数据时修改此参数", true);
+            new AlertContainer("请在输入数据时修改此参数", true);
             popItems[2].removeAllListeners();
             // Changing the angle side outside input mode is refused by flipping the toggle back.
             // The listener is removed first so that setElement does not fire this handler again,
@@ -506,13 +506,13 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         if (value == 0)
         {
             SettingParas.isTraverseLeft = true;
-            AlertContainer ac1 = new AlertContainer("参数设置成功，\n转折角在前进方向左侧");
+            new AlertContainer("参数设置成功，\n转折角在前进方向左侧");
             traverseAngleLb.text = "转折角(左)";
         }
         else
         {
             SettingParas.isTraverseLeft = false;
-            AlertContainer ac2 = new AlertContainer("参数设置成功，\n转折角在前进方向右侧");
+            new AlertContainer("参数设置成功，\n转折角在前进方向右侧");
             traverseAngleLb.text = "转折角(右)";
         }
     }
@@ -526,7 +526,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             if (value >= 0 && value <= 10)
             {
                 SettingParas.Decimal = value;
-                AlertContainer ac = new AlertContainer("参数设置成功");
+                new AlertContainer("参数设置成功");
                 if (mode == SceneMode.SmallResultOutput)
                 {
                     destroyContent2();
@@ -540,7 +540,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             }
             else
             {
-                AlertContainer ac = new AlertContainer("小数位限制在0~10", true);
+                new AlertContainer("小数位限制在0~10", true);
                 popItems[3].setElement("" + SettingParas.Decimal);
             }
         }
@@ -552,7 +552,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         // field.
         if (mode != SceneMode.InputData)
         {
-            AlertContainer ac = new AlertContainer("请在输入数据时修改此参数", true);
+            new AlertContainer("请在输入数据时修改此参数", true);
             popItems[4].setElement("" + SettingParas.T_allow);
             return;
         }
@@ -565,11 +565,11 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             if (value > 0)
             {
                 SettingParas.T_allow = value;
-                AlertContainer ac = new AlertContainer("参数设置成功");
+                new AlertContainer("参数设置成功");
             }
             else
             {
-                AlertContainer ac = new AlertContainer("闭合差须大于0", true);
+                new AlertContainer("闭合差须大于0", true);
                 popItems[4].setElement("" + SettingParas.T_allow);
             }
         }
@@ -786,7 +786,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         }
 
         xmlDoc.Save(filePath);
-        AlertContainer ac = new AlertContainer("文件保存成功");
+        new AlertContainer("文件保存成功");
     }
     public void loadFile(string fileName)
     {
@@ -828,7 +828,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             hItems.Add(new TraverseHItem(list[i], addHorizontalItem()));
         }
 
-        AlertContainer ac = new AlertContainer("文件已加载成功");
+        new AlertContainer("文件已加载成功");
         // The first item's input panel is opened only after all items exist.
         hItems[0].addVItems();
     }
@@ -909,7 +909,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             hItems.Add(new TraverseHItem(list[i], addHorizontalItem()));
         }
 
-        AlertContainer ac = new AlertContainer("文件已加载成功");
+        new AlertContainer("文件已加载成功");
         hItems[0].addVItems();
     }
     public void createNewFile()
