@@ -402,10 +402,10 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         {
             // Each detailed row takes the item's type index together with the computed point, so
             // start, middle and end rows can be labelled differently.
-            var smallItem = new ResultItem(addBigResultItem(), 12);
+            var resultItem = new ResultItem(addBigResultItem(), 12);
 
             // 根据坐标更新每行数据
-            smallItem.setLabelForBigResult3(hItems[i].typeIndex, points[i]);
+            resultItem.setLabelForBigResult3(hItems[i].typeIndex, points[i]);
         }
     }
     public void shrinkBtnClicked()
@@ -432,10 +432,10 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         // 最后加进去
         for (int i = 0; i < pointsCount; i++)
         {
-            var bigItem = new ResultItem(addSmallResultItem(), 3);
+            var resultItem = new ResultItem(addSmallResultItem(), 3);
 
             // 根据坐标更新每行数据
-            bigItem.setLabelForSmallResut(points[i]);
+            resultItem.setLabelForSmallResut(points[i]);
         }
     }
 
