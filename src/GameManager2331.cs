@@ -759,30 +759,30 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         XmlDocument xmlDoc = new XmlDocument();
         // The file-time stamp makes every manual save a new file. The auto-save uses a fixed name
         // per scene, so each auto-save overwrites the previous one.
-        string newFileNumber = DateTime.Now.ToFileTime().ToString();
-        string filePath = Application.persistentDataPath + "//" + currentName + "." + newFileNumber + ".xml";
+        string timestamp = DateTime.Now.ToFileTime().ToString();
+        string filePath = Application.persistentDataPath + "//" + currentName + "." + timestamp + ".xml";
 
-        XmlElement xl1 = xmlDoc.CreateElement("SaveFile");
-        xl1.SetAttribute("FileName", fileName);
-        xl1.SetAttribute("Type", currentName);
-        xl1.SetAttribute("TypeStr", m_typeStr);
-        xl1.SetAttribute("SpriteStr", m_spriteStr);
-        xl1.SetAttribute("Date", newFileNumber);
-        xl1.SetAttribute("Scene", "GameScene_Surveying");
-        xl1.SetAttribute("IsTraverseLeft", SettingParas.isTraverseLeft.ToString());
-        xmlDoc.AppendChild(xl1);
+        XmlElement rootElem = xmlDoc.CreateElement("SaveFile");
+        rootElem.SetAttribute("FileName", fileName);
+        rootElem.SetAttribute("Type", currentName);
+        rootElem.SetAttribute("TypeStr", m_typeStr);
+        rootElem.SetAttribute("SpriteStr", m_spriteStr);
+        rootElem.SetAttribute("Date", timestamp);
+        rootElem.SetAttribute("Scene", "GameScene_Surveying");
+        rootElem.SetAttribute("IsTraverseLeft", SettingParas.isTraverseLeft.ToString());
+        xmlDoc.AppendChild(rootElem);
 
         foreach (var hItem in hItems)
         {
-            XmlElement xl2 = xmlDoc.CreateElement("Item");
-            xl2.SetAttribute("TypeIndex", hItem.typeIndex.ToString());
-            xl2.SetAttribute("ID", hItem.point.id);
-            xl2.SetAttribute("X", hItem.point.actualCor.x.ToString());
-            xl2.SetAttribute("Y", hItem.point.actualCor.y.ToString());
-            xl2.SetAttribute("Distance", hItem.point.distance.ToString());
-            xl2.SetAttribute("TraverseAngle", hItem.point.traverseAngle.ToString());
-            xl2.SetAttribute("Azimuth", hItem.point.azimuth.ToString());
-            xl1.AppendChild(xl2);
+            XmlElement itemElem = xmlDoc.CreateElement("Item");
+            itemElem.SetAttribute("TypeIndex", hItem.typeIndex.ToString());
+            itemElem.SetAttribute("ID", hItem.point.id);
+            itemElem.SetAttribute("X", hItem.point.actualCor.x.ToString());
+            itemElem.SetAttribute("Y", hItem.point.actualCor.y.ToString());
+            itemElem.SetAttribute("Distance", hItem.point.distance.ToString());
+            itemElem.SetAttribute("TraverseAngle", hItem.point.traverseAngle.ToString());
+            itemElem.SetAttribute("Azimuth", hItem.point.azimuth.ToString());
+            rootElem.AppendChild(itemElem);
         }
 
         xmlDoc.Save(filePath);
@@ -799,13 +799,13 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         string filePath = Application.persistentDataPath + fileName;
         xmlDoc.Load(filePath);
 
-        var item1 = xmlDoc.SelectSingleNode("SaveFile");
-        var list = item1.ChildNodes;
+        var rootNode = xmlDoc.SelectSingleNode("SaveFile");
+        var itemNodes = rootNode.ChildNodes;
 
         // Files without the IsTraverseLeft attribute keep the current angle-side setting.
-        if (item1.Attributes["IsTraverseLeft"] != null)
+        if (rootNode.Attributes["IsTraverseLeft"] != null)
         {
-            if (item1.Attributes["IsTraverseLeft"].Value == "True")
+            if (rootNode.Attributes["IsTraverseLeft"].Value == "True")
             {
                 SettingParas.isTraverseLeft = true;
                 traverseAngleLb.text = "转折角(左)";
@@ -820,12 +820,12 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
 
         // Every child node of SaveFile becomes one item, in file order. The first node is treated
         // as the start point and the last as the closing point.
-        int count = list.Count;
+        int count = itemNodes.Count;
 
         hItems = new List<TraverseHItem>();
         for (int i = 0; i < count; i++)
         {
-            hItems.Add(new TraverseHItem(list[i], addHorizontalItem()));
+            hItems.Add(new TraverseHItem(itemNodes[i], addHorizontalItem()));
         }
 
         new AlertContainer("文件已加载成功");
@@ -844,7 +844,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
 
 
         XmlDocument xmlDoc = new XmlDocument();
-        string newFileNumber = DateTime.Now.ToFileTime().ToString();
+        string timestamp = DateTime.Now.ToFileTime().ToString();
         string dirPath = Application.persistentDataPath + "/Auto";
         string filePath = dirPath + "/" + currentName + ".xml";
 
@@ -853,25 +853,25 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             Directory.CreateDirectory(dirPath);
         }
 
-        XmlElement xl1 = xmlDoc.CreateElement("SaveFile");
-        xl1.SetAttribute("Type", currentName);
-        xl1.SetAttribute("TypeStr", m_typeStr);
-        xl1.SetAttribute("Date", newFileNumber);
-        xl1.SetAttribute("Scene", "GameScene_Surveying");
-        xl1.SetAttribute("IsTraverseLeft", SettingParas.isTraverseLeft.ToString());
-        xmlDoc.AppendChild(xl1);
+        XmlElement rootElem = xmlDoc.CreateElement("SaveFile");
+        rootElem.SetAttribute("Type", currentName);
+        rootElem.SetAttribute("TypeStr", m_typeStr);
+        rootElem.SetAttribute("Date", timestamp);
+        rootElem.SetAttribute("Scene", "GameScene_Surveying");
+        rootElem.SetAttribute("IsTraverseLeft", SettingParas.isTraverseLeft.ToString());
+        xmlDoc.AppendChild(rootElem);
 
         foreach (var hItem in hItems)
         {
-            XmlElement xl2 = xmlDoc.CreateElement("Item");
-            xl2.SetAttribute("TypeIndex", hItem.typeIndex.ToString());
-            xl2.SetAttribute("ID", hItem.point.id);
-            xl2.SetAttribute("X", hItem.point.actualCor.x.ToString());
-            xl2.SetAttribute("Y", hItem.point.actualCor.y.ToString());
-            xl2.SetAttribute("Distance", hItem.point.distance.ToString());
-            xl2.SetAttribute("TraverseAngle", hItem.point.traverseAngle.ToString());
-            xl2.SetAttribute("Azimuth", hItem.point.azimuth.ToString());
-            xl1.AppendChild(xl2);
+            XmlElement itemElem = xmlDoc.CreateElement("Item");
+            itemElem.SetAttribute("TypeIndex", hItem.typeIndex.ToString());
+            itemElem.SetAttribute("ID", hItem.point.id);
+            itemElem.SetAttribute("X", hItem.point.actualCor.x.ToString());
+            itemElem.SetAttribute("Y", hItem.point.actualCor.y.ToString());
+            itemElem.SetAttribute("Distance", hItem.point.distance.ToString());
+            itemElem.SetAttribute("TraverseAngle", hItem.point.traverseAngle.ToString());
+            itemElem.SetAttribute("Azimuth", hItem.point.azimuth.ToString());
+            rootElem.AppendChild(itemElem);
         }
 
         xmlDoc.Save(filePath);
@@ -883,12 +883,12 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         string filePath = Application.persistentDataPath + "/Auto/" + currentName + ".xml";
         xmlDoc.Load(filePath);
 
-        var item1 = xmlDoc.SelectSingleNode("SaveFile");
-        var list = item1.ChildNodes;
+        var rootNode = xmlDoc.SelectSingleNode("SaveFile");
+        var itemNodes = rootNode.ChildNodes;
 
-        if (item1.Attributes["IsTraverseLeft"] != null)
+        if (rootNode.Attributes["IsTraverseLeft"] != null)
         {
-            if (item1.Attributes["IsTraverseLeft"].Value == "True")
+            if (rootNode.Attributes["IsTraverseLeft"].Value == "True")
             {
                 SettingParas.isTraverseLeft = true;
             }
@@ -901,12 +901,12 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         }
 
 
-        int count = list.Count;
+        int count = itemNodes.Count;
 
         hItems = new List<TraverseHItem>();
         for (int i = 0; i < count; i++)
         {
-            hItems.Add(new TraverseHItem(list[i], addHorizontalItem()));
+            hItems.Add(new TraverseHItem(itemNodes[i], addHorizontalItem()));
         }
 
         new AlertContainer("文件已加载成功");
