@@ -263,9 +263,9 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
     public void setInstructElements()
     {
         // 大结果 纵向标题
-        var go = Instantiate(Resources.Load("Prefabs/BigResultIems/BigTTitle3") as GameObject);
-        go.transform.SetParent(verticalContent3, false);
-        traverseAngleLb = go.transform.Find("Label2").GetComponent<Text>();
+        var bigTitle = Instantiate(Resources.Load("Prefabs/BigResultIems/BigTTitle3") as GameObject);
+        bigTitle.transform.SetParent(verticalContent3, false);
+        traverseAngleLb = bigTitle.transform.Find("Label2").GetComponent<Text>();
         setTraverseAngleLb();
 
         // 小结果 纵向标题
@@ -291,14 +291,14 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             // and seconds with 45 degrees give exactly 45°.
             aw.addListener2(() =>
             {
-                double[] temp = new double[3];
+                double[] degMinSec = new double[3];
                 for (int i = 0; i < 3; i++)
                 {
-                    double.TryParse(inputs[i].text, out temp[i]);
+                    double.TryParse(inputs[i].text, out degMinSec[i]);
                 }
                 // The three fields are degrees, minutes and seconds, converted to radians before
                 // being stored as the starting azimuth.
-                azimuth = MathTools.Sexagesimal2Rad(temp[0], temp[1], temp[2]);
+                azimuth = MathTools.Sexagesimal2Rad(degMinSec[0], degMinSec[1], degMinSec[2]);
                 calculate();
             });
         }
@@ -311,11 +311,11 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
 
             aw.addListener2(() =>
             {
-                double temp = 0.0;
-                double.TryParse(input.text, out temp);
+                double degrees = 0.0;
+                double.TryParse(input.text, out degrees);
                 // In decimal mode the single field holds degrees, which are converted to radians
                 // here.
-                azimuth = MathTools.Deg2Rad(temp);
+                azimuth = MathTools.Deg2Rad(degrees);
                 calculate();
             });
         }
@@ -353,21 +353,21 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
     }
     private void addBtnClicked()
     {
-        var li = new TraverseHItem(3, addHorizontalItem());
+        var newItem = new TraverseHItem(3, addHorizontalItem());
         // New items go before the last one, so the closing point always stays at the end of the
         // list. With items [start, A, end], adding one gives [start, A, new, end].
-        hItems.Insert(pointsCount - 1, li);
+        hItems.Insert(pointsCount - 1, newItem);
 
         // After the insert, pointsCount - 2 is the new item's index in the list. Its toggle in the
         // bottom strip is moved to the same position so the strip order matches hItems.
-        li.toggle.transform.SetSiblingIndex(pointsCount - 2);
+        newItem.toggle.transform.SetSiblingIndex(pointsCount - 2);
 
-        li.toggle.isOn = true;
+        newItem.toggle.isOn = true;
         // Past five points each added point shifts the bottom strip left by one dot, 160 units.
         if (pointsCount > 5)
         {
-            var temp = horizontalContent as RectTransform;
-            temp.position = new Vector3(temp.position.x - 160, temp.position.y, temp.position.z);
+            var content = horizontalContent as RectTransform;
+            content.position = new Vector3(content.position.x - 160, content.position.y, content.position.z);
         }
 
     }
@@ -589,24 +589,24 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
     // 线特有的函数 删除当前选中的点
     public void deleteCurrentHItem()
     {
-        int count = 0;
+        int index = 0;
         foreach (var item in hItems)
         {
             if (item.toggle.isOn)
             {
                 break;
             }
-            count++;
+            index++;
         }
-        if (count < 0)
+        if (index < 0)
         {
-            count = 0;
+            index = 0;
         }
 
-        hItems[count].toggle.isOn = false;
-        hItems[count - 1].toggle.isOn = true;
-        hItems[count].destroy();
-        hItems.RemoveAt(count);
+        hItems[index].toggle.isOn = false;
+        hItems[index - 1].toggle.isOn = true;
+        hItems[index].destroy();
+        hItems.RemoveAt(index);
     }
 
     private void setSceneMode(SceneMode newMode)
