@@ -224,7 +224,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             popItems[1].setElement(SettingParas.isSexagesimalForAngle);
             popItems[1].addListener(settingsToggles2Changed);
 
-            if (SettingParas.isTraverseLeft == true)
+            if (SettingParas.isTraverseLeft)
             {
                 popItems[2].setElement(0);
             }
@@ -250,7 +250,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         {
             // Leaving from input mode returns to the main scene at node 233. From a result view,
             // the button goes back to input mode instead.
-            MainManager.nodeID = 233.ToString();
+            MainManager.nodeID = "233";
             SceneManager.LoadScene("MainScene");
         }
         else
