@@ -124,9 +124,9 @@ public partial class GameManager2311 : MonoBehaviour, InterfaceClass.IReturnCtrl
     }
 
     public void setInstructElements() {
-        GameObject smallHItem = UnityEngine.Object.Instantiate((GameObject)Resources.Load("Prefabs/BigResultIems/BigTTitle2"));
-        smallHItem.transform.SetParent(verticalContent3, false);
-        traverseAngleLb = smallHItem.transform.Find("Label2").GetComponent<Text>();
+        GameObject bigTitle = UnityEngine.Object.Instantiate((GameObject)Resources.Load("Prefabs/BigResultIems/BigTTitle2"));
+        bigTitle.transform.SetParent(verticalContent3, false);
+        traverseAngleLb = bigTitle.transform.Find("Label2").GetComponent<Text>();
         setTraverseAngleLb();
 
         verticalContent2.Find("SmallTitle/Label2").GetComponent<Text>().text = "X坐标";
@@ -164,14 +164,14 @@ public partial class GameManager2311 : MonoBehaviour, InterfaceClass.IReturnCtrl
     #region 双定向附合导线的逻辑
     // 添加坐标点，保证添加在最后一个点的前面
     private void addBtnClicked() {
-        InterfaceClass.TraverseHItem t = new InterfaceClass.TraverseHItem(3, addHorizontalItem());
+        InterfaceClass.TraverseHItem newItem = new InterfaceClass.TraverseHItem(3, addHorizontalItem());
         // Inserting at Count - 2 keeps the last two items, the types 7 and 8 made in
         // createNewFile, at the end of the list. With the starting 5 items, the new point goes to
         // index 3.
-        hItems.Insert(pointsCount - 2, t);
+        hItems.Insert(pointsCount - 2, newItem);
         // 将开关显示位置现实在两个方向量的后面
-        t.toggle.transform.SetSiblingIndex(pointsCount - 3);
-        t.toggle.isOn = true;
+        newItem.toggle.transform.SetSiblingIndex(pointsCount - 3);
+        newItem.toggle.isOn = true;
 
         // 当点数量大于5个的时候进入改变contentSize的范围，当然需要合理设置上下两个pontainer中间图片的长度来满足这个条件
         // 每次增加坐标点，需要伴随着移动content位置来避免跳跃
