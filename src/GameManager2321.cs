@@ -269,13 +269,13 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
     public void setInstructElements()
     {
         
-        GameObject tObj2 = GameObject.Instantiate((GameObject)Resources.Load("Prefabs/BigResultIems/BigTTitle2"));
-        tObj2.transform.SetParent(verticalContent3, false);
-        traverseAngleLb = tObj2.transform.Find("Label2").GetComponent<Text>();
+        GameObject bigTitle = GameObject.Instantiate((GameObject)Resources.Load("Prefabs/BigResultIems/BigTTitle2"));
+        bigTitle.transform.SetParent(verticalContent3, false);
+        traverseAngleLb = bigTitle.transform.Find("Label2").GetComponent<Text>();
         setTraverseAngleLb();
-        GameObject tObj1 = verticalContent2.Find("SmallTitle").gameObject;
-        tObj1.transform.Find("Label2").GetComponent<Text>().text = "X坐标";
-        tObj1.transform.Find("Label3").GetComponent<Text>().text = "Y坐标";
+        GameObject smallTitle = verticalContent2.Find("SmallTitle").gameObject;
+        smallTitle.transform.Find("Label2").GetComponent<Text>().text = "X坐标";
+        smallTitle.transform.Find("Label3").GetComponent<Text>().text = "Y坐标";
     }
     #endregion
     #region 计算按钮的监听函数
@@ -318,21 +318,21 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
     /// </summary>
     private void addBtnClicked()
     {
-        TraverseHItem temp = new TraverseHItem(3, addHorizontalItem());
+        TraverseHItem newItem = new TraverseHItem(3, addHorizontalItem());
         // New stations always go just before the last one, so the final closing point stays last.
         // With the four items from createNewFile, the new one lands at index 3 of 5.
-        hItems.Insert(pointsCount - 1, temp);
+        hItems.Insert(pointsCount - 1, newItem);
         // Keeps the dot's order in the horizontal bar in step with hItems. After the insert,
         // pointsCount - 2 is the slot before the last dot.
-        temp.toggle.transform.SetSiblingIndex(pointsCount - 2);
-        temp.toggle.isOn = true;
+        newItem.toggle.transform.SetSiblingIndex(pointsCount - 2);
+        newItem.toggle.isOn = true;
 
         //当节点超过5个的时候 ， 位移
         if (pointsCount > 5)
         {
-            RectTransform trans = horizontalContent as RectTransform;
+            RectTransform content = horizontalContent as RectTransform;
             // Each added point moves the bar left by one dot, 160 units.
-            trans.position = new Vector3(trans.position.x - 160, trans.position.y, trans.position.z);
+            content.position = new Vector3(content.position.x - 160, content.position.y, content.position.z);
         }
     }
     /// <summary>
@@ -345,11 +345,11 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
         addBtnImage.sprite = sprites[2];
         addBtn.onClick.RemoveAllListeners();
         addBtn.onClick.AddListener(shrinkBtnClicked);
-        (horizontalBar ).gameObject.SetActive(true);
+        horizontalBar.gameObject.SetActive(true);
 
         destroyContent1();
         destroyContent2();
-        (verticalContent3 ).gameObject.SetActive(true);
+        verticalContent3.gameObject.SetActive(true);
 
         scrollRect.horizontal = true;
         scrollRect.horizontalScrollbar = horizontalBar;
@@ -371,11 +371,11 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
         addBtnImage.sprite = sprites[1];
         addBtn.onClick.RemoveAllListeners();
         addBtn.onClick.AddListener(extendBtnClicked);
-        (horizontalBar ).gameObject.SetActive(false);
+        horizontalBar.gameObject.SetActive(false);
 
         destroyContent1();
         destroyContent3();
-        (verticalContent2 ).gameObject.SetActive(true);
+        verticalContent2.gameObject.SetActive(true);
 
         scrollRect.horizontal = false;
         scrollRect.horizontalScrollbar = null;
@@ -588,7 +588,7 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
             case SceneMode.InputData:
                 destroyContent2();
                 destroyContent3();
-                (verticalContent1 ).gameObject.SetActive(true);
+                verticalContent1.gameObject.SetActive(true);
 
                 addBtnImage.sprite = sprites[0];
 
@@ -602,9 +602,9 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
                 scrollRect.horizontalScrollbar = null;
                 scrollRect.content = verticalContent1;
 
-                (horizontalBar ).gameObject.SetActive(false);
+                horizontalBar.gameObject.SetActive(false);
 
-                (horizontalContent.parent ).gameObject.SetActive(true);
+                horizontalContent.parent.gameObject.SetActive(true);
 
                 // Selecting the first dot on return to input brings back a set of vertical items,
                 // since destroyContent1 removed them when results were shown.
@@ -615,7 +615,7 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
                 resultLb.gameObject.SetActive(true);
 
                 //为了隐藏use dot , 初始化横向容器
-                (horizontalContent.parent ).gameObject.SetActive(false);
+                horizontalContent.parent.gameObject.SetActive(false);
 
                 // Turns off the current dot's toggle before its vertical items are cleared by
                 // shrinkBtnClicked.
@@ -696,7 +696,7 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
         {
             currentVItems.destroy();
         }
-        (verticalContent1).gameObject.SetActive(false);
+        verticalContent1.gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -711,7 +711,7 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
             GameObject itemObj = verticalContent2.GetChild(indexH).gameObject;
             GameObject.Destroy(itemObj);
         }
-        (verticalContent2 ).gameObject.SetActive(false);
+        verticalContent2.gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -725,7 +725,7 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
             GameObject itemObj = verticalContent3.GetChild(indexH).gameObject;
             GameObject.Destroy(itemObj);
         }
-        (verticalContent3 ).gameObject.SetActive(false);
+        verticalContent3.gameObject.SetActive(false);
     }
     #endregion
     #region 销毁时要做的清理工作 场景ctrl切换成主场景

@@ -224,7 +224,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             popItems[1].setElement(SettingParas.isSexagesimalForAngle);
             popItems[1].addListener(settingsToggles2Changed);
 
-            if (SettingParas.isTraverseLeft == true)
+            if (SettingParas.isTraverseLeft)
             {
                 popItems[2].setElement(0);
             }
@@ -250,7 +250,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         {
             // Leaving from input mode returns to the main scene at node 233. From a result view,
             // the button goes back to input mode instead.
-            MainManager.nodeID = 233.ToString();
+            MainManager.nodeID = "233";
             SceneManager.LoadScene("MainScene");
         }
         else
@@ -263,9 +263,9 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
     public void setInstructElements()
     {
         // 大结果 纵向标题
-        var go = Instantiate(Resources.Load("Prefabs/BigResultIems/BigTTitle3") as GameObject);
-        go.transform.SetParent(verticalContent3, false);
-        traverseAngleLb = go.transform.Find("Label2").GetComponent<Text>();
+        var bigTitle = Instantiate(Resources.Load("Prefabs/BigResultIems/BigTTitle3") as GameObject);
+        bigTitle.transform.SetParent(verticalContent3, false);
+        traverseAngleLb = bigTitle.transform.Find("Label2").GetComponent<Text>();
         setTraverseAngleLb();
 
         // 小结果 纵向标题
@@ -291,14 +291,14 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             // and seconds with 45 degrees give exactly 45°.
             aw.addListener2(() =>
             {
-                double[] temp = new double[3];
+                double[] degMinSec = new double[3];
                 for (int i = 0; i < 3; i++)
                 {
-                    double.TryParse(inputs[i].text, out temp[i]);
+                    double.TryParse(inputs[i].text, out degMinSec[i]);
                 }
                 // The three fields are degrees, minutes and seconds, converted to radians before
                 // being stored as the starting azimuth.
-                azimuth = MathTools.Sexagesimal2Rad(temp[0], temp[1], temp[2]);
+                azimuth = MathTools.Sexagesimal2Rad(degMinSec[0], degMinSec[1], degMinSec[2]);
                 calculate();
             });
         }
@@ -311,11 +311,11 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
 
             aw.addListener2(() =>
             {
-                double temp = 0.0;
-                double.TryParse(input.text, out temp);
+                double degrees = 0.0;
+                double.TryParse(input.text, out degrees);
                 // In decimal mode the single field holds degrees, which are converted to radians
                 // here.
-                azimuth = MathTools.Deg2Rad(temp);
+                azimuth = MathTools.Deg2Rad(degrees);
                 calculate();
             });
         }
@@ -353,21 +353,21 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
     }
     private void addBtnClicked()
     {
-        var li = new TraverseHItem(3, addHorizontalItem());
+        var newItem = new TraverseHItem(3, addHorizontalItem());
         // New items go before the last one, so the closing point always stays at the end of the
         // list. With items [start, A, end], adding one gives [start, A, new, end].
-        hItems.Insert(pointsCount - 1, li);
+        hItems.Insert(pointsCount - 1, newItem);
 
         // After the insert, pointsCount - 2 is the new item's index in the list. Its toggle in the
         // bottom strip is moved to the same position so the strip order matches hItems.
-        li.toggle.transform.SetSiblingIndex(pointsCount - 2);
+        newItem.toggle.transform.SetSiblingIndex(pointsCount - 2);
 
-        li.toggle.isOn = true;
+        newItem.toggle.isOn = true;
         // Past five points each added point shifts the bottom strip left by one dot, 160 units.
         if (pointsCount > 5)
         {
-            var temp = horizontalContent as RectTransform;
-            temp.position = new Vector3(temp.position.x - 160, temp.position.y, temp.position.z);
+            var content = horizontalContent as RectTransform;
+            content.position = new Vector3(content.position.x - 160, content.position.y, content.position.z);
         }
 
     }
@@ -402,10 +402,10 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         {
             // Each detailed row takes the item's type index together with the computed point, so
             // start, middle and end rows can be labelled differently.
-            var smallItem = new ResultItem(addBigResultItem(), 12);
+            var resultItem = new ResultItem(addBigResultItem(), 12);
 
             // 根据坐标更新每行数据
-            smallItem.setLabelForBigResult3(hItems[i].typeIndex, points[i]);
+            resultItem.setLabelForBigResult3(hItems[i].typeIndex, points[i]);
         }
     }
     public void shrinkBtnClicked()
@@ -432,10 +432,10 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         // 最后加进去
         for (int i = 0; i < pointsCount; i++)
         {
-            var bigItem = new ResultItem(addSmallResultItem(), 3);
+            var resultItem = new ResultItem(addSmallResultItem(), 3);
 
             // 根据坐标更新每行数据
-            bigItem.setLabelForSmallResut(points[i]);
+            resultItem.setLabelForSmallResut(points[i]);
         }
     }
 
@@ -459,7 +459,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             destroyContent3();
             extendBtnClicked();
         }
-        AlertContainer ac = new AlertContainer("参数设置成功");
+        new AlertContainer("参数设置成功");
     }
     private void settingsToggles2Changed(bool value)
     {
@@ -478,7 +478,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             destroyContent3();
             extendBtnClicked();
         }
-        AlertContainer ac = new AlertContainer("参数设置成功");
+        new AlertContainer("参数设置成功");
     }
     private void settingsToggles3Changed(int value)
     {
@@ -486,7 +486,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         // Changing the side now would make them disagree with the label.
         if (mode != SceneMode.InputData)
         {
-            AlertContainer ac4 = new AlertContainer("请在输入数据时修改此参数", true);
+            new AlertContainer("请在输入数据时修改此参数", true);
             popItems[2].removeAllListeners();
             // Changing the angle side outside input mode is refused by flipping the toggle back.
             // The listener is removed first so that setElement does not fire this handler again,
@@ -506,13 +506,13 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         if (value == 0)
         {
             SettingParas.isTraverseLeft = true;
-            AlertContainer ac1 = new AlertContainer("参数设置成功，\n转折角在前进方向左侧");
+            new AlertContainer("参数设置成功，\n转折角在前进方向左侧");
             traverseAngleLb.text = "转折角(左)";
         }
         else
         {
             SettingParas.isTraverseLeft = false;
-            AlertContainer ac2 = new AlertContainer("参数设置成功，\n转折角在前进方向右侧");
+            new AlertContainer("参数设置成功，\n转折角在前进方向右侧");
             traverseAngleLb.text = "转折角(右)";
         }
     }
@@ -526,7 +526,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             if (value >= 0 && value <= 10)
             {
                 SettingParas.Decimal = value;
-                AlertContainer ac = new AlertContainer("参数设置成功");
+                new AlertContainer("参数设置成功");
                 if (mode == SceneMode.SmallResultOutput)
                 {
                     destroyContent2();
@@ -540,7 +540,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             }
             else
             {
-                AlertContainer ac = new AlertContainer("小数位限制在0~10", true);
+                new AlertContainer("小数位限制在0~10", true);
                 popItems[3].setElement("" + SettingParas.Decimal);
             }
         }
@@ -552,7 +552,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         // field.
         if (mode != SceneMode.InputData)
         {
-            AlertContainer ac = new AlertContainer("请在输入数据时修改此参数", true);
+            new AlertContainer("请在输入数据时修改此参数", true);
             popItems[4].setElement("" + SettingParas.T_allow);
             return;
         }
@@ -565,11 +565,11 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             if (value > 0)
             {
                 SettingParas.T_allow = value;
-                AlertContainer ac = new AlertContainer("参数设置成功");
+                new AlertContainer("参数设置成功");
             }
             else
             {
-                AlertContainer ac = new AlertContainer("闭合差须大于0", true);
+                new AlertContainer("闭合差须大于0", true);
                 popItems[4].setElement("" + SettingParas.T_allow);
             }
         }
@@ -589,24 +589,24 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
     // 线特有的函数 删除当前选中的点
     public void deleteCurrentHItem()
     {
-        int count = 0;
+        int index = 0;
         foreach (var item in hItems)
         {
             if (item.toggle.isOn)
             {
                 break;
             }
-            count++;
+            index++;
         }
-        if (count < 0)
+        if (index < 0)
         {
-            count = 0;
+            index = 0;
         }
 
-        hItems[count].toggle.isOn = false;
-        hItems[count - 1].toggle.isOn = true;
-        hItems[count].destroy();
-        hItems.RemoveAt(count);
+        hItems[index].toggle.isOn = false;
+        hItems[index - 1].toggle.isOn = true;
+        hItems[index].destroy();
+        hItems.RemoveAt(index);
     }
 
     private void setSceneMode(SceneMode newMode)
@@ -759,34 +759,34 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         XmlDocument xmlDoc = new XmlDocument();
         // The file-time stamp makes every manual save a new file. The auto-save uses a fixed name
         // per scene, so each auto-save overwrites the previous one.
-        string newFileNumber = DateTime.Now.ToFileTime().ToString();
-        string filePath = Application.persistentDataPath + "//" + currentName + "." + newFileNumber + ".xml";
+        string timestamp = DateTime.Now.ToFileTime().ToString();
+        string filePath = Application.persistentDataPath + "//" + currentName + "." + timestamp + ".xml";
 
-        XmlElement xl1 = xmlDoc.CreateElement("SaveFile");
-        xl1.SetAttribute("FileName", fileName);
-        xl1.SetAttribute("Type", currentName);
-        xl1.SetAttribute("TypeStr", m_typeStr);
-        xl1.SetAttribute("SpriteStr", m_spriteStr);
-        xl1.SetAttribute("Date", newFileNumber);
-        xl1.SetAttribute("Scene", "GameScene_Surveying");
-        xl1.SetAttribute("IsTraverseLeft", SettingParas.isTraverseLeft.ToString());
-        xmlDoc.AppendChild(xl1);
+        XmlElement rootElem = xmlDoc.CreateElement("SaveFile");
+        rootElem.SetAttribute("FileName", fileName);
+        rootElem.SetAttribute("Type", currentName);
+        rootElem.SetAttribute("TypeStr", m_typeStr);
+        rootElem.SetAttribute("SpriteStr", m_spriteStr);
+        rootElem.SetAttribute("Date", timestamp);
+        rootElem.SetAttribute("Scene", "GameScene_Surveying");
+        rootElem.SetAttribute("IsTraverseLeft", SettingParas.isTraverseLeft.ToString());
+        xmlDoc.AppendChild(rootElem);
 
         foreach (var hItem in hItems)
         {
-            XmlElement xl2 = xmlDoc.CreateElement("Item");
-            xl2.SetAttribute("TypeIndex", hItem.typeIndex.ToString());
-            xl2.SetAttribute("ID", hItem.point.id);
-            xl2.SetAttribute("X", hItem.point.actualCor.x.ToString());
-            xl2.SetAttribute("Y", hItem.point.actualCor.y.ToString());
-            xl2.SetAttribute("Distance", hItem.point.distance.ToString());
-            xl2.SetAttribute("TraverseAngle", hItem.point.traverseAngle.ToString());
-            xl2.SetAttribute("Azimuth", hItem.point.azimuth.ToString());
-            xl1.AppendChild(xl2);
+            XmlElement itemElem = xmlDoc.CreateElement("Item");
+            itemElem.SetAttribute("TypeIndex", hItem.typeIndex.ToString());
+            itemElem.SetAttribute("ID", hItem.point.id);
+            itemElem.SetAttribute("X", hItem.point.actualCor.x.ToString());
+            itemElem.SetAttribute("Y", hItem.point.actualCor.y.ToString());
+            itemElem.SetAttribute("Distance", hItem.point.distance.ToString());
+            itemElem.SetAttribute("TraverseAngle", hItem.point.traverseAngle.ToString());
+            itemElem.SetAttribute("Azimuth", hItem.point.azimuth.ToString());
+            rootElem.AppendChild(itemElem);
         }
 
         xmlDoc.Save(filePath);
-        AlertContainer ac = new AlertContainer("文件保存成功");
+        new AlertContainer("文件保存成功");
     }
     public void loadFile(string fileName)
     {
@@ -799,13 +799,13 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         string filePath = Application.persistentDataPath + fileName;
         xmlDoc.Load(filePath);
 
-        var item1 = xmlDoc.SelectSingleNode("SaveFile");
-        var list = item1.ChildNodes;
+        var rootNode = xmlDoc.SelectSingleNode("SaveFile");
+        var itemNodes = rootNode.ChildNodes;
 
         // Files without the IsTraverseLeft attribute keep the current angle-side setting.
-        if (item1.Attributes["IsTraverseLeft"] != null)
+        if (rootNode.Attributes["IsTraverseLeft"] != null)
         {
-            if (item1.Attributes["IsTraverseLeft"].Value == "True")
+            if (rootNode.Attributes["IsTraverseLeft"].Value == "True")
             {
                 SettingParas.isTraverseLeft = true;
                 traverseAngleLb.text = "转折角(左)";
@@ -820,15 +820,15 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
 
         // Every child node of SaveFile becomes one item, in file order. The first node is treated
         // as the start point and the last as the closing point.
-        int count = list.Count;
+        int count = itemNodes.Count;
 
         hItems = new List<TraverseHItem>();
         for (int i = 0; i < count; i++)
         {
-            hItems.Add(new TraverseHItem(list[i], addHorizontalItem()));
+            hItems.Add(new TraverseHItem(itemNodes[i], addHorizontalItem()));
         }
 
-        AlertContainer ac = new AlertContainer("文件已加载成功");
+        new AlertContainer("文件已加载成功");
         // The first item's input panel is opened only after all items exist.
         hItems[0].addVItems();
     }
@@ -844,7 +844,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
 
 
         XmlDocument xmlDoc = new XmlDocument();
-        string newFileNumber = DateTime.Now.ToFileTime().ToString();
+        string timestamp = DateTime.Now.ToFileTime().ToString();
         string dirPath = Application.persistentDataPath + "/Auto";
         string filePath = dirPath + "/" + currentName + ".xml";
 
@@ -853,25 +853,25 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             Directory.CreateDirectory(dirPath);
         }
 
-        XmlElement xl1 = xmlDoc.CreateElement("SaveFile");
-        xl1.SetAttribute("Type", currentName);
-        xl1.SetAttribute("TypeStr", m_typeStr);
-        xl1.SetAttribute("Date", newFileNumber);
-        xl1.SetAttribute("Scene", "GameScene_Surveying");
-        xl1.SetAttribute("IsTraverseLeft", SettingParas.isTraverseLeft.ToString());
-        xmlDoc.AppendChild(xl1);
+        XmlElement rootElem = xmlDoc.CreateElement("SaveFile");
+        rootElem.SetAttribute("Type", currentName);
+        rootElem.SetAttribute("TypeStr", m_typeStr);
+        rootElem.SetAttribute("Date", timestamp);
+        rootElem.SetAttribute("Scene", "GameScene_Surveying");
+        rootElem.SetAttribute("IsTraverseLeft", SettingParas.isTraverseLeft.ToString());
+        xmlDoc.AppendChild(rootElem);
 
         foreach (var hItem in hItems)
         {
-            XmlElement xl2 = xmlDoc.CreateElement("Item");
-            xl2.SetAttribute("TypeIndex", hItem.typeIndex.ToString());
-            xl2.SetAttribute("ID", hItem.point.id);
-            xl2.SetAttribute("X", hItem.point.actualCor.x.ToString());
-            xl2.SetAttribute("Y", hItem.point.actualCor.y.ToString());
-            xl2.SetAttribute("Distance", hItem.point.distance.ToString());
-            xl2.SetAttribute("TraverseAngle", hItem.point.traverseAngle.ToString());
-            xl2.SetAttribute("Azimuth", hItem.point.azimuth.ToString());
-            xl1.AppendChild(xl2);
+            XmlElement itemElem = xmlDoc.CreateElement("Item");
+            itemElem.SetAttribute("TypeIndex", hItem.typeIndex.ToString());
+            itemElem.SetAttribute("ID", hItem.point.id);
+            itemElem.SetAttribute("X", hItem.point.actualCor.x.ToString());
+            itemElem.SetAttribute("Y", hItem.point.actualCor.y.ToString());
+            itemElem.SetAttribute("Distance", hItem.point.distance.ToString());
+            itemElem.SetAttribute("TraverseAngle", hItem.point.traverseAngle.ToString());
+            itemElem.SetAttribute("Azimuth", hItem.point.azimuth.ToString());
+            rootElem.AppendChild(itemElem);
         }
 
         xmlDoc.Save(filePath);
@@ -883,12 +883,12 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         string filePath = Application.persistentDataPath + "/Auto/" + currentName + ".xml";
         xmlDoc.Load(filePath);
 
-        var item1 = xmlDoc.SelectSingleNode("SaveFile");
-        var list = item1.ChildNodes;
+        var rootNode = xmlDoc.SelectSingleNode("SaveFile");
+        var itemNodes = rootNode.ChildNodes;
 
-        if (item1.Attributes["IsTraverseLeft"] != null)
+        if (rootNode.Attributes["IsTraverseLeft"] != null)
         {
-            if (item1.Attributes["IsTraverseLeft"].Value == "True")
+            if (rootNode.Attributes["IsTraverseLeft"].Value == "True")
             {
                 SettingParas.isTraverseLeft = true;
             }
@@ -901,15 +901,15 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         }
 
 
-        int count = list.Count;
+        int count = itemNodes.Count;
 
         hItems = new List<TraverseHItem>();
         for (int i = 0; i < count; i++)
         {
-            hItems.Add(new TraverseHItem(list[i], addHorizontalItem()));
+            hItems.Add(new TraverseHItem(itemNodes[i], addHorizontalItem()));
         }
 
-        AlertContainer ac = new AlertContainer("文件已加载成功");
+        new AlertContainer("文件已加载成功");
         hItems[0].addVItems();
     }
     public void createNewFile()
