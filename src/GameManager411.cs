@@ -141,72 +141,72 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
     /// </summary>
     public void calculateBtnClicked()
     {
-        bool isVaild = true;
-        double tmepX1;
-        if (!double.TryParse(items[1].value, out tmepX1))
+        bool isValid = true;
+        double x1;
+        if (!double.TryParse(items[1].value, out x1))
         {
-            tmepX1 = 0;
-            isVaild = false;
+            x1 = 0;
+            isValid = false;
         }
 
-        double tmepY1;
-        if (!double.TryParse(items[2].value, out tmepY1))
+        double y1;
+        if (!double.TryParse(items[2].value, out y1))
         {
-            tmepY1 = 0;
-            isVaild = false;
+            y1 = 0;
+            isValid = false;
         }
         // Known point one is read from items 1 and 2, point two from items 8 and 9.
-        Coordinate firstKnownPoint = new Coordinate(tmepX1, tmepY1, true);
+        Coordinate firstKnownPoint = new Coordinate(x1, y1, true);
 
-        double tmepX2;
-        if (!double.TryParse(items[8].value, out tmepX2))
+        double x2;
+        if (!double.TryParse(items[8].value, out x2))
         {
-            tmepX2 = 0;
-            isVaild = false;
+            x2 = 0;
+            isValid = false;
         }
 
-        double tmepY2;
-        if (!double.TryParse(items[9].value, out tmepY2))
+        double y2;
+        if (!double.TryParse(items[9].value, out y2))
         {
-            tmepY2 = 0;
-            isVaild = false;
+            y2 = 0;
+            isValid = false;
         }
-        Coordinate secondKnownPoint = new Coordinate(tmepX2, tmepY2, true);
+        Coordinate secondKnownPoint = new Coordinate(x2, y2, true);
 
-        double firstApha;
+        double firstAlpha;
         // Only the input matching the current angle format is read; in degree-minute-second mode
         // no parse error is flagged here.
         if (InterfaceClass.SettingParas.isSexagesimalForAngle)
         {
             double[] values = InterfaceClass.GameSceneFactory.getSexagesimalValues(items[5].value);
-            firstApha = MathTools.Sexagesimal2Decimal(values[0], values[1], values[2]);
+            firstAlpha = MathTools.Sexagesimal2Decimal(values[0], values[1], values[2]);
         }
-        else if (!double.TryParse(items[4].value, out firstApha))
+        else if (!double.TryParse(items[4].value, out firstAlpha))
         {
-            firstApha = 0;
-            isVaild = false;
+            firstAlpha = 0;
+            isValid = false;
         }
 
-        double secondApha;
+        double secondAlpha;
         if (InterfaceClass.SettingParas.isSexagesimalForAngle)
         {
             double[] values = InterfaceClass.GameSceneFactory.getSexagesimalValues(items[12].value);
-            secondApha = MathTools.Sexagesimal2Decimal(values[0], values[1], values[2]);
+            secondAlpha = MathTools.Sexagesimal2Decimal(values[0], values[1], values[2]);
         }
-        else if (!double.TryParse(items[11].value, out secondApha))
+        else if (!double.TryParse(items[11].value, out secondAlpha))
         {
-            secondApha = 0;
-            isVaild = false;
+            secondAlpha = 0;
+            isValid = false;
         }
 
-        if (!isVaild)
+        if (!isValid)
         {
             //弹出提示气泡
             new InterfaceClass.AlertContainer("有参数格式错误，\n自动处理为0", false);
         }
 
         // Angles go in as decimal degrees, since the degree-minute-second form is converted first.
-        Coordinate result = IntersectLocation.ForwardIntersect(firstKnownPoint, secondKnownPoint, firstApha, secondApha);
+        Coordinate result = IntersectLocation.ForwardIntersect(firstKnownPoint, secondKnownPoint, firstAlpha, secondAlpha);
 
         string resultStr = string.Empty;
         // With isXYInChina set, X is shown as result.x; otherwise x and y are swapped for display.
