@@ -115,54 +115,54 @@ public class GameManager421 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
     /// </summary>
     public void calculateBtnClicked()
     {
-        bool isVaild = true;
-        double tmepX1;
-        if (!double.TryParse(items[1].value, out tmepX1))
+        bool isValid = true;
+        double x1;
+        if (!double.TryParse(items[1].value, out x1))
         {
-            tmepX1 = 0;
-            isVaild = false;
+            x1 = 0;
+            isValid = false;
         }
 
-        double tmepY1;
-        if (!double.TryParse(items[2].value, out tmepY1))
+        double y1;
+        if (!double.TryParse(items[2].value, out y1))
         {
-            tmepY1 = 0;
-            isVaild = false;
+            y1 = 0;
+            isValid = false;
         }
-        Coordinate firstKnownPoint = new Coordinate(tmepX1, tmepY1, true);
+        Coordinate firstKnownPoint = new Coordinate(x1, y1, true);
 
-        double tmepX2;
-        if (!double.TryParse(items[7].value, out tmepX2))
+        double x2;
+        if (!double.TryParse(items[7].value, out x2))
         {
-            tmepX2 = 0;
-            isVaild = false;
+            x2 = 0;
+            isValid = false;
         }
 
-        double tmepY2;
-        if (!double.TryParse(items[8].value, out tmepY2))
+        double y2;
+        if (!double.TryParse(items[8].value, out y2))
         {
-            tmepY2 = 0;
-            isVaild = false;
+            y2 = 0;
+            isValid = false;
         }
         // Point one is read from items 1 and 2 with distance items[4]; point two from 7 and 8 with
         // distance items[10].
-        Coordinate secondKnownPoint = new Coordinate(tmepX2, tmepY2, true);
+        Coordinate secondKnownPoint = new Coordinate(x2, y2, true);
 
         double distance1;
         if (!double.TryParse(items[4].value, out distance1))
         {
             distance1 = 0;
-            isVaild = false;
+            isValid = false;
         }
 
         double distance2;
         if (!double.TryParse(items[10].value, out distance2))
         {
             distance2 = 0;
-            isVaild = false;
+            isValid = false;
         }
 
-        if (!isVaild)
+        if (!isValid)
         {
             //弹出提示气泡
             new InterfaceClass.AlertContainer("有参数格式错误，\n自动处理为0", false);
