@@ -72,9 +72,9 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
 
         currentName = "411";
 
-        Transform canvas = GameObject.Find("Canvas/MainContainer").transform;
+        Transform mainContainer = GameObject.Find("Canvas/MainContainer").transform;
 
-        resultLb = canvas.Find("BottomContainer/Label1").GetComponent<Text>();
+        resultLb = mainContainer.Find("BottomContainer/Label1").GetComponent<Text>();
 
         // Items are built before loadFile runs, because loadFile writes into items by index.
         items = InterfaceClass.GameSceneFactory.createGameScene("Xmls/" + currentName);
@@ -130,10 +130,10 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
     }
     public void setInstructElements()
     {
-        Transform mainContainer = GameObject.Find("Canvas/MainContainer/BottomContainer").transform;
-        Text resultLb2 = mainContainer.Find("Label").GetComponent<Text>();
-        resultLb2.text = "待求坐标";
-        resultLb2.gameObject.SetActive(false);
+        Transform bottomContainer = GameObject.Find("Canvas/MainContainer/BottomContainer").transform;
+        Text titleLb = bottomContainer.Find("Label").GetComponent<Text>();
+        titleLb.text = "待求坐标";
+        titleLb.gameObject.SetActive(false);
     }
     /// <summary>
     /// Parse failures fall back to 0 and raise one alert after all fields are read, so the result
@@ -228,9 +228,9 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
     /// </summary>
     public void clearBtnClicked()
     {
-        foreach (InterfaceClass.GameItem obj in items)
+        foreach (InterfaceClass.GameItem item in items)
         {
-            LabelCtrl[] labelCtrls = obj.objTransform.GetComponentsInChildren<LabelCtrl>();
+            LabelCtrl[] labelCtrls = item.objTransform.GetComponentsInChildren<LabelCtrl>();
             foreach (LabelCtrl ctrl in labelCtrls)
             {
                 ctrl.playFadeAnimation();
@@ -403,10 +403,10 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
 
         // One Item element per entry, in items order; loadFile maps children back by that
         // position.
-        foreach (InterfaceClass.GameItem obj in items)
+        foreach (InterfaceClass.GameItem item in items)
         {
-            XmlElement name = xmlDoc.CreateElement("Item");
-            root.AppendChild(obj.saveXmlElement(name));
+            XmlElement itemElement = xmlDoc.CreateElement("Item");
+            root.AppendChild(item.saveXmlElement(itemElement));
         }
         xmlDoc.Save(path);
         #endregion
@@ -432,13 +432,13 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
 
         //获取每一个结点
         XmlNode xmlNode = xmlDoc.SelectSingleNode("SaveFile");
-        XmlNodeList xmlNodeScene = xmlNode.ChildNodes;
-        int countt = xmlNodeScene.Count;
+        XmlNodeList itemNodes = xmlNode.ChildNodes;
+        int count = itemNodes.Count;
         // The child count comes from the file, so a file with more children than items would index
         // past the array.
-        for (int i = 0; i < countt; i++)
+        for (int i = 0; i < count; i++)
         {
-            items[i].value = xmlNodeScene[i].Attributes["Value"].Value;
+            items[i].value = itemNodes[i].Attributes["Value"].Value;
         }
         new InterfaceClass.AlertContainer("文件已加载成功", false);
     }
