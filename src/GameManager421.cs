@@ -71,9 +71,9 @@ public class GameManager421 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
 
         currentName = "421";
 
-        Transform canvas = GameObject.Find("Canvas/MainContainer").transform;
+        Transform mainContainer = GameObject.Find("Canvas/MainContainer").transform;
 
-        resultLb = canvas.Find("BottomContainer/Label1").GetComponent<Text>();
+        resultLb = mainContainer.Find("BottomContainer/Label1").GetComponent<Text>();
 
         // Items are built before loadFile writes into them by index.
         items = InterfaceClass.GameSceneFactory.createGameScene("Xmls/" + currentName);
@@ -104,10 +104,10 @@ public class GameManager421 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
     }
     public void setInstructElements()
     {
-        Transform mainContainer = GameObject.Find("Canvas/MainContainer/BottomContainer").transform;
-        Text resultLb2 = mainContainer.Find("Label").GetComponent<Text>();
-        resultLb2.text = "待求坐标";
-        resultLb2.gameObject.SetActive(false);
+        Transform bottomContainer = GameObject.Find("Canvas/MainContainer/BottomContainer").transform;
+        Text titleLb = bottomContainer.Find("Label").GetComponent<Text>();
+        titleLb.text = "待求坐标";
+        titleLb.gameObject.SetActive(false);
     }
     /// <summary>
     /// Parse failures fall back to 0 and raise one alert after all fields are read; the result is
@@ -195,9 +195,9 @@ public class GameManager421 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
 
     public void clearBtnClicked()
     {
-        foreach (InterfaceClass.GameItem obj in items)
+        foreach (InterfaceClass.GameItem item in items)
         {
-            LabelCtrl[] labelCtrls = obj.objTransform.GetComponentsInChildren<LabelCtrl>();
+            LabelCtrl[] labelCtrls = item.objTransform.GetComponentsInChildren<LabelCtrl>();
             foreach (LabelCtrl ctrl in labelCtrls)
             {
                 ctrl.playFadeAnimation();
@@ -278,10 +278,10 @@ public class GameManager421 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
         xmlDoc.AppendChild(root);
 
         // Item order here must match loadFile, which maps children by position.
-        foreach (InterfaceClass.GameItem obj in items)
+        foreach (InterfaceClass.GameItem item in items)
         {
-            XmlElement name = xmlDoc.CreateElement("Item");
-            root.AppendChild(obj.saveXmlElement(name));
+            XmlElement itemElement = xmlDoc.CreateElement("Item");
+            root.AppendChild(item.saveXmlElement(itemElement));
         }
         xmlDoc.Save(path);
         #endregion
@@ -307,13 +307,13 @@ public class GameManager421 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
 
         //获取每一个结点
         XmlNode xmlNode = xmlDoc.SelectSingleNode("SaveFile");
-        XmlNodeList xmlNodeScene = xmlNode.ChildNodes;
-        int countt = xmlNodeScene.Count;
+        XmlNodeList itemNodes = xmlNode.ChildNodes;
+        int count = itemNodes.Count;
         // Each child's Value attribute goes to the item at the same position; a file with more
         // children than items would overrun the array.
-        for (int i = 0; i < countt; i++)
+        for (int i = 0; i < count; i++)
         {
-            items[i].value = xmlNodeScene[i].Attributes["Value"].Value;
+            items[i].value = itemNodes[i].Attributes["Value"].Value;
         }
         new InterfaceClass.AlertContainer("文件已加载成功", false);
     }
