@@ -300,19 +300,19 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
 
             // The degree-minute-second value is read as three parts split on '-'; missing or
             // unparsable parts count as 0.
-            string[] intValues = items[5].value.Split('-');
+            string[] parts = items[5].value.Split('-');
             double[] values = new double[3];
             for (int i = 0; i < 3; i++)
             {
-                double.TryParse(intValues[i], out values[i]);
+                double.TryParse(parts[i], out values[i]);
             }
             items[4].value = MathTools.Sexagesimal2DecimalStr(values[0], values[1], values[2], true);
 
-            intValues = items[12].value.Split('-');
+            parts = items[12].value.Split('-');
             values = new double[3];
             for (int i = 0; i < 3; i++)
             {
-                double.TryParse(intValues[i], out values[i]);
+                double.TryParse(parts[i], out values[i]);
             }
             items[11].value = MathTools.Sexagesimal2DecimalStr(values[0], values[1], values[2], true);
         }
@@ -345,19 +345,19 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
         // the same angle in both pairs whichever mode reloads it.
         if (InterfaceClass.SettingParas.isSexagesimalForAngle)
         {
-            string[] intValues = items[5].value.Split('-');
+            string[] parts = items[5].value.Split('-');
             double[] values = new double[3];
             for (int i = 0; i < 3; i++)
             {
-                double.TryParse(intValues[i], out values[i]);
+                double.TryParse(parts[i], out values[i]);
             }
             items[4].value =  MathTools.Sexagesimal2DecimalStr(values[0], values[1], values[2], true);
 
-            intValues = items[12].value.Split('-');
+            parts = items[12].value.Split('-');
             values = new double[3];
             for (int i = 0; i < 3; i++)
             {
-                double.TryParse(intValues[i], out values[i]);
+                double.TryParse(parts[i], out values[i]);
             }
             items[11].value = MathTools.Sexagesimal2DecimalStr(values[0], values[1], values[2], true);
 
