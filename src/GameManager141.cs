@@ -111,8 +111,8 @@ public class GameManager141 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
 		if (SettingParas.isSexagesimalForAngle) {
 			// The degree-minute-second input is not checked here, so only the decimal path can set
 			// isRight to false.
-			var array = GameSceneFactory.getSexagesimalValues (items [5].value);
-			angle = MathTools.Sexagesimal2Decimal (array [0], array [1], array [2]);
+			var sexagesimal = GameSceneFactory.getSexagesimalValues (items [5].value);
+			angle = MathTools.Sexagesimal2Decimal (sexagesimal [0], sexagesimal [1], sexagesimal [2]);
 		} else {
 			if (!double.TryParse (items [4].value, out angle)) {
 				angle = 0;
@@ -253,8 +253,8 @@ public class GameManager141 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
 
 		// Items are written in array order, and loadFile relies on that order.
 		foreach (var item in items) {
-			XmlElement xmlElem1 = xmlDoc.CreateElement ("Item");
-			xmlElem.AppendChild (item.saveXmlElement (xmlElem1));
+			XmlElement itemElement = xmlDoc.CreateElement ("Item");
+			xmlElem.AppendChild (item.saveXmlElement (itemElement));
 		}
 		xmlDoc.Save (filePath);
 		new AlertContainer ("文件保存成功", false);
@@ -273,12 +273,12 @@ public class GameManager141 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
 		// fileName is appended directly, so it must already begin with a path separator.
 		string filePath = Application.persistentDataPath + fileName;
 		xmlDoc.Load (filePath);
-		XmlNodeList saveFiles = xmlDoc.SelectSingleNode ("SaveFile").ChildNodes;
-		int length = saveFiles.Count;
+		XmlNodeList itemNodes = xmlDoc.SelectSingleNode ("SaveFile").ChildNodes;
+		int length = itemNodes.Count;
 		// The i-th child element is assigned to items[i], so the file's child order must match
 		// this screen's item layout.
 		for (int i = 0; i < length; i++) {
-			items [i].value = saveFiles [i].Attributes ["Value"].Value;
+			items [i].value = itemNodes [i].Attributes ["Value"].Value;
 		}
 		new AlertContainer ("文件已加载成功", false);
 	}
