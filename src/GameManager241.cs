@@ -102,8 +102,8 @@ public class GameManager241 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
 		//获取输入元素
 		double alpha_b;
 		if(SettingParas.isSexagesimalForAngle){
-			double[] des1 = GameSceneFactory.getSexagesimalValues(items[2].value);
-			alpha_b = MathTools.Sexagesimal2Decimal(des1[0],des1[1],des1[2]);
+			double[] backBearingDms = GameSceneFactory.getSexagesimalValues(items[2].value);
+			alpha_b = MathTools.Sexagesimal2Decimal(backBearingDms[0],backBearingDms[1],backBearingDms[2]);
 		}else{
 			// A bad decimal entry is computed as 0 rather than aborting; the alert below reports
 			// this after both angles have been read.
@@ -115,8 +115,8 @@ public class GameManager241 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
 
 		double beta;
 		if(SettingParas.isSexagesimalForAngle){
-			double[] des2 = GameSceneFactory.getSexagesimalValues(items[5].value);
-			beta = MathTools.Sexagesimal2Decimal(des2[0],des2[1],des2[2]);
+			double[] turnAngleDms = GameSceneFactory.getSexagesimalValues(items[5].value);
+			beta = MathTools.Sexagesimal2Decimal(turnAngleDms[0],turnAngleDms[1],turnAngleDms[2]);
 		}else{
 			if (!Double.TryParse(items[4].value, out beta)){
 				beta = 0;
