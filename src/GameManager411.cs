@@ -275,19 +275,19 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
 
             // Items 5 and 12 are taken to be GameInputs1 with three input boxes, for degrees,
             // minutes and seconds.
-            InterfaceClass.GameInputs1 newObj = items[5] as InterfaceClass.GameInputs1;
-            newObj.input1.text = "" + newValue[0];
-            newObj.input2.text = "" + newValue[1];
-            newObj.input3.text = "" + newValue[2];
+            InterfaceClass.GameInputs1 dmsInput = items[5] as InterfaceClass.GameInputs1;
+            dmsInput.input1.text = "" + newValue[0];
+            dmsInput.input2.text = "" + newValue[1];
+            dmsInput.input3.text = "" + newValue[2];
 
             tempValue = 0;
             double.TryParse(items[11].value, out tempValue);
             newValue = MathTools.Decimal2Sexagesimal(tempValue);
 
-            newObj = items[12] as InterfaceClass.GameInputs1;
-            newObj.input1.text = "" + newValue[0];
-            newObj.input2.text = "" + newValue[1];
-            newObj.input3.text = "" + newValue[2];
+            dmsInput = items[12] as InterfaceClass.GameInputs1;
+            dmsInput.input1.text = "" + newValue[0];
+            dmsInput.input2.text = "" + newValue[1];
+            dmsInput.input3.text = "" + newValue[2];
 
         }
         else
@@ -368,19 +368,19 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
             double.TryParse(items[4].value, out tempValue);
             int[] newValue = MathTools.Decimal2Sexagesimal(tempValue);
 
-            InterfaceClass.GameInputs1 newObj = items[5] as InterfaceClass.GameInputs1;
-            newObj.input1.text = "" + newValue[0];
-            newObj.input2.text = "" + newValue[1];
-            newObj.input3.text = "" + newValue[2];
+            InterfaceClass.GameInputs1 dmsInput = items[5] as InterfaceClass.GameInputs1;
+            dmsInput.input1.text = "" + newValue[0];
+            dmsInput.input2.text = "" + newValue[1];
+            dmsInput.input3.text = "" + newValue[2];
 
             tempValue = 0;
             double.TryParse(items[11].value, out tempValue);
             newValue = MathTools.Decimal2Sexagesimal(tempValue);
 
-            newObj = items[12] as InterfaceClass.GameInputs1;
-            newObj.input1.text = "" + newValue[0];
-            newObj.input2.text = "" + newValue[1];
-            newObj.input3.text = "" + newValue[2];
+            dmsInput = items[12] as InterfaceClass.GameInputs1;
+            dmsInput.input1.text = "" + newValue[0];
+            dmsInput.input2.text = "" + newValue[1];
+            dmsInput.input3.text = "" + newValue[2];
         }
 
         XmlDocument xmlDoc = new XmlDocument();
