@@ -72,9 +72,9 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
 
         currentName = "411";
 
-        Transform canvas = GameObject.Find("Canvas/MainContainer").transform;
+        Transform mainContainer = GameObject.Find("Canvas/MainContainer").transform;
 
-        resultLb = canvas.Find("BottomContainer/Label1").GetComponent<Text>();
+        resultLb = mainContainer.Find("BottomContainer/Label1").GetComponent<Text>();
 
         // Items are built before loadFile runs, because loadFile writes into items by index.
         items = InterfaceClass.GameSceneFactory.createGameScene("Xmls/" + currentName);
@@ -130,10 +130,10 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
     }
     public void setInstructElements()
     {
-        Transform mainContainer = GameObject.Find("Canvas/MainContainer/BottomContainer").transform;
-        Text resultLb2 = mainContainer.Find("Label").GetComponent<Text>();
-        resultLb2.text = "待求坐标";
-        resultLb2.gameObject.SetActive(false);
+        Transform bottomContainer = GameObject.Find("Canvas/MainContainer/BottomContainer").transform;
+        Text titleLb = bottomContainer.Find("Label").GetComponent<Text>();
+        titleLb.text = "待求坐标";
+        titleLb.gameObject.SetActive(false);
     }
     /// <summary>
     /// Parse failures fall back to 0 and raise one alert after all fields are read, so the result
@@ -141,72 +141,72 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
     /// </summary>
     public void calculateBtnClicked()
     {
-        bool isVaild = true;
-        double tmepX1;
-        if (!double.TryParse(items[1].value, out tmepX1))
+        bool isValid = true;
+        double x1;
+        if (!double.TryParse(items[1].value, out x1))
         {
-            tmepX1 = 0;
-            isVaild = false;
+            x1 = 0;
+            isValid = false;
         }
 
-        double tmepY1;
-        if (!double.TryParse(items[2].value, out tmepY1))
+        double y1;
+        if (!double.TryParse(items[2].value, out y1))
         {
-            tmepY1 = 0;
-            isVaild = false;
+            y1 = 0;
+            isValid = false;
         }
         // Known point one is read from items 1 and 2, point two from items 8 and 9.
-        Coordinate firstKnownPoint = new Coordinate(tmepX1, tmepY1, true);
+        Coordinate firstKnownPoint = new Coordinate(x1, y1, true);
 
-        double tmepX2;
-        if (!double.TryParse(items[8].value, out tmepX2))
+        double x2;
+        if (!double.TryParse(items[8].value, out x2))
         {
-            tmepX2 = 0;
-            isVaild = false;
+            x2 = 0;
+            isValid = false;
         }
 
-        double tmepY2;
-        if (!double.TryParse(items[9].value, out tmepY2))
+        double y2;
+        if (!double.TryParse(items[9].value, out y2))
         {
-            tmepY2 = 0;
-            isVaild = false;
+            y2 = 0;
+            isValid = false;
         }
-        Coordinate secondKnownPoint = new Coordinate(tmepX2, tmepY2, true);
+        Coordinate secondKnownPoint = new Coordinate(x2, y2, true);
 
-        double firstApha;
+        double firstAlpha;
         // Only the input matching the current angle format is read; in degree-minute-second mode
         // no parse error is flagged here.
         if (InterfaceClass.SettingParas.isSexagesimalForAngle)
         {
             double[] values = InterfaceClass.GameSceneFactory.getSexagesimalValues(items[5].value);
-            firstApha = MathTools.Sexagesimal2Decimal(values[0], values[1], values[2]);
+            firstAlpha = MathTools.Sexagesimal2Decimal(values[0], values[1], values[2]);
         }
-        else if (!double.TryParse(items[4].value, out firstApha))
+        else if (!double.TryParse(items[4].value, out firstAlpha))
         {
-            firstApha = 0;
-            isVaild = false;
+            firstAlpha = 0;
+            isValid = false;
         }
 
-        double secondApha;
+        double secondAlpha;
         if (InterfaceClass.SettingParas.isSexagesimalForAngle)
         {
             double[] values = InterfaceClass.GameSceneFactory.getSexagesimalValues(items[12].value);
-            secondApha = MathTools.Sexagesimal2Decimal(values[0], values[1], values[2]);
+            secondAlpha = MathTools.Sexagesimal2Decimal(values[0], values[1], values[2]);
         }
-        else if (!double.TryParse(items[11].value, out secondApha))
+        else if (!double.TryParse(items[11].value, out secondAlpha))
         {
-            secondApha = 0;
-            isVaild = false;
+            secondAlpha = 0;
+            isValid = false;
         }
 
-        if (!isVaild)
+        if (!isValid)
         {
             //弹出提示气泡
             new InterfaceClass.AlertContainer("有参数格式错误，\n自动处理为0", false);
         }
 
         // Angles go in as decimal degrees, since the degree-minute-second form is converted first.
-        Coordinate result = IntersectLocation.ForwardIntersect(firstKnownPoint, secondKnownPoint, firstApha, secondApha);
+        Coordinate result = IntersectLocation.ForwardIntersect(firstKnownPoint, secondKnownPoint, firstAlpha, secondAlpha);
 
         string resultStr = string.Empty;
         // With isXYInChina set, X is shown as result.x; otherwise x and y are swapped for display.
@@ -228,9 +228,9 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
     /// </summary>
     public void clearBtnClicked()
     {
-        foreach (InterfaceClass.GameItem obj in items)
+        foreach (InterfaceClass.GameItem item in items)
         {
-            LabelCtrl[] labelCtrls = obj.objTransform.GetComponentsInChildren<LabelCtrl>();
+            LabelCtrl[] labelCtrls = item.objTransform.GetComponentsInChildren<LabelCtrl>();
             foreach (LabelCtrl ctrl in labelCtrls)
             {
                 ctrl.playFadeAnimation();
@@ -275,19 +275,19 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
 
             // Items 5 and 12 are taken to be GameInputs1 with three input boxes, for degrees,
             // minutes and seconds.
-            InterfaceClass.GameInputs1 newObj = items[5] as InterfaceClass.GameInputs1;
-            newObj.input1.text = "" + newValue[0];
-            newObj.input2.text = "" + newValue[1];
-            newObj.input3.text = "" + newValue[2];
+            InterfaceClass.GameInputs1 dmsInput = items[5] as InterfaceClass.GameInputs1;
+            dmsInput.input1.text = "" + newValue[0];
+            dmsInput.input2.text = "" + newValue[1];
+            dmsInput.input3.text = "" + newValue[2];
 
             tempValue = 0;
             double.TryParse(items[11].value, out tempValue);
             newValue = MathTools.Decimal2Sexagesimal(tempValue);
 
-            newObj = items[12] as InterfaceClass.GameInputs1;
-            newObj.input1.text = "" + newValue[0];
-            newObj.input2.text = "" + newValue[1];
-            newObj.input3.text = "" + newValue[2];
+            dmsInput = items[12] as InterfaceClass.GameInputs1;
+            dmsInput.input1.text = "" + newValue[0];
+            dmsInput.input2.text = "" + newValue[1];
+            dmsInput.input3.text = "" + newValue[2];
 
         }
         else
@@ -300,19 +300,19 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
 
             // The degree-minute-second value is read as three parts split on '-'; missing or
             // unparsable parts count as 0.
-            string[] intValues = items[5].value.Split('-');
+            string[] parts = items[5].value.Split('-');
             double[] values = new double[3];
             for (int i = 0; i < 3; i++)
             {
-                double.TryParse(intValues[i], out values[i]);
+                double.TryParse(parts[i], out values[i]);
             }
             items[4].value = MathTools.Sexagesimal2DecimalStr(values[0], values[1], values[2], true);
 
-            intValues = items[12].value.Split('-');
+            parts = items[12].value.Split('-');
             values = new double[3];
             for (int i = 0; i < 3; i++)
             {
-                double.TryParse(intValues[i], out values[i]);
+                double.TryParse(parts[i], out values[i]);
             }
             items[11].value = MathTools.Sexagesimal2DecimalStr(values[0], values[1], values[2], true);
         }
@@ -345,19 +345,19 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
         // the same angle in both pairs whichever mode reloads it.
         if (InterfaceClass.SettingParas.isSexagesimalForAngle)
         {
-            string[] intValues = items[5].value.Split('-');
+            string[] parts = items[5].value.Split('-');
             double[] values = new double[3];
             for (int i = 0; i < 3; i++)
             {
-                double.TryParse(intValues[i], out values[i]);
+                double.TryParse(parts[i], out values[i]);
             }
             items[4].value =  MathTools.Sexagesimal2DecimalStr(values[0], values[1], values[2], true);
 
-            intValues = items[12].value.Split('-');
+            parts = items[12].value.Split('-');
             values = new double[3];
             for (int i = 0; i < 3; i++)
             {
-                double.TryParse(intValues[i], out values[i]);
+                double.TryParse(parts[i], out values[i]);
             }
             items[11].value = MathTools.Sexagesimal2DecimalStr(values[0], values[1], values[2], true);
 
@@ -368,19 +368,19 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
             double.TryParse(items[4].value, out tempValue);
             int[] newValue = MathTools.Decimal2Sexagesimal(tempValue);
 
-            InterfaceClass.GameInputs1 newObj = items[5] as InterfaceClass.GameInputs1;
-            newObj.input1.text = "" + newValue[0];
-            newObj.input2.text = "" + newValue[1];
-            newObj.input3.text = "" + newValue[2];
+            InterfaceClass.GameInputs1 dmsInput = items[5] as InterfaceClass.GameInputs1;
+            dmsInput.input1.text = "" + newValue[0];
+            dmsInput.input2.text = "" + newValue[1];
+            dmsInput.input3.text = "" + newValue[2];
 
             tempValue = 0;
             double.TryParse(items[11].value, out tempValue);
             newValue = MathTools.Decimal2Sexagesimal(tempValue);
 
-            newObj = items[12] as InterfaceClass.GameInputs1;
-            newObj.input1.text = "" + newValue[0];
-            newObj.input2.text = "" + newValue[1];
-            newObj.input3.text = "" + newValue[2];
+            dmsInput = items[12] as InterfaceClass.GameInputs1;
+            dmsInput.input1.text = "" + newValue[0];
+            dmsInput.input2.text = "" + newValue[1];
+            dmsInput.input3.text = "" + newValue[2];
         }
 
         XmlDocument xmlDoc = new XmlDocument();
@@ -403,10 +403,10 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
 
         // One Item element per entry, in items order; loadFile maps children back by that
         // position.
-        foreach (InterfaceClass.GameItem obj in items)
+        foreach (InterfaceClass.GameItem item in items)
         {
-            XmlElement name = xmlDoc.CreateElement("Item");
-            root.AppendChild(obj.saveXmlElement(name));
+            XmlElement itemElement = xmlDoc.CreateElement("Item");
+            root.AppendChild(item.saveXmlElement(itemElement));
         }
         xmlDoc.Save(path);
         #endregion
@@ -432,13 +432,13 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
 
         //获取每一个结点
         XmlNode xmlNode = xmlDoc.SelectSingleNode("SaveFile");
-        XmlNodeList xmlNodeScene = xmlNode.ChildNodes;
-        int countt = xmlNodeScene.Count;
+        XmlNodeList itemNodes = xmlNode.ChildNodes;
+        int count = itemNodes.Count;
         // The child count comes from the file, so a file with more children than items would index
         // past the array.
-        for (int i = 0; i < countt; i++)
+        for (int i = 0; i < count; i++)
         {
-            items[i].value = xmlNodeScene[i].Attributes["Value"].Value;
+            items[i].value = itemNodes[i].Attributes["Value"].Value;
         }
         new InterfaceClass.AlertContainer("文件已加载成功", false);
     }
