@@ -111,22 +111,22 @@ public class MainManager : MonoBehaviour {
        
         // Indices depend on the order of pop items in the XML config: 0 about, 1 more apps, 2
         // purchase, 3 auto-save toggle, 4 axis choice.
-        popItems[0].addListener(popItems1Clicked);
-        popItems[1].addListener(popItems2Clicked);
+        popItems[0].addListener(aboutItemClicked);
+        popItems[1].addListener(moreAppsItemClicked);
         popItems[2].addListener(popItems3Clicked);
 
         popItems[3].setElement(SettingParas.isAutoSave);
         popItems[3].addListener<bool>(popItems5Changed);
         if (SettingParas.isXYInChina)
         {
-            // Choice 0 means X is vertical; popItems6Changed maps it back the same way.
+            // Choice 0 means X is vertical; axisChoiceChanged maps it back the same way.
             popItems[4].setElement(0);
         }
         else
         {
             popItems[4].setElement(1);
         }
-        popItems[4].addListener<int>(popItems6Changed);
+        popItems[4].addListener<int>(axisChoiceChanged);
         createMoreAppsContainer();
         returnBtn.onClick.AddListener(returnBtnClicked);
         helpBtn.onClick.AddListener(helpBtnClicked);
@@ -312,8 +312,8 @@ public class MainManager : MonoBehaviour {
         items = new MainSceneItem[count];
         for (int i = 0; i < count; i++)
         {
-            XmlNode node2 = nodeList[i];
-            items[i] = createItem(node2, i * SettingParas.delayInterval);
+            XmlNode childNode = nodeList[i];
+            items[i] = createItem(childNode, i * SettingParas.delayInterval);
         }
 
     }
@@ -357,8 +357,8 @@ public class MainManager : MonoBehaviour {
         TextAsset xmlTextAsset = Resources.Load("Xmls/MainSceneConfig", typeof(TextAsset)) as TextAsset;
         XmlDocument xmlDoc = new XmlDocument();
         xmlDoc.Load(new StringReader(xmlTextAsset.text));
-        XmlNode currentNode2 = xmlDoc.SelectSingleNode("GameScene/MainItems");
-        XmlNodeList nodeList = currentNode2.ChildNodes;
+        XmlNode rootNode = xmlDoc.SelectSingleNode("GameScene/MainItems");
+        XmlNodeList nodeList = rootNode.ChildNodes;
         for (int i = 0; i < nodeList.Count; i++)
         {
             if (nodeList[i].Attributes["ID"].Value == ID)
@@ -401,7 +401,7 @@ public class MainManager : MonoBehaviour {
         
     }
 
-    private void popItems1Clicked()
+    private void aboutItemClicked()
     {
         settingsContainer.SetActive(false);
         lastWindow = new AlertWindow(true);
@@ -409,7 +409,7 @@ public class MainManager : MonoBehaviour {
         lastWindow.addListener1(aboutWindowBtn1Clicked);
     }
 
-    private void popItems2Clicked()
+    private void moreAppsItemClicked()
     {
         settingsContainer.SetActive(false);
         cover.SetActive(true);
@@ -458,7 +458,7 @@ public class MainManager : MonoBehaviour {
         });
     }
 
-    private void popItems6Changed(int value)
+    private void axisChoiceChanged(int value)
     {
         Umeng.Analytics.Event("Invert");
         if (value == 0)
