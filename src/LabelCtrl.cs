@@ -10,10 +10,10 @@ public class LabelCtrl : MonoBehaviour {
 	/// </summary>
 	public void playFadeAnimation()
     {
-       ShortcutExtensions46.DOFade(base.GetComponent<Text>(),0f,0.2f).SetLoops(4).SetEase(Ease.Linear).OnComplete(()=> setTextNull());
+       ShortcutExtensions46.DOFade(base.GetComponent<Text>(),0f,0.2f).SetLoops(4).SetEase(Ease.Linear).OnComplete(clearInputField);
     }
 
-    private void setTextNull()
+    private void clearInputField()
     {
         // Assumes the Text's direct parent holds an InputField; otherwise GetComponent returns
         // null and this throws.
@@ -24,10 +24,10 @@ public class LabelCtrl : MonoBehaviour {
 
     public void playFadeAnimation2()
     {
-        ShortcutExtensions46.DOFade(base.GetComponent<Text>(), 0f, 0.2f).SetLoops(4).SetEase(Ease.Linear).OnComplete(() => setTextNull2());
+        ShortcutExtensions46.DOFade(base.GetComponent<Text>(), 0f, 0.2f).SetLoops(4).SetEase(Ease.Linear).OnComplete(clearLabel);
     }
 
-    private void setTextNull2()
+    private void clearLabel()
     {
         base.GetComponent<Text>().text=string.Empty;
         base.GetComponent<Text>().color = Color.black;
