@@ -71,8 +71,8 @@ public class GameManager551 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
         Umeng.Analytics.Event("点到直线的距离");
         currentName = "551";
 
-        Transform infoCont = GameObject.Find("Canvas/MainContainer").transform;
-        resultLb = infoCont.Find("BottomContainer/Label1").GetComponent<Text>();
+        Transform mainContainer = GameObject.Find("Canvas/MainContainer").transform;
+        resultLb = mainContainer.Find("BottomContainer/Label1").GetComponent<Text>();
 
         items = GameSceneFactory.createGameScene("Xmls/" + currentName);
         loadFile(SettingParas.fileName);
@@ -237,12 +237,12 @@ public class GameManager551 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
     /// </summary>
     private void settingsInputEnded(string valueStr)
     {
-        int tmpa = 0;
-        if (int.TryParse(valueStr, out tmpa))
+        int value = 0;
+        if (int.TryParse(valueStr, out value))
         {
-            if (tmpa >= 0 && tmpa <= 10)
+            if (value >= 0 && value <= 10)
             {
-                SettingParas.Decimal = tmpa;
+                SettingParas.Decimal = value;
                 new AlertContainer("参数设置成功", false);
             }
             else
@@ -301,10 +301,10 @@ public class GameManager551 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
         xmlDoc.Load(path);
 
         XmlNodeList nodeList = xmlDoc.SelectSingleNode("SaveFile").ChildNodes;
-        int tmpa = nodeList.Count;
+        int count = nodeList.Count;
         // Values are restored by position, child i into items[i], which matches the order saveFile
         // writes them in.
-        for (int i = 0; i < tmpa; i++)
+        for (int i = 0; i < count; i++)
         {
             items[i].value = nodeList[i].Attributes["Value"].Value;
         }
