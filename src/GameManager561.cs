@@ -71,8 +71,8 @@ public class GameManager561 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
         Umeng.Analytics.Event("两直线交点");
         currentName = "561";
 
-        Transform infoCont = GameObject.Find("Canvas/MainContainer").transform;
-        resultLb = infoCont.Find("BottomContainer/Label1").GetComponent<Text>();
+        Transform mainContainer = GameObject.Find("Canvas/MainContainer").transform;
+        resultLb = mainContainer.Find("BottomContainer/Label1").GetComponent<Text>();
 
         items = GameSceneFactory.createGameScene("Xmls/" + currentName);
         loadFile(SettingParas.fileName);
@@ -125,12 +125,12 @@ public class GameManager561 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
             tmpb = 0;
             isOK = false;
         }
-        Coordinate aLine1 = new Coordinate(tmpa, tmpb);
+        Coordinate line1Pt1 = new Coordinate(tmpa, tmpb);
         // With isXYInChina the fields are swapped, so entering 100 then 200 gives Coordinate(200,
         // 100).
         if (SettingParas.isXYInChina)
         {
-            aLine1 = new Coordinate(tmpb, tmpa);
+            line1Pt1 = new Coordinate(tmpb, tmpa);
         }
 
         tmpa = 0;
@@ -146,10 +146,10 @@ public class GameManager561 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
             isOK = false;
         }
 
-        Coordinate bLine1 = new Coordinate(tmpa, tmpb);
+        Coordinate line1Pt2 = new Coordinate(tmpa, tmpb);
         if (SettingParas.isXYInChina)
         {
-            bLine1 = new Coordinate(tmpb, tmpa);
+            line1Pt2 = new Coordinate(tmpb, tmpa);
         }
 
         tmpa = 0;
@@ -165,10 +165,10 @@ public class GameManager561 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
             isOK = false;
         }
 
-        Coordinate aLine2 = new Coordinate(tmpa, tmpb);
+        Coordinate line2Pt1 = new Coordinate(tmpa, tmpb);
         if (SettingParas.isXYInChina)
         {
-            aLine2 = new Coordinate(tmpb, tmpa);
+            line2Pt1 = new Coordinate(tmpb, tmpa);
         }
 
         tmpa = 0;
@@ -184,10 +184,10 @@ public class GameManager561 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
             isOK = false;
         }
 
-        Coordinate bLine2 = new Coordinate(tmpa, tmpb);
+        Coordinate line2Pt2 = new Coordinate(tmpa, tmpb);
         if (SettingParas.isXYInChina)
         {
-            bLine2 = new Coordinate(tmpb, tmpa);
+            line2Pt2 = new Coordinate(tmpb, tmpa);
         }
 
         if (!isOK)
@@ -197,7 +197,7 @@ public class GameManager561 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
 
         // The call fills degreeAngle through ref. If the call leaves it untouched, 0 is shown.
         double degreeAngle = 0;
-        Coordinate pt = CalculationTools.getIntersectionForFourPts(aLine1, bLine1, aLine2, bLine2, ref degreeAngle);
+        Coordinate pt = CalculationTools.getIntersectionForFourPts(line1Pt1, line1Pt2, line2Pt1, line2Pt2, ref degreeAngle);
 
         //result
         string resultStr = string.Empty;
@@ -262,12 +262,12 @@ public class GameManager561 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
     /// </summary>
     private void settingsInputEnded(string valueStr)
     {
-        int tmpa = 0;
-        if (int.TryParse(valueStr, out tmpa))
+        int value = 0;
+        if (int.TryParse(valueStr, out value))
         {
-            if (tmpa >= 0 && tmpa <= 10)
+            if (value >= 0 && value <= 10)
             {
-                SettingParas.Decimal = tmpa;
+                SettingParas.Decimal = value;
                 new AlertContainer("参数设置成功", false);
             }
             else
@@ -322,9 +322,9 @@ public class GameManager561 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
         xmlDoc.Load(path);
 
         XmlNodeList nodeList = xmlDoc.SelectSingleNode("SaveFile").ChildNodes;
-        int tmpa = nodeList.Count;
+        int count = nodeList.Count;
         // Values are restored by position, in the same order saveFile writes them.
-        for (int i = 0; i < tmpa; i++)
+        for (int i = 0; i < count; i++)
         {
             items[i].value = nodeList[i].Attributes["Value"].Value;
         }
