@@ -114,7 +114,7 @@ public class GameManager531 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
         }
 
         if (!noMistakes) {
-            AlertContainer ac = new AlertContainer("有参数格式错误，\n自动处理为0");
+            new AlertContainer("有参数格式错误，\n自动处理为0");
         }
 
         // Example: 180 degrees gives about 3.14159 followed by " rad".
@@ -163,7 +163,7 @@ public class GameManager531 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
             items[1].value = MathTools.Sexagesimal2DecimalStr(angles[0], angles[1], angles[2], true);
         }
 
-        AlertContainer ac = new AlertContainer("参数设置成功");
+        new AlertContainer("参数设置成功");
     }
 
     private void settingsInputEnded(string valueStr) {
@@ -171,9 +171,9 @@ public class GameManager531 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
         if (int.TryParse(valueStr, out value)) {
             if (value >= 0 && value <= 10) {
                 SettingParas.Decimal = value;
-                AlertContainer ac = new AlertContainer("参数设置成功");
+                new AlertContainer("参数设置成功");
             } else {
-                AlertContainer ac = new AlertContainer("小数位限制在0~10", true);
+                new AlertContainer("小数位限制在0~10", true);
                 popItems[1].setElement(string.Empty + SettingParas.Decimal);
             }
         }
@@ -220,7 +220,7 @@ public class GameManager531 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
         }
 
         xmlDoc.Save(filePath);
-        AlertContainer ac = new AlertContainer("文件保存成功");
+        new AlertContainer("文件保存成功");
     }
 
     /// <summary>
@@ -241,6 +241,6 @@ public class GameManager531 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
         for (; i < count; i++) {
             items[i].value = nodeList[i].Attributes["Value"].Value;
         }
-        AlertContainer ac = new AlertContainer("文件已加载成功");
+        new AlertContainer("文件已加载成功");
     }
 }

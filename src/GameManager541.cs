@@ -107,7 +107,7 @@ public class GameManager541 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
         }
 
         if (!noMistakes) {
-            AlertContainer ac = new AlertContainer("有参数格式错误，\n自动处理为0");
+            new AlertContainer("有参数格式错误，\n自动处理为0");
         }
 
         string result = string.Empty;
@@ -141,7 +141,7 @@ public class GameManager541 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
     private void settingsToggles1Changed(bool value) {
         SettingParas.isSexagesimalForAngle = value;
 
-        AlertContainer ac = new AlertContainer("参数设置成功");
+        new AlertContainer("参数设置成功");
     }
 
     /// <summary>
@@ -153,9 +153,9 @@ public class GameManager541 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
         if (int.TryParse(valueStr, out value)) {
             if (value >= 0 && value <= 10) {
                 SettingParas.Decimal = value;
-                AlertContainer ac = new AlertContainer("参数设置成功");
+                new AlertContainer("参数设置成功");
             } else {
-                AlertContainer ac = new AlertContainer("小数位限制在0~10", true);
+                new AlertContainer("小数位限制在0~10", true);
                 popItems[1].setElement(string.Empty + SettingParas.Decimal);
             }
         }
@@ -182,7 +182,7 @@ public class GameManager541 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
         }
 
         xmlDoc.Save(filePath);
-        AlertContainer ac = new AlertContainer("文件保存成功");
+        new AlertContainer("文件保存成功");
     }
 
     /// <summary>
@@ -202,6 +202,6 @@ public class GameManager541 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
         for (; i < count; i++) {
             items[i].value = nodeList[i].Attributes["Value"].Value;
         }
-        AlertContainer ac = new AlertContainer("文件已加载成功");
+        new AlertContainer("文件已加载成功");
     } 
 }
