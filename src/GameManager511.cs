@@ -189,8 +189,8 @@ public class GameManager511 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
         element.SetAttribute("Date", curDate);
         xmlDoc.AppendChild(element);
         foreach (GameItem item in items) {
-            XmlElement item1 = xmlDoc.CreateElement("Item");
-            element.AppendChild(item.saveXmlElement(item1));
+            XmlElement itemElement = xmlDoc.CreateElement("Item");
+            element.AppendChild(item.saveXmlElement(itemElement));
         }
 
         xmlDoc.Save(filePath);

@@ -144,9 +144,9 @@ public class GameManager531 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
         items[2].setAvtive(SettingParas.isSexagesimalForAngle);
 
         if (value) {
-            double temp = 0;
-            double.TryParse(items[1].value, out temp);
-            int[] values = MathTools.Decimal2Sexagesimal(temp);
+            double decimalAngle = 0;
+            double.TryParse(items[1].value, out decimalAngle);
+            int[] values = MathTools.Decimal2Sexagesimal(decimalAngle);
             // Assumes items[2] is a GameInputs1, which has the three separate fields.
             GameInputs1 gameInput = items[2] as GameInputs1;
             gameInput.input1.text = string.Empty + values[0];
@@ -192,9 +192,9 @@ public class GameManager531 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
             }
             items[1].value = MathTools.Sexagesimal2DecimalStr(angles[0], angles[1], angles[2], true);
         } else {
-            double temp = 0;
-            double.TryParse(items[1].value, out temp);
-            int[] values = MathTools.Decimal2Sexagesimal(temp);
+            double decimalAngle = 0;
+            double.TryParse(items[1].value, out decimalAngle);
+            int[] values = MathTools.Decimal2Sexagesimal(decimalAngle);
             GameInputs1 gameInput = items[2] as GameInputs1;
             gameInput.input1.text = string.Empty + values[0];
             gameInput.input2.text = string.Empty + values[1];
@@ -215,8 +215,8 @@ public class GameManager531 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
         element.SetAttribute("Date", curDate);
         xmlDoc.AppendChild(element);
         foreach (GameItem item in items) {
-            XmlElement item1 = xmlDoc.CreateElement("Item");
-            element.AppendChild(item.saveXmlElement(item1));
+            XmlElement itemElement = xmlDoc.CreateElement("Item");
+            element.AppendChild(item.saveXmlElement(itemElement));
         }
 
         xmlDoc.Save(filePath);
