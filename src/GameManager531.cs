@@ -114,7 +114,7 @@ public class GameManager531 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
         }
 
         if (!noMistakes) {
-            AlertContainer ac = new AlertContainer("有参数格式错误，\n自动处理为0");
+            new AlertContainer("有参数格式错误，\n自动处理为0");
         }
 
         // Example: 180 degrees gives about 3.14159 followed by " rad".
@@ -144,9 +144,9 @@ public class GameManager531 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
         items[2].setAvtive(SettingParas.isSexagesimalForAngle);
 
         if (value) {
-            double temp = 0;
-            double.TryParse(items[1].value, out temp);
-            int[] values = MathTools.Decimal2Sexagesimal(temp);
+            double decimalAngle = 0;
+            double.TryParse(items[1].value, out decimalAngle);
+            int[] values = MathTools.Decimal2Sexagesimal(decimalAngle);
             // Assumes items[2] is a GameInputs1, which has the three separate fields.
             GameInputs1 gameInput = items[2] as GameInputs1;
             gameInput.input1.text = string.Empty + values[0];
@@ -163,7 +163,7 @@ public class GameManager531 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
             items[1].value = MathTools.Sexagesimal2DecimalStr(angles[0], angles[1], angles[2], true);
         }
 
-        AlertContainer ac = new AlertContainer("参数设置成功");
+        new AlertContainer("参数设置成功");
     }
 
     private void settingsInputEnded(string valueStr) {
@@ -171,9 +171,9 @@ public class GameManager531 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
         if (int.TryParse(valueStr, out value)) {
             if (value >= 0 && value <= 10) {
                 SettingParas.Decimal = value;
-                AlertContainer ac = new AlertContainer("参数设置成功");
+                new AlertContainer("参数设置成功");
             } else {
-                AlertContainer ac = new AlertContainer("小数位限制在0~10", true);
+                new AlertContainer("小数位限制在0~10", true);
                 popItems[1].setElement(string.Empty + SettingParas.Decimal);
             }
         }
@@ -192,9 +192,9 @@ public class GameManager531 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
             }
             items[1].value = MathTools.Sexagesimal2DecimalStr(angles[0], angles[1], angles[2], true);
         } else {
-            double temp = 0;
-            double.TryParse(items[1].value, out temp);
-            int[] values = MathTools.Decimal2Sexagesimal(temp);
+            double decimalAngle = 0;
+            double.TryParse(items[1].value, out decimalAngle);
+            int[] values = MathTools.Decimal2Sexagesimal(decimalAngle);
             GameInputs1 gameInput = items[2] as GameInputs1;
             gameInput.input1.text = string.Empty + values[0];
             gameInput.input2.text = string.Empty + values[1];
@@ -215,12 +215,12 @@ public class GameManager531 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
         element.SetAttribute("Date", curDate);
         xmlDoc.AppendChild(element);
         foreach (GameItem item in items) {
-            XmlElement item1 = xmlDoc.CreateElement("Item");
-            element.AppendChild(item.saveXmlElement(item1));
+            XmlElement itemElement = xmlDoc.CreateElement("Item");
+            element.AppendChild(item.saveXmlElement(itemElement));
         }
 
         xmlDoc.Save(filePath);
-        AlertContainer ac = new AlertContainer("文件保存成功");
+        new AlertContainer("文件保存成功");
     }
 
     /// <summary>
@@ -241,6 +241,6 @@ public class GameManager531 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
         for (; i < count; i++) {
             items[i].value = nodeList[i].Attributes["Value"].Value;
         }
-        AlertContainer ac = new AlertContainer("文件已加载成功");
+        new AlertContainer("文件已加载成功");
     }
 }
