@@ -26,26 +26,25 @@ namespace InterfaceClass {
             inputs = new InputField[n];
             unitLbs = new Text[n];
             indicationLbs = new Text[n];
-            string str = "InputItem" + HeightHItem.Count;
+            string rowPrefix = "InputItem" + HeightHItem.Count;
             for (int i = 1; i <= n; i ++) {
-                string ppp = str + "-" + i + "/";
-                inputs[i - 1] = vTransform.Find(ppp + "Input").GetComponent<InputField>();
-                unitLbs[i - 1] = vTransform.Find(ppp + "Label2").GetComponent<Text>();
-                indicationLbs[i - 1] = vTransform.Find(ppp + "Label1").GetComponent<Text>();
+                string rowPath = rowPrefix + "-" + i + "/";
+                inputs[i - 1] = vTransform.Find(rowPath + "Input").GetComponent<InputField>();
+                unitLbs[i - 1] = vTransform.Find(rowPath + "Label2").GetComponent<Text>();
+                indicationLbs[i - 1] = vTransform.Find(rowPath + "Label1").GetComponent<Text>();
                 unitLbs[i - 1].gameObject.SetActive(SettingParas.isShowUnit);
             }
 
             Sprite numberImg = StaticFunctions.getSpriteInResources("Pics/UIPics/RuleImage");
-            Sprite text = StaticFunctions.getSpriteInResources("Pics/UIPics/RuleImage");
+            Sprite heightImg = StaticFunctions.getSpriteInResources("Pics/UIPics/RuleImage");
 
             switch (typeIndex) {
                 case 1:
                     indicationLbs[0].text = "已知高程";
-                    indicationLbs[0].transform.parent.Find("Image").GetComponent<Image>().sprite = text;
+                    indicationLbs[0].transform.parent.Find("Image").GetComponent<Image>().sprite = heightImg;
                     unitLbs[0].text = "m";
                     inputs[0].text = string.Empty + levelPoint.height;
-                    int x = sightsCount;
-                    for(int i = 1; i <= x; i++) {
+                    for(int i = 1; i <= sightsCount; i++) {
                         indicationLbs[i].text = "后视读数" + i;
                         indicationLbs[i].transform.parent.Find("Image").GetComponent<Image>().sprite = numberImg;
                         inputs[i].text = string.Empty + levelPoint.backSights[i - 1];
@@ -54,27 +53,25 @@ namespace InterfaceClass {
                     
                     break;
                 case 2:
-                    int sca = sightsCount;
-                    for (int i = 1; i <= sca; i++) {
+                    for (int i = 1; i <= sightsCount; i++) {
                         indicationLbs[i - 1].text = "前视读数" + i;
                         indicationLbs[i - 1].transform.parent.Find("Image").GetComponent<Image>().sprite = numberImg;
                         inputs[i - 1].text = string.Empty + levelPoint.foreSights[i - 1];
                         unitLbs[i - 1].text = "mm";
                     }
                     
-                    // For type 2, rows sca+1 to 2*sca hold the backsights; with sca 2, rows 3 and
-                    // 4 map to backSights[0] and backSights[1].
-                    for(int i = sca + 1; i <= sca * 2; i++) {
-                        indicationLbs[i - 1].text = "后视读数" + (i - sca);
+                    // For type 2, rows sightsCount+1 to 2*sightsCount hold the backsights; with 2
+                    // sights, rows 3 and 4 map to backSights[0] and backSights[1].
+                    for(int i = sightsCount + 1; i <= sightsCount * 2; i++) {
+                        indicationLbs[i - 1].text = "后视读数" + (i - sightsCount);
                         indicationLbs[i - 1].transform.parent.Find("Image").GetComponent<Image>().sprite = numberImg;
-                        inputs[i - 1].text = string.Empty + levelPoint.backSights[i - sca - 1];
+                        inputs[i - 1].text = string.Empty + levelPoint.backSights[i - sightsCount - 1];
                         unitLbs[i - 1].text = "mm";
                     }
                     break;
                 case 3:
                 case 4:
-                    int scount = sightsCount;
-                    for (int i = 1; i <= scount; i++) {
+                    for (int i = 1; i <= sightsCount; i++) {
                         indicationLbs[i - 1].text = "前视读数" + i;
                         indicationLbs[i - 1].transform.parent.Find("Image").GetComponent<Image>().sprite = numberImg;
                         inputs[i - 1].text = string.Empty + levelPoint.foreSights[i - 1];
@@ -84,11 +81,10 @@ namespace InterfaceClass {
                     break;
                 case 5:
                     indicationLbs[0].text = "已知高程";
-                    indicationLbs[0].transform.parent.Find("Image").GetComponent<Image>().sprite = text;
+                    indicationLbs[0].transform.parent.Find("Image").GetComponent<Image>().sprite = heightImg;
                     unitLbs[0].text = "m";
                     inputs[0].text = string.Empty + levelPoint.height;
-                    int csf = sightsCount;
-                    for (int i = 1; i <= csf; i++) {
+                    for (int i = 1; i <= sightsCount; i++) {
                         indicationLbs[i].text = "前视读数" + i;
                         indicationLbs[i].transform.parent.Find("Image").GetComponent<Image>().sprite = numberImg;
                         inputs[i].text = string.Empty + levelPoint.foreSights[i - 1];
