@@ -214,20 +214,20 @@ namespace InterfaceClass {
                 case 3:
                 case 4:
                 case 5:
-                    double[] values2 = new double[sightsCount];             //后视次数
+                    double[] readings = new double[sightsCount];            //后视次数
                     for (int i = 0; i < levelPoint.backSights.Length; i++) {
                         if (i < sightsCount) {
-                            values2[i] = levelPoint.backSights[i];
+                            readings[i] = levelPoint.backSights[i];
                         }
                     }
-                    levelPoint.backSights = values2;
-                    values2 = new double[sightsCount];              //前视次数
+                    levelPoint.backSights = readings;
+                    readings = new double[sightsCount];             //前视次数
                     for (int i = 0; i < levelPoint.foreSights.Length; i++) {
                         if (i < sightsCount) {
-                            values2[i] = levelPoint.foreSights[i];
+                            readings[i] = levelPoint.foreSights[i];
                         }
                     }
-                    levelPoint.foreSights = values2;
+                    levelPoint.foreSights = readings;
                     break;
             }
         }
