@@ -11,7 +11,7 @@ namespace InterfaceClass {
     /// </summary>
     public class HeightHItem {
         public int typeIndex;
-        public int n;
+        public int inputsCount;
         public bool lastToggleValue;
         public LevelPoint levelPoint;     //关联Algorithm.dll 中的LevelPoint
         public Toggle toggle;
@@ -51,7 +51,7 @@ namespace InterfaceClass {
             hItemLb = hItem.transform.Find("Label").GetComponent<Text>();
             deleteBtn = hItem.transform.Find("DeleteBtn").GetComponent<Button>();
             deleteBtn.onClick.AddListener(deleteBtnClicked);
-            setN();
+            setInputsCount();
             switch (typeIndex) {
                 case 1:
                     levelPoint = new LevelPoint(sightsCount, "BM.A");
@@ -100,7 +100,7 @@ namespace InterfaceClass {
             hItemLb = hItem.transform.Find("Label").GetComponent<Text>();
             deleteBtn = hItem.transform.Find("DeleteBtn").GetComponent<Button>();
             deleteBtn.onClick.AddListener(deleteBtnClicked);
-            setN();
+            setInputsCount();
             switch (typeIndex) {
                 case 1:
                     hItemLb.text = levelPoint.id + "\n已知";
@@ -136,20 +136,20 @@ namespace InterfaceClass {
         /// Number of input rows for this type. With sightsCount 2: type 1 gives 4 (height, 2
         /// backsights, distance), type 2 gives 5, types 3 and 4 give 2, type 5 gives 3.
         /// </summary>
-        public void setN() {
+        public void setInputsCount() {
             switch (typeIndex) {
                 case 1:
-                    n = 2 + sightsCount;        //高程，后视次数，距离输入。
+                    inputsCount = 2 + sightsCount;        //高程，后视次数，距离输入。
                     break;
                 case 2:
-                    n = sightsCount * 2 + 1;    //后视次数，前视次数，距离输入
+                    inputsCount = sightsCount * 2 + 1;    //后视次数，前视次数，距离输入
                     break;
                 case 3:
                 case 4:
-                    n = sightsCount;
+                    inputsCount = sightsCount;
                     break;
                 case 5:
-                    n = 1 + sightsCount;
+                    inputsCount = 1 + sightsCount;
                     break;
             }
         }
@@ -189,18 +189,18 @@ namespace InterfaceClass {
         }
 
         /// <summary>
-        /// Row names follow "InputItem{Count}-{i}" with i from 1 to n, which HeightVItems uses to
+        /// Row names follow "InputItem{Count}-{i}" with i from 1 to inputsCount, which HeightVItems uses to
         /// look the rows up again, so both places must keep the same format.
         /// </summary>
         public void addVItems() {
             Count++;
-            setN();
-            for (int i = 1; i <= n; i++) {
+            setInputsCount();
+            for (int i = 1; i <= inputsCount; i++) {
                 string itemName = "InputItem" + Count + "-" + i;
                 GameObject newItem = addNewVerticalItem();
                 newItem.name = itemName;
             }
-            setCurrentVItems(new HeightVItems(n, this,verticalContent));
+            setCurrentVItems(new HeightVItems(inputsCount, this,verticalContent));
         }
 
         /// <summary>

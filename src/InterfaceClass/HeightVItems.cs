@@ -16,7 +16,7 @@ namespace InterfaceClass {
         public Text[] unitLbs;
         public HeightHItem hItem;
         /// <summary>
-        /// n must equal hItem.n and the rows named for the current HeightHItem.Count must already
+        /// n must equal hItem.inputsCount and the rows named for the current HeightHItem.Count must already
         /// exist, or Find returns null.
         /// </summary>
         public HeightVItems(int n,HeightHItem hItem,Transform vTransform) {

@@ -153,7 +153,7 @@ namespace InterfaceClass
     public class TraverseHItem
     {
         public int typeIndex;
-        public int n;
+        public int inputsCount;
         public int angleInputsCount;
         public Text hItemLb;
         public Toggle toggle;
@@ -171,7 +171,7 @@ namespace InterfaceClass
             deleteBtn = hItem.transform.Find("DeleteBtn").GetComponent<Button>();
             deleteBtn.onClick.AddListener(deleteBtnClicked);
             setAngleInputsCount();
-            setN();
+            setInputsCount();
             switch (typeIndex)
             {
                 case 1:
@@ -240,7 +240,7 @@ namespace InterfaceClass
             hItemLb = hItem.transform.Find("Label").GetComponent<Text>();
             deleteBtn = hItem.transform.Find("DeleteBtn").GetComponent<Button>();
             deleteBtn.onClick.AddListener(deleteBtnClicked);
-            setN();
+            setInputsCount();
             switch (typeIndex)
             {
                 case 1:
@@ -333,7 +333,7 @@ namespace InterfaceClass
         /// <summary>
         /// 三类数量值，决定输入数量
         /// </summary>
-        public void setN()
+        public void setInputsCount()
         {
             switch (typeIndex)
             {
@@ -341,29 +341,29 @@ namespace InterfaceClass
                 case 8:
                 case 9:
                 case 11:
-                    n = 2;
+                    inputsCount = 2;
                     break;
                 case 2:
                 case 13:
-                    n = 4;
+                    inputsCount = 4;
                     break;
                 case 5:
-                    n = 5;
+                    inputsCount = 5;
                     break;
                 case 3:
-                    n = 2;
+                    inputsCount = 2;
                     break;
                 case 10:
                 case 12:
-                    n = 3;
+                    inputsCount = 3;
                     break;
                 case 4:
                 case 6:
                 case 14:
-                    n = 0;
+                    inputsCount = 0;
                     break;
                 case 7:
-                    n = 3;
+                    inputsCount = 3;
                     break;
             }
         }
@@ -443,8 +443,8 @@ namespace InterfaceClass
         {
             Count++;
             setAngleInputsCount();
-            setN();
-            for (int i = 1; i <= n; i++)
+            setInputsCount();
+            for (int i = 1; i <= inputsCount; i++)
             {
                 GameObject go = addNewVerticalItem1();
                 go.name = "InputItem1" + Count + "-" + i;
@@ -454,7 +454,7 @@ namespace InterfaceClass
                 GameObject go = addNewVerticalItem2();
                 go.name = "InputItem2" + Count + "-" + i;
             }
-            setCurrentVItems(new TraverseVItems(angleInputsCount, n, this, verticalContent));
+            setCurrentVItems(new TraverseVItems(angleInputsCount, inputsCount, this, verticalContent));
         }
 
         private void deleteBtnClicked()
