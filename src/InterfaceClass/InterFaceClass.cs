@@ -417,7 +417,7 @@ namespace InterfaceClass
         /// 添加新的控件
         /// </summary>
         /// <returns></returns>
-        static GameObject addNewVerticalItem1()
+        static GameObject addNewVerticalInputItem()
         {
             GameObject newItem = GameObject.Instantiate((GameObject)Resources.Load("Prefabs/GameItems/Input2"));
             newItem.transform.SetParent(verticalContent, false);
@@ -428,7 +428,7 @@ namespace InterfaceClass
         /// 添加角度控件
         /// </summary>
         /// <returns></returns>
-        static GameObject addNewVerticalItem2()
+        static GameObject addNewVerticalAngleItem()
         {
             GameObject newItem = GameObject.Instantiate((GameObject)Resources.Load("Prefabs/GameItems/Inputs2"));
             newItem.transform.SetParent(verticalContent, false);
@@ -446,12 +446,12 @@ namespace InterfaceClass
             setInputsCount();
             for (int i = 1; i <= inputsCount; i++)
             {
-                GameObject go = addNewVerticalItem1();
+                GameObject go = addNewVerticalInputItem();
                 go.name = "InputItem1" + Count + "-" + i;
             }
             for (int i = 1; i <= angleInputsCount; i++)
             {
-                GameObject go = addNewVerticalItem2();
+                GameObject go = addNewVerticalAngleItem();
                 go.name = "InputItem2" + Count + "-" + i;
             }
             setCurrentVItems(new TraverseVItems(angleInputsCount, inputsCount, this, verticalContent));
@@ -756,13 +756,13 @@ namespace InterfaceClass
             // The entered values are written back into the point before the widgets are removed.
             // Without this step, switching to another point would lose whatever was typed.
             setTraversePoint();
-            var transform = dotInput.transform.parent.parent;
+            var vItemParent = dotInput.transform.parent.parent;
             // The loop starts at 1, so child 0 survives. That is the row holding dotInput, and the
             // next panel reuses it through Find("DotInput"). Destroy only takes effect at the end
             // of the frame.
-            for (int i = 1; i < transform.childCount; i++)
+            for (int i = 1; i < vItemParent.childCount; i++)
             {
-                GameObject go = transform.GetChild(i).gameObject;
+                GameObject go = vItemParent.GetChild(i).gameObject;
                 GameObject.Destroy(go);
             }
         }
