@@ -11,11 +11,11 @@ namespace InterfaceClass
     {
         public AlertContainer(string message, bool isWarning = false)
         {
-            GameObject obj = GameObject.Instantiate(Resources.Load("Prefabs/Others/AlertContainer")) as GameObject;
-            obj.transform.SetParent(GameObject.Find("Canvas").transform, false);
-            Text label = obj.transform.Find("Label").GetComponent<Text>();
+            GameObject alert = GameObject.Instantiate(Resources.Load("Prefabs/Others/AlertContainer")) as GameObject;
+            alert.transform.SetParent(GameObject.Find("Canvas").transform, false);
+            Text label = alert.transform.Find("Label").GetComponent<Text>();
             label.text = isWarning ? SettingParas.alertStr(message) : message;
-            ShortcutExtensions46.DOFade(label, 0f, 2f).OnComplete(() => GameObject.Destroy(obj));
+            ShortcutExtensions46.DOFade(label, 0f, 2f).OnComplete(() => GameObject.Destroy(alert));
         }
     }
 }

@@ -24,15 +24,15 @@ namespace InterfaceClass
         internal PopContainerItem(XmlNode node, Transform parent, int index)
         {
             string type = node.Attributes["Type"].Value;
-            GameObject obj = GameObject.Instantiate(Resources.Load("Prefabs/PopItems/" + type + "Item")) as GameObject;
-            obj.name = "PopItem" + index;
-            obj.transform.SetParent(parent, false);
-            obj.tag = "PopContainer";
-            setCaption(obj.transform, node.Attributes["Text"].Value);
+            GameObject item = GameObject.Instantiate(Resources.Load("Prefabs/PopItems/" + type + "Item")) as GameObject;
+            item.name = "PopItem" + index;
+            item.transform.SetParent(parent, false);
+            item.tag = "PopContainer";
+            setCaption(item.transform, node.Attributes["Text"].Value);
             switch (type)
             {
                 case "Button":
-                    obj.GetComponent<Button>().onClick.AddListener(() =>
+                    item.GetComponent<Button>().onClick.AddListener(() =>
                     {
                         if (buttonListener != null)
                         {
@@ -41,7 +41,7 @@ namespace InterfaceClass
                     });
                     break;
                 case "Bool":
-                    toggle = obj.GetComponent<Toggle>();
+                    toggle = item.GetComponent<Toggle>();
                     toggle.onValueChanged.AddListener(value =>
                     {
                         if (!isSetting && boolListener != null)
@@ -52,13 +52,13 @@ namespace InterfaceClass
                     break;
                 case "Int":
                     string[] captions = node.Attributes["Options"].Value.Split('|');
-                    ToggleGroup group = obj.GetComponent<ToggleGroup>();
+                    ToggleGroup group = item.GetComponent<ToggleGroup>();
                     options = new Toggle[captions.Length];
                     for (int i = 0; i < captions.Length; i++)
                     {
                         GameObject option = GameObject.Instantiate(Resources.Load("Prefabs/PopItems/OptionToggle")) as GameObject;
                         option.name = "Toggle" + (i + 1);
-                        option.transform.SetParent(obj.transform, false);
+                        option.transform.SetParent(item.transform, false);
                         option.tag = "PopContainer";
                         setCaption(option.transform, captions[i]);
                         options[i] = option.GetComponent<Toggle>();
@@ -68,7 +68,7 @@ namespace InterfaceClass
                     }
                     break;
                 case "String":
-                    input = obj.transform.Find("Input").GetComponent<InputField>();
+                    input = item.transform.Find("Input").GetComponent<InputField>();
                     input.gameObject.tag = "PopContainer";
                     input.onEndEdit.AddListener(value =>
                     {
