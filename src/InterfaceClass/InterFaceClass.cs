@@ -153,7 +153,7 @@ namespace InterfaceClass
     public class TraverseHItem
     {
         public int typeIndex;
-        public int n;
+        public int inputsCount;
         public int angleInputsCount;
         public Text hItemLb;
         public Toggle toggle;
@@ -171,7 +171,7 @@ namespace InterfaceClass
             deleteBtn = hItem.transform.Find("DeleteBtn").GetComponent<Button>();
             deleteBtn.onClick.AddListener(deleteBtnClicked);
             setAngleInputsCount();
-            setN();
+            setInputsCount();
             switch (typeIndex)
             {
                 case 1:
@@ -240,7 +240,7 @@ namespace InterfaceClass
             hItemLb = hItem.transform.Find("Label").GetComponent<Text>();
             deleteBtn = hItem.transform.Find("DeleteBtn").GetComponent<Button>();
             deleteBtn.onClick.AddListener(deleteBtnClicked);
-            setN();
+            setInputsCount();
             switch (typeIndex)
             {
                 case 1:
@@ -333,7 +333,7 @@ namespace InterfaceClass
         /// <summary>
         /// 三类数量值，决定输入数量
         /// </summary>
-        public void setN()
+        public void setInputsCount()
         {
             switch (typeIndex)
             {
@@ -341,29 +341,29 @@ namespace InterfaceClass
                 case 8:
                 case 9:
                 case 11:
-                    n = 2;
+                    inputsCount = 2;
                     break;
                 case 2:
                 case 13:
-                    n = 4;
+                    inputsCount = 4;
                     break;
                 case 5:
-                    n = 5;
+                    inputsCount = 5;
                     break;
                 case 3:
-                    n = 2;
+                    inputsCount = 2;
                     break;
                 case 10:
                 case 12:
-                    n = 3;
+                    inputsCount = 3;
                     break;
                 case 4:
                 case 6:
                 case 14:
-                    n = 0;
+                    inputsCount = 0;
                     break;
                 case 7:
-                    n = 3;
+                    inputsCount = 3;
                     break;
             }
         }
@@ -417,7 +417,7 @@ namespace InterfaceClass
         /// 添加新的控件
         /// </summary>
         /// <returns></returns>
-        static GameObject addNewVerticalItem1()
+        static GameObject addNewVerticalInputItem()
         {
             GameObject newItem = GameObject.Instantiate((GameObject)Resources.Load("Prefabs/GameItems/Input2"));
             newItem.transform.SetParent(verticalContent, false);
@@ -428,7 +428,7 @@ namespace InterfaceClass
         /// 添加角度控件
         /// </summary>
         /// <returns></returns>
-        static GameObject addNewVerticalItem2()
+        static GameObject addNewVerticalAngleItem()
         {
             GameObject newItem = GameObject.Instantiate((GameObject)Resources.Load("Prefabs/GameItems/Inputs2"));
             newItem.transform.SetParent(verticalContent, false);
@@ -443,18 +443,18 @@ namespace InterfaceClass
         {
             Count++;
             setAngleInputsCount();
-            setN();
-            for (int i = 1; i <= n; i++)
+            setInputsCount();
+            for (int i = 1; i <= inputsCount; i++)
             {
-                GameObject go = addNewVerticalItem1();
+                GameObject go = addNewVerticalInputItem();
                 go.name = "InputItem1" + Count + "-" + i;
             }
             for (int i = 1; i <= angleInputsCount; i++)
             {
-                GameObject go = addNewVerticalItem2();
+                GameObject go = addNewVerticalAngleItem();
                 go.name = "InputItem2" + Count + "-" + i;
             }
-            setCurrentVItems(new TraverseVItems(angleInputsCount, n, this, verticalContent));
+            setCurrentVItems(new TraverseVItems(angleInputsCount, inputsCount, this, verticalContent));
         }
 
         private void deleteBtnClicked()
@@ -756,13 +756,13 @@ namespace InterfaceClass
             // The entered values are written back into the point before the widgets are removed.
             // Without this step, switching to another point would lose whatever was typed.
             setTraversePoint();
-            var transform = dotInput.transform.parent.parent;
+            var vItemParent = dotInput.transform.parent.parent;
             // The loop starts at 1, so child 0 survives. That is the row holding dotInput, and the
             // next panel reuses it through Find("DotInput"). Destroy only takes effect at the end
             // of the frame.
-            for (int i = 1; i < transform.childCount; i++)
+            for (int i = 1; i < vItemParent.childCount; i++)
             {
-                GameObject go = transform.GetChild(i).gameObject;
+                GameObject go = vItemParent.GetChild(i).gameObject;
                 GameObject.Destroy(go);
             }
         }
