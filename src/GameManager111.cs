@@ -41,13 +41,13 @@ public class GameManager111 : MonoBehaviour,IReturnCtrl,IHelpCtrl,ISetCtrl,IClea
 		// items[4] holds decimal degrees.
 		if(SettingParas.isSexagesimalForAngle)
 		{
-			items[4].setAvtive(false);
-			items[5].setAvtive(true);
+			items[4].setActive(false);
+			items[5].setActive(true);
 		}
 		else
 		{
-			items[4].setAvtive(true);
-			items[5].setAvtive(false);
+			items[4].setActive(true);
+			items[5].setActive(false);
 		}
 		items[4].objTransform.Find("Label2").gameObject.SetActive(true);
 		// This runs before the pop-up settings exist, so loading a file does not depend on
@@ -220,8 +220,8 @@ public class GameManager111 : MonoBehaviour,IReturnCtrl,IHelpCtrl,ISetCtrl,IClea
 		SettingParas.isSexagesimalForAngle = value;
 		if(value)
 		{
-			items[4].setAvtive(false);
-			items[5].setAvtive(true);
+			items[4].setActive(false);
+			items[5].setActive(true);
 			double angle = 0;
 			double.TryParse(items[4].value,out angle);
 			int[] sexagesimal = MathTools.Decimal2Sexagesimal(angle);
@@ -232,8 +232,8 @@ public class GameManager111 : MonoBehaviour,IReturnCtrl,IHelpCtrl,ISetCtrl,IClea
 		}
 		else
 		{
-			items[4].setAvtive(true);
-			items[5].setAvtive(false);
+			items[4].setActive(true);
+			items[5].setActive(false);
 			double[] sexagesimal = new double[3];
 			// The sexagesimal value is expected as "d-m-s". Fewer than three parts would make
 			// strs[i] go out of range.

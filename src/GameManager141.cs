@@ -57,11 +57,11 @@ public class GameManager141 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
 		// Only one of the two angle inputs is visible at a time, and the global angle-format
 		// setting picks which one.
 		if (SettingParas.isSexagesimalForAngle) {
-			items [4].setAvtive (false);
-			items [5].setAvtive (true);
+			items [4].setActive (false);
+			items [5].setActive (true);
 		} else {
-			items [4].setAvtive (true);
-			items [5].setAvtive (false);
+			items [4].setActive (true);
+			items [5].setActive (false);
 		}
 		// The unit label on the decimal angle is always shown, unlike the length labels that
 		// follow isShowUnit.
@@ -176,8 +176,8 @@ public class GameManager141 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
 		// The hidden field is converted into the newly shown one so the angle carries over when
 		// the format changes.
 		if (value) {
-			items [4].setAvtive (false);
-			items [5].setAvtive (true);
+			items [4].setActive (false);
+			items [5].setActive (true);
 			double angle = 0;
 			double.TryParse (items [4].value, out angle);
 			var sexagesimals = MathTools.Decimal2Sexagesimal (angle);
@@ -186,8 +186,8 @@ public class GameManager141 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
 			input.input2.text = "" + sexagesimals [1];
 			input.input3.text = "" + sexagesimals [2];
 		} else {
-			items [4].setAvtive (true);
-			items [5].setAvtive (false);
+			items [4].setActive (true);
+			items [5].setActive (false);
 			double[] sexagesimalValues = new double[3];
 			// The degree-minute-second value is split on '-' into three parts, and any part that
 			// fails to parse stays 0.

@@ -47,15 +47,15 @@ public class GameManager241 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
 			// Items 1 and 4 hold the decimal inputs for the back bearing and turning angle, items
 			// 2 and 5 the DMS inputs; exactly one of each pair is shown, and
 			// settingsToggles1Changed must keep the same pairing.
-			items[1].setAvtive(false);
-			items[2].setAvtive(true);
-			items[4].setAvtive(false);
-			items[5].setAvtive(true);
+			items[1].setActive(false);
+			items[2].setActive(true);
+			items[4].setActive(false);
+			items[5].setActive(true);
 		}else{
-			items[1].setAvtive(true);
-			items[2].setAvtive(false);
-			items[4].setAvtive(true);
-			items[5].setAvtive(false);
+			items[1].setActive(true);
+			items[2].setActive(false);
+			items[4].setActive(true);
+			items[5].setActive(false);
 		}
 
 		items[1].objTransform.Find("Label2").gameObject.SetActive(true);
@@ -170,10 +170,10 @@ public class GameManager241 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
 	private void settingsToggles1Changed(bool value){
 		SettingParas.isSexagesimalForAngle = value;
 		if (value) {
-			items[1].setAvtive(false);
-			items[2].setAvtive(true);
-			items[4].setAvtive(false);
-			items[5].setAvtive(true);
+			items[1].setActive(false);
+			items[2].setActive(true);
+			items[4].setActive(false);
+			items[5].setActive(true);
 
 			//度分秒，十进制度转六十进制
 			double alpha_b = 0;
@@ -195,10 +195,10 @@ public class GameManager241 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
 			inputElements.input3.text = string.Empty + results[2];
 
 		}else{
-			items[1].setAvtive(true);
-			items[2].setAvtive(false);
-			items[4].setAvtive(true);
-			items[5].setAvtive(false);
+			items[1].setActive(true);
+			items[2].setActive(false);
+			items[4].setActive(true);
+			items[5].setActive(false);
 
 			//度分秒，六十进制转十进制
 			double[] results = new double[3];

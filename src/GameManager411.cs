@@ -83,19 +83,19 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
         {
             // Decimal angle inputs sit at 4 and 11, degree-minute-second inputs at 5 and 12;
             // exactly one of each pair is shown, following the angle-format setting.
-            items[4].setAvtive(false);
-            items[5].setAvtive(true);
+            items[4].setActive(false);
+            items[5].setActive(true);
 
-            items[11].setAvtive(false);
-            items[12].setAvtive(true);
+            items[11].setActive(false);
+            items[12].setActive(true);
         }
         else
         {
-            items[4].setAvtive(true);
-            items[5].setAvtive(false);
+            items[4].setActive(true);
+            items[5].setActive(false);
 
-            items[11].setAvtive(true);
-            items[12].setAvtive(false);
+            items[11].setActive(true);
+            items[12].setActive(false);
         }
         // The angle unit label is always visible, unlike the coordinate unit labels that follow
         // isShowUnit.
@@ -261,11 +261,11 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
 
         if (value)
         {
-            items[4].setAvtive(false);
-            items[5].setAvtive(true);//角度
+            items[4].setActive(false);
+            items[5].setActive(true);//角度
 
-            items[11].setAvtive(false);
-            items[12].setAvtive(true);//角度
+            items[11].setActive(false);
+            items[12].setActive(true);//角度
 
             // Switching to degree-minute-second copies the current decimal angle over, so the
             // value stays the same; an unparsable entry becomes 0.
@@ -292,11 +292,11 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
         }
         else
         {
-            items[4].setAvtive(true);
-            items[5].setAvtive(false);
+            items[4].setActive(true);
+            items[5].setActive(false);
 
-            items[11].setAvtive(true);
-            items[12].setAvtive(false);
+            items[11].setActive(true);
+            items[12].setActive(false);
 
             // The degree-minute-second value is read as three parts split on '-'; missing or
             // unparsable parts count as 0.

@@ -87,13 +87,13 @@ public class GameManager431 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
         {
             // Show the angle field matching the current format so the value read in
             // calculateBtnClicked is the one the user sees.
-            this.items[12].setAvtive(false);
-            this.items[13].setAvtive(true);
+            this.items[12].setActive(false);
+            this.items[13].setActive(true);
         }
         else
         {
-            this.items[12].setAvtive(true);
-            this.items[13].setAvtive(false);
+            this.items[12].setActive(true);
+            this.items[13].setActive(false);
         }
         // The decimal angle field always shows its unit label, unlike the length fields, which
         // follow the show-unit toggle.
@@ -264,8 +264,8 @@ public class GameManager431 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
         SettingParas.isSexagesimalForAngle = value;
         if (value)
         {
-            this.items[12].setAvtive(false);
-            this.items[13].setAvtive(true);
+            this.items[12].setActive(false);
+            this.items[13].setActive(true);
 
             // Converting to sexagesimal copies the decimal value into the three degree, minute and
             // second boxes; an unparsable decimal becomes 0 degrees, 0 minutes, 0 seconds.
@@ -279,8 +279,8 @@ public class GameManager431 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
         }
         else
         {
-            this.items[12].setAvtive(true);
-            this.items[13].setAvtive(false);
+            this.items[12].setActive(true);
+            this.items[13].setActive(false);
             double[] angleArr = new double[3];
             // The sexagesimal value is read as "d-m-s"; fewer than three parts would make
             // strArr[i] go out of range.

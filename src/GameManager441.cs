@@ -86,22 +86,22 @@ public class GameManager441 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
         // degree-minute-second twin; only the field for the current format is shown.
         if (SettingParas.isSexagesimalForAngle)
         {
-            this.items[12].setAvtive(false);
-            this.items[13].setAvtive(true);
-            this.items[15].setAvtive(false);
-            this.items[16].setAvtive(true);
-            this.items[18].setAvtive(false);
-            this.items[19].setAvtive(true);
+            this.items[12].setActive(false);
+            this.items[13].setActive(true);
+            this.items[15].setActive(false);
+            this.items[16].setActive(true);
+            this.items[18].setActive(false);
+            this.items[19].setActive(true);
 
         }
         else
         {
-            this.items[12].setAvtive(true);
-            this.items[13].setAvtive(false);
-            this.items[15].setAvtive(true);
-            this.items[16].setAvtive(false);
-            this.items[18].setAvtive(true);
-            this.items[19].setAvtive(false);
+            this.items[12].setActive(true);
+            this.items[13].setActive(false);
+            this.items[15].setActive(true);
+            this.items[16].setActive(false);
+            this.items[18].setActive(true);
+            this.items[19].setActive(false);
 
         }
         // The decimal fields of all three angles always show their unit label.
@@ -293,12 +293,12 @@ public class GameManager441 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
         SettingParas.isSexagesimalForAngle = value;
         if (value)
         {
-            this.items[12].setAvtive(false);
-            this.items[13].setAvtive(true);
-            this.items[15].setAvtive(false);
-            this.items[16].setAvtive(true);
-            this.items[18].setAvtive(false);
-            this.items[19].setAvtive(true);
+            this.items[12].setActive(false);
+            this.items[13].setActive(true);
+            this.items[15].setActive(false);
+            this.items[16].setActive(true);
+            this.items[18].setActive(false);
+            this.items[19].setActive(true);
 
             // Each decimal angle is split into whole degree, minute and second boxes; an
             // unparsable value gives zeros.
@@ -327,12 +327,12 @@ public class GameManager441 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
         }
         else
         {
-            this.items[12].setAvtive(true);
-            this.items[13].setAvtive(false);
-            this.items[15].setAvtive(true);
-            this.items[16].setAvtive(false);
-            this.items[18].setAvtive(true);
-            this.items[19].setAvtive(false);
+            this.items[12].setActive(true);
+            this.items[13].setActive(false);
+            this.items[15].setActive(true);
+            this.items[16].setActive(false);
+            this.items[18].setActive(true);
+            this.items[19].setActive(false);
             // Each "d-m-s" string is split on '-' and expects at least three parts; a part that
             // fails to parse stays 0.
             double[] angleArr = new double[3];

@@ -69,8 +69,8 @@ public class GameManager531 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
         items = GameSceneFactory.createGameScene("Xmls/" + currentName);
         // Exactly one of the two angle inputs is visible, decided by the stored mode, before any
         // saved values are loaded.
-        items[1].setAvtive(!SettingParas.isSexagesimalForAngle);
-        items[2].setAvtive(SettingParas.isSexagesimalForAngle);
+        items[1].setActive(!SettingParas.isSexagesimalForAngle);
+        items[2].setActive(SettingParas.isSexagesimalForAngle);
         items[1].objTransform.Find("Label2").gameObject.SetActive(true);
         // Runs after items exist because it writes into items by index; an empty file name leaves
         // the inputs as built.
@@ -140,8 +140,8 @@ public class GameManager531 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
     /// </summary>
     private void settingsToggles1Changed(bool value) {
         SettingParas.isSexagesimalForAngle = value;
-        items[1].setAvtive(!SettingParas.isSexagesimalForAngle);
-        items[2].setAvtive(SettingParas.isSexagesimalForAngle);
+        items[1].setActive(!SettingParas.isSexagesimalForAngle);
+        items[2].setActive(SettingParas.isSexagesimalForAngle);
 
         if (value) {
             double decimalAngle = 0;

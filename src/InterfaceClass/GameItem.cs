@@ -31,7 +31,7 @@ namespace InterfaceClass
 
         public abstract string value { get; set; }
 
-        public void setAvtive(bool isActive)
+        public void setActive(bool isActive)
         {
             obj.SetActive(isActive);
         }
