@@ -312,7 +312,7 @@ public class GameManager211 : MonoBehaviour,IReturnCtrl,ISetCtrl,IHelpCtrl,ICalc
         for (int i = 0; i < pointsCount; i++)
         {
             ResultItem r = new ResultItem(addSmallResultItem(), 3);
-            r.setLabelForSmallResut(points[i]);
+            r.setLabelForSmallResult(points[i]);
         }
     }
 
@@ -323,7 +323,7 @@ public class GameManager211 : MonoBehaviour,IReturnCtrl,ISetCtrl,IHelpCtrl,ICalc
         SettingParas.isShowUnit = value;
         if (mode == SceneMode.InputData)
         {
-            currentVItems.setUnitLbAcitve();
+            currentVItems.setUnitLbActive();
         }
         else if (mode == SceneMode.SmallResultOutput)
         {

@@ -333,9 +333,9 @@ public class GameManager2211 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
 
             // The closing row reuses points[0] for the same reason as in extendBtnClicked.
             if (i == pointsCount - 1)
-                resultItem.setLabelForSmallResut(points[0]);
+                resultItem.setLabelForSmallResult(points[0]);
             else
-                resultItem.setLabelForSmallResut(points[i]);
+                resultItem.setLabelForSmallResult(points[i]);
         }
     }
 
@@ -349,7 +349,7 @@ public class GameManager2211 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
 
         // Results already on screen are rebuilt so that they reflect the unit setting.
         if (mode == SceneMode.InputData)
-            currentVItems.setUnitLbAcitve();
+            currentVItems.setUnitLbActive();
         else if (mode == SceneMode.SmallResultOutput)
         {
             destroyContent2();
@@ -388,7 +388,7 @@ public class GameManager2211 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
                 }
                 else
                 {
-                    currentVItems.inputs[4].text = currentVItems.sexagesInputs[1].outputDeciamlDeg();
+                    currentVItems.inputs[4].text = currentVItems.sexagesInputs[1].outputDecimalDeg();
                 }
             }
         }

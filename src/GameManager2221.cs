@@ -333,11 +333,11 @@ public class GameManager2221 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             if (i == pointsCount - 1)
             {
                 ///特殊处理一下：最后一行用落脚点计算的结果替代未知点的
-                item.setLabelForSmallResut(points[1]);
+                item.setLabelForSmallResult(points[1]);
             }
             else
             {
-                item.setLabelForSmallResut(points[i]);
+                item.setLabelForSmallResult(points[i]);
             }
         }
     }
@@ -348,7 +348,7 @@ public class GameManager2221 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         SettingParas.isShowUnit = value;
         if (mode == SceneMode.InputData)
         {
-            currentVItems.setUnitLbAcitve();
+            currentVItems.setUnitLbActive();
         }
         else if (mode == SceneMode.SmallResultOutput)
         {
@@ -383,7 +383,7 @@ public class GameManager2221 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
                 }
                 else
                 {
-                    currentVItems.inputs[4].text = currentVItems.sexagesInputs[1].outputDeciamlDeg();
+                    currentVItems.inputs[4].text = currentVItems.sexagesInputs[1].outputDecimalDeg();
                 }
             }
         }

@@ -225,7 +225,7 @@ public partial class GameManager2311 : MonoBehaviour, InterfaceClass.IReturnCtrl
 
         for (int i = 0; i < pointsCount; i++) {
             InterfaceClass.ResultItem r = new InterfaceClass.ResultItem(addSmallResultItem(), 3);
-            r.setLabelForSmallResut(points[i]);
+            r.setLabelForSmallResult(points[i]);
         }
     }
     #endregion
@@ -238,7 +238,7 @@ public partial class GameManager2311 : MonoBehaviour, InterfaceClass.IReturnCtrl
     private void settingsToggles1Changed(bool value) {
         InterfaceClass.SettingParas.isShowUnit = value;
         if (mode == InterfaceClass.SceneMode.InputData) {
-            currentVItems.setUnitLbAcitve();
+            currentVItems.setUnitLbActive();
         } else if (mode == InterfaceClass.SceneMode.SmallResultOutput) {
             destroyContent2();
             shrinkBtnClicked();

@@ -383,7 +383,7 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
         for (int i = 0; i < pointsCount; i++)
         {
             ResultItem ri = new ResultItem(addSmallResultItem(), 3);
-            ri.setLabelForSmallResut(points[i]);
+            ri.setLabelForSmallResult(points[i]);
         }
     }
     #endregion
@@ -394,7 +394,7 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
 
         if (mode == SceneMode.InputData)
         {
-            currentVItems.setUnitLbAcitve();
+            currentVItems.setUnitLbActive();
         }
         else if (mode == SceneMode.SmallResultOutput)
         {

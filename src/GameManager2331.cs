@@ -435,7 +435,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             var resultItem = new ResultItem(addSmallResultItem(), 3);
 
             // 根据坐标更新每行数据
-            resultItem.setLabelForSmallResut(points[i]);
+            resultItem.setLabelForSmallResult(points[i]);
         }
     }
 
@@ -445,7 +445,7 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         SettingParas.isShowUnit = value;
         if (mode == SceneMode.InputData)
         {
-            currentVItems.setUnitLbAcitve();
+            currentVItems.setUnitLbActive();
         }
         else if (mode == SceneMode.SmallResultOutput)
         {

@@ -305,7 +305,7 @@ public class GameManager3111 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interf
         SettingParas.isShowUnit = value;
         if (mode == SceneMode.InputData)
         {
-            currentVItems.setUnitLbAcitve();
+            currentVItems.setUnitLbActive();
         }
         else if (mode == SceneMode.SmallResultOutput)
         {

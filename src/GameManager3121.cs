@@ -260,7 +260,7 @@ public class GameManager3121 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             }
             else
             {
-                rItem.setLabelForSmallResut2(points[i], cal.stations[i - 1]);
+                rItem.setLabelForSmallResult2(points[i], cal.stations[i - 1]);
             }
         }
     }
@@ -270,7 +270,7 @@ public class GameManager3121 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         SettingParas.isShowUnit = value;
         if (mode == SceneMode.InputData)
         {
-            currentVItems.setUnitLbAcitve();
+            currentVItems.setUnitLbActive();
         }
         else if (mode == SceneMode.SmallResultOutput)
         {

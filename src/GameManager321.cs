@@ -276,7 +276,7 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 			}
 			else
 			{
-				resultItem.setLabelForSmallResut2(this.points[i], this.cal.stations[i - 1]);
+				resultItem.setLabelForSmallResult2(this.points[i], this.cal.stations[i - 1]);
 			}
 		}
 	}
@@ -286,7 +286,7 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 		SettingParas.isShowUnit = value;
 		if (this.mode == SceneMode.InputData)
 		{
-			this.currentVItems.setUnitLbAcitve();
+			this.currentVItems.setUnitLbActive();
 		}
 		else if (this.mode == SceneMode.SmallResultOutput)
 		{

@@ -362,7 +362,7 @@ public class GameManager331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
             }
             else
             {
-                item.setLabelForSmallResut2(points[i], cal.stations[i-1]);
+                item.setLabelForSmallResult2(points[i], cal.stations[i-1]);
             }
         }
     }
@@ -376,7 +376,7 @@ public class GameManager331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
         SettingParas.isShowUnit = value;
         if (mode == SceneMode.InputData)
         {
-            currentVItems.setUnitLbAcitve();
+            currentVItems.setUnitLbActive();
         }
         else if (mode == SceneMode.SmallResultOutput)
         {

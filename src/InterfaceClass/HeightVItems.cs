@@ -120,7 +120,7 @@ namespace InterfaceClass {
         private LevelPoint levelPoint {
             get { return hItem.levelPoint; }
         }
-        public void setUnitLbAcitve() {
+        public void setUnitLbActive() {
             for (int i = 0; i < unitLbs.Length; i++)
                 unitLbs[i].gameObject.SetActive(SettingParas.isShowUnit);
         }

@@ -128,7 +128,7 @@ namespace InterfaceClass
             }
         }
 
-        public string outputDeciamlDeg()
+        public string outputDecimalDeg()
         {
             // TryParse leaves 0 on empty or invalid text, so a blank minutes or seconds box counts
             // as 0.
@@ -884,7 +884,7 @@ namespace InterfaceClass
         /// <summary>
         /// 设置是否显示单位
         /// </summary>
-        public void setUnitLbAcitve()
+        public void setUnitLbActive()
         {
             for (int i = 0; i < unitLbs.Length; i++)
             {
@@ -920,7 +920,7 @@ namespace InterfaceClass
 
         void sexagesimalAngleInputsChanged()
         {
-            traverseAngleInput.text = sexagesimalInput.outputDeciamlDeg();
+            traverseAngleInput.text = sexagesimalInput.outputDecimalDeg();
         }
 
         public void dotInputEnded(string valueStr)

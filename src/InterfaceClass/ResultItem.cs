@@ -75,7 +75,7 @@ namespace InterfaceClass
         /// Same layout as the station overload of setLabelForSmallResult1, except the middle cell
         /// shows the adjusted difference modifiedDeltaH instead of averageDeltaH.
         /// </summary>
-        public void setLabelForSmallResut2(LevelPoint levelPoint, LevelStation station)
+        public void setLabelForSmallResult2(LevelPoint levelPoint, LevelStation station)
         {
             labels[0].text = levelPoint.id;
             labels[1].text = MathTools.RoundStrWithSymbol(station.modifiedDeltaH) + SettingParas.lengthUnitStr;
@@ -173,7 +173,7 @@ namespace InterfaceClass
         /// Otherwise the same values are swapped into the opposite columns, so the column headers
         /// must follow the same setting.
         /// </summary>
-        public void setLabelForSmallResut(TraversePoint point)
+        public void setLabelForSmallResult(TraversePoint point)
         {
             labels[0].text = point.id;
             if (SettingParas.isXYInChina)
@@ -214,7 +214,7 @@ namespace InterfaceClass
                     labels[3].text = string.Empty;
                     labels[4].text = string.Empty;
                     labels[5].text = string.Empty;
-                    // The swap rule from setLabelForSmallResut applies to every x/y pair in this
+                    // The swap rule from setLabelForSmallResult applies to every x/y pair in this
                     // class. Increments swap together with coordinates, so dx always stays paired
                     // with x.
                     if (SettingParas.isXYInChina)
