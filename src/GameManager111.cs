@@ -20,12 +20,12 @@ public class GameManager111 : MonoBehaviour,IReturnCtrl,IHelpCtrl,ISetCtrl,IClea
 	string m_typeStr;
 	string m_spriteStr;
 	string currentName;
-	List<GameObject> m_gameInputs;
+	List<GameObject> m_selectedItems;
 	Coordinate resultCor;
 
 	public string typeStr{get{return m_typeStr;}set{m_typeStr = value;}}
 	public string spriteStr{get{return m_spriteStr;}set{m_spriteStr = value;}}
-	public List<GameObject> selectedItems{get{ return m_gameInputs;}set{ m_gameInputs = value;}}
+	public List<GameObject> selectedItems{get{ return m_selectedItems;}set{ m_selectedItems = value;}}
 
 	void Start ()
 	{

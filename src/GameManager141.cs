@@ -22,7 +22,7 @@ public class GameManager141 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
 	private string currentName;
 	private string m_typeStr;
 	private string m_spriteStr;
-	private List<GameObject> m_gameInputs;
+	private List<GameObject> m_selectedItems;
 
 	public string typeStr {
 		get {
@@ -43,8 +43,8 @@ public class GameManager141 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
 	}
 
 	public List<GameObject> selectedItems {
-		get{ return this.m_gameInputs; }
-		set{ this.m_gameInputs = value; }
+		get{ return this.m_selectedItems; }
+		set{ this.m_selectedItems = value; }
 	}
 
 	private void Start ()

@@ -19,7 +19,7 @@ public class GameManager211 : MonoBehaviour,IReturnCtrl,ISetCtrl,IHelpCtrl,ICalc
     private TraversePoint[] points;
     private string m_typeStr;
     private string m_spriteStr;
-    private List<GameObject> m_gameInputs;
+    private List<GameObject> m_selectedItems;
 
 
 
@@ -80,12 +80,12 @@ public class GameManager211 : MonoBehaviour,IReturnCtrl,ISetCtrl,IHelpCtrl,ICalc
     public List<GameObject> selectedItems
     {
         get{
-            return m_gameInputs;
+            return m_selectedItems;
         }
 
         set
         {
-            m_gameInputs = value;
+            m_selectedItems = value;
         }
     }
 

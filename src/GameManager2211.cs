@@ -46,7 +46,7 @@ public class GameManager2211 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
     private string m_typeStr;
     private string m_spriteStr;
 
-    private List<GameObject> m_gameInputs;
+    private List<GameObject> m_selectedItems;
 
     // properties
     public SceneMode mode
@@ -72,7 +72,7 @@ public class GameManager2211 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         }
     }
 
-    public List<GameObject> selectedItems { get { return m_gameInputs; } set { m_gameInputs = value; } }
+    public List<GameObject> selectedItems { get { return m_selectedItems; } set { m_selectedItems = value; } }
 
     //get from TraverseVItems
     private TraverseVItems currentVItems

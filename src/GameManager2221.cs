@@ -49,7 +49,7 @@ public class GameManager2221 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
     private string m_spriteStr;
     public string spriteStr { get { return m_spriteStr; } set { m_spriteStr = value; } }
 
-    List<GameObject> m_gameInputs;
+    List<GameObject> m_selectedItems;
     ScrollRect scrollRect;
     Scrollbar horizontalBar;
     RectTransform verticalContent1;
@@ -803,7 +803,7 @@ public class GameManager2221 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
             return false;
         }
     }
-    public List<GameObject> selectedItems { get { return m_gameInputs; } set { m_gameInputs = value; } }
+    public List<GameObject> selectedItems { get { return m_selectedItems; } set { m_selectedItems = value; } }
 
     public void autoSaveFile()
     {

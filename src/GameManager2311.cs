@@ -37,13 +37,13 @@ public partial class GameManager2311 : MonoBehaviour, InterfaceClass.IReturnCtrl
             return false;
         } 
     }
-    private List<UnityEngine.GameObject> m_gameInputs;
+    private List<UnityEngine.GameObject> m_selectedItems;
     public List<UnityEngine.GameObject> selectedItems {
         get {
-            return m_gameInputs;
+            return m_selectedItems;
         }
         set {
-            m_gameInputs = value;
+            m_selectedItems = value;
         }
     }
 

@@ -93,16 +93,16 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
     }
     #endregion
 
-    private List<GameObject> m_gameInputs;
+    private List<GameObject> m_selectedItems;
     public List<GameObject> selectedItems
     {
         get
         {
-            return m_gameInputs;
+            return m_selectedItems;
         }
         set
         {
-            m_gameInputs = value;
+            m_selectedItems = value;
         }
     }
     #endregion

@@ -80,16 +80,16 @@ public class GameManager2331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
 
 
     // 从测图模式携带的数据
-    private List<GameObject> m_gameInputs;
+    private List<GameObject> m_selectedItems;
     public List<GameObject> selectedItems
     {
         get
         {
-            return m_gameInputs;
+            return m_selectedItems;
         }
         set
         {
-            m_gameInputs = value;
+            m_selectedItems = value;
         }
     }
 

@@ -27,8 +27,8 @@ public class GameManager241 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
 	private string m_spriteStr;
 	public string spriteStr {get{return m_spriteStr;} set{m_spriteStr = value;}}
 
-	List<GameObject> m_gameInputs;
-	public List<GameObject> selectedItems{get{return m_gameInputs;}set{m_gameInputs = value;}}
+	List<GameObject> m_selectedItems;
+	public List<GameObject> selectedItems{get{return m_selectedItems;}set{m_selectedItems = value;}}
 
 
 	// Use this for initialization

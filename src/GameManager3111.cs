@@ -56,7 +56,7 @@ public class GameManager3111 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interf
             }
         }
     }
-    public List<GameObject> selectedItems { get { return m_gameInputs; } set { m_gameInputs = value; } }
+    public List<GameObject> selectedItems { get { return m_selectedItems; } set { m_selectedItems = value; } }
     #endregion
     #region 私有属性
 
@@ -75,7 +75,7 @@ public class GameManager3111 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interf
     #endregion
 
     #region 横轴控件
-    private List<GameObject> m_gameInputs;
+    private List<GameObject> m_selectedItems;
     private ScrollRect scrollRect;
     private Scrollbar horizontalBar;
     private RectTransform verticalContent1;

@@ -49,11 +49,11 @@ public class GameManager3121 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
     //P点坐标
     LevelPoint[] points;
     //选中项
-    List<GameObject> m_gameInputs;
+    List<GameObject> m_selectedItems;
     public List<GameObject> selectedItems
     {
-        get { return m_gameInputs; }
-        set { m_gameInputs = value; }
+        get { return m_selectedItems; }
+        set { m_selectedItems = value; }
     }
     Algorithm.LevelCalculation cal;
     //承载组件

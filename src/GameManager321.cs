@@ -105,11 +105,11 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 	{
 		get
 		{
-			return this.m_gameInputs;
+			return this.m_selectedItems;
 		}
 		set
 		{
-			this.m_gameInputs = value;
+			this.m_selectedItems = value;
 		}
 	}
 
@@ -773,7 +773,7 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 
 	private string m_spriteStr;
 
-	private List<GameObject> m_gameInputs;
+	private List<GameObject> m_selectedItems;
 
 	private ScrollRect scrollRect;
 

@@ -102,12 +102,12 @@ public class GameManager331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
     {
         set
         {
-            m_gameInputs = value;
+            m_selectedItems = value;
         }
 
         get
         {
-            return m_gameInputs;
+            return m_selectedItems;
         }
     }
 
@@ -116,7 +116,7 @@ public class GameManager331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
     /// </summary>
     private List<HeightHItem> hItems = new List<HeightHItem>();//未作改正的原始数据列表。
 
-    private List<GameObject> m_gameInputs;
+    private List<GameObject> m_selectedItems;
 
     private ScrollRect scrollRect;
     private Scrollbar horizontalBar;

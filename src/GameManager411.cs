@@ -50,16 +50,16 @@ public class GameManager411 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interfa
     }
     #endregion
 
-    private List<GameObject> m_gameInputs;
+    private List<GameObject> m_selectedItems;
     public List<GameObject> selectedItems
     {
         set
         {
-            m_gameInputs = value;
+            m_selectedItems = value;
         }
         get
         {
-            return m_gameInputs;
+            return m_selectedItems;
         }
     }
 

@@ -26,7 +26,7 @@ public class GameManager431 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
     private string m_spriteStr;
 
     //对应GameInputs,GameDisplayer的GameObject
-    private List<GameObject> m_gameInputs;
+    private List<GameObject> m_selectedItems;
 
     /// <summary>
     /// 当前场景的类型
@@ -64,11 +64,11 @@ public class GameManager431 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
     {
         set
         {
-            m_gameInputs = value;
+            m_selectedItems = value;
         }
         get
         {
-            return m_gameInputs;
+            return m_selectedItems;
         }
     }
 

@@ -45,15 +45,15 @@ public class GameManager541 : MonoBehaviour, IReturnCtrl, ISetCtrl, IClearCtrl, 
         }
     }
 
-    private List<GameObject> m_gameInputs;
+    private List<GameObject> m_selectedItems;
 
     public List<GameObject> selectedItems {
         get {
-            return m_gameInputs;
+            return m_selectedItems;
         }
 
         set {
-            m_gameInputs = value;
+            m_selectedItems = value;
         }
     }
 

@@ -23,7 +23,7 @@ public class GameManager561 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
     #region
     private string m_typeStr;
     private string m_spriteStr;
-    private List<GameObject> m_gameInputs;
+    private List<GameObject> m_selectedItems;
 
     public string typeStr
     {
@@ -53,11 +53,11 @@ public class GameManager561 : MonoBehaviour, IReturnCtrl, IHelpCtrl, ISetCtrl, I
     {
         get
         {
-            return m_gameInputs;
+            return m_selectedItems;
         }
         set
         {
-            m_gameInputs = value;
+            m_selectedItems = value;
         }
     }
     #endregion
