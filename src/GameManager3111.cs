@@ -398,7 +398,7 @@ public class GameManager3111 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interf
                     item.sightsCountChanged();
                 }
                 //保留测站数
-                currentVItems.destroy2();
+                currentVItems.destroyWithoutSaving();
                 Invoke("addNewVItems", 0.05f);
 
                 new AlertContainer("参数设置成功");

@@ -355,9 +355,9 @@ public class GameManager3121 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
                 {
                     hItem.sightsCountChanged();
                 }
-                currentVItems.destroy2();
+                currentVItems.destroyWithoutSaving();
                 // The new fields are added a short time later, after the old ones removed by
-                // destroy2 have been cleared.
+                // destroyWithoutSaving have been cleared.
                 Invoke("addNewVItems", 0.05f);
                 new AlertContainer("参数设置成功", false);
             }

@@ -375,7 +375,7 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 				}
 				// The new input panel is built after a short delay, not right away. This gives the
 				// old panel's objects time to be destroyed before the new ones are added.
-				this.currentVItems.destroy2();
+				this.currentVItems.destroyWithoutSaving();
 				base.Invoke("addNewVItems", 0.05f);
 				new AlertContainer("参数设置成功", false);
 			}

@@ -476,7 +476,7 @@ public class GameManager331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
                 {
                     hItem.sightsCountChanged();
                 }
-                currentVItems.destroy2();
+                currentVItems.destroyWithoutSaving();
 
                 // The destroyed input rows stay findable until the end of the frame, so the new
                 // rows are built after a short delay instead of straight away; rebuilding now

@@ -48,7 +48,7 @@ public class MainManager : MonoBehaviour {
         {
             if(m_lastWindow!=null)
             {
-                m_lastWindow.destroy2();
+                m_lastWindow.destroy();
             }
             m_lastWindow = value;
         }

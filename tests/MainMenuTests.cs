@@ -139,7 +139,7 @@ namespace Tests
             shell.Tap("确定");
             Assert.Equal(new[] { "2" }, heard);
             Assert.True(window.gameObject == null);
-            window.destroy2();
+            window.destroy();
             window = new AlertWindow(true);
             window.setElement("内角？", "否", "是");
             window.addListener1(() => heard.Add("1"));
@@ -149,14 +149,14 @@ namespace Tests
             window = new AlertWindow(true);
             window.setElement("购买吗？", "购买");
             Assert.Equal(new[] { "购买吗？", "购买", "取消" }, WindowTexts());
-            window.destroy2();
+            window.destroy();
             window = new AlertWindow(true);
             window.setElementAndAddInputs("方位角");
             Player.RunUntilIdle();
             string tree = shell.Tree();
             Assert.Contains("AlertWindowInputs(Clone)", tree);
             Assert.Contains("Input3 [input: ]", tree);
-            window.destroy2();
+            window.destroy();
             window = new AlertWindow(true);
             window.setElementAndAddInput("方位角", "DecimalNumber", "°");
             InputField input = window.gameObject.transform.GetComponentInChildren<InputField>();

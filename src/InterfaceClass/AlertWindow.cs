@@ -33,7 +33,7 @@ namespace InterfaceClass
                 {
                     listener1();
                 }
-                destroy2();
+                destroy();
             });
             btn2.onClick.AddListener(() =>
             {
@@ -41,7 +41,7 @@ namespace InterfaceClass
                 {
                     listener2();
                 }
-                destroy2();
+                destroy();
             });
         }
 
@@ -119,7 +119,7 @@ namespace InterfaceClass
         /// <summary>
         /// 关闭窗口；窗口已关闭时什么也不做
         /// </summary>
-        public void destroy2()
+        public void destroy()
         {
             if (gameObject != null)
             {

@@ -124,7 +124,7 @@ namespace InterfaceClass
         {
             if (lastWindow != null)
             {
-                lastWindow.destroy2();
+                lastWindow.destroy();
             }
             lastWindow = new AlertWindow(true);
             if (SettingParas.isSeniorAccount == false)

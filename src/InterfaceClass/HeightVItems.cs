@@ -207,7 +207,7 @@ namespace InterfaceClass {
         /// <summary>
         /// Removes the rows without saving them back into the point.
         /// </summary>
-        public void destroy2() {
+        public void destroyWithoutSaving() {
             Transform vItemParent = dotInput.transform.parent.parent;
             for (int i = 1; i < vItemParent.childCount; i++) {
                 GameObject destroyItem = vItemParent.GetChild(i).gameObject;
