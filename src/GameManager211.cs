@@ -239,7 +239,7 @@ public class GameManager211 : MonoBehaviour,IReturnCtrl,ISetCtrl,IHelpCtrl,ICalc
         }
 
         // The traverse is calculated as unclosed, using the current left/right angle setting.
-        cal = new TraverseCalculation(TraverseRouteType.不闭合的导线, points, SettingParas.isTraverseLeft);
+        cal = new TraverseCalculation(TraverseRouteType.open, points, SettingParas.isTraverseLeft);
         outputs = cal.calculate();
 
         setSceneMode(SceneMode.SmallResultOutput);

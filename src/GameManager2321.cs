@@ -307,7 +307,7 @@ public class GameManager2321 : MonoBehaviour,IReturnCtrl, ISetCtrl, IHelpCtrl, I
         // outputs feeds outputResultLb: [0] total length D, [1] fx, [2] fy, [3] f, [4] relative
         // closure T. setSceneMode must come after this line because the small result mode reads
         // outputs and points.
-        cal = new TraverseCalculation(TraverseRouteType.TraverseB, points, SettingParas.isTraverseLeft);
+        cal = new TraverseCalculation(TraverseRouteType.joinStartOriented, points, SettingParas.isTraverseLeft);
         outputs = cal.calculate();
         setSceneMode(SceneMode.SmallResultOutput);
     }

@@ -200,7 +200,7 @@ public class GameManager3111 : MonoBehaviour, InterfaceClass.IReturnCtrl, Interf
         }
 
         //计算
-        cal = new LevelCalculation(LevelRouteType.WUWANGFUSHUIZHUNLUXIAN, points, SettingParas.isInputDistance);
+        cal = new LevelCalculation(LevelRouteType.spur, points, SettingParas.isInputDistance);
         cal.calculate();
         setSceneMode(SceneMode.SmallResultOutput);
     }

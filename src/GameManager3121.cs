@@ -168,7 +168,7 @@ public class GameManager3121 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, 
         // The route is closed on its start point, so the last point takes the first point's known
         // height before calculation; the copies above keep this from touching the input items.
         points[length - 1].height = points[0].height;
-        cal = new LevelCalculation(LevelRouteType.h_eqa_back, points, SettingParas.isInputDistance);
+        cal = new LevelCalculation(LevelRouteType.spurThereAndBack, points, SettingParas.isInputDistance);
         cal.calculate();
         //结果
         setSceneMode(SceneMode.SmallResultOutput);

@@ -184,7 +184,7 @@ public class GameManager321 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
 		// point before calculating. Only the cloned points change; the stored items keep their own
 		// values.
 		this.points[count - 1].height = this.points[0].height;
-		this.cal = new LevelCalculation(LevelRouteType.闭合水准路线, this.points, SettingParas.isInputDistance);
+		this.cal = new LevelCalculation(LevelRouteType.closed, this.points, SettingParas.isInputDistance);
 		this.cal.calculate();
 		this.setSceneMode(SceneMode.SmallResultOutput);
 	}

@@ -601,7 +601,7 @@ public class GameManager331 : MonoBehaviour, IReturnCtrl, ISetCtrl, IHelpCtrl, I
         }
 
 
-        cal = new LevelCalculation(LevelRouteType.LevelRouteIncludeLoop, points, SettingParas.isInputDistance);
+        cal = new LevelCalculation(LevelRouteType.attached, points, SettingParas.isInputDistance);
         
         cal.calculate();
 

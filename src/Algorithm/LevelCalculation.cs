@@ -5,13 +5,13 @@ namespace Algorithm
     public enum LevelRouteType
     {
         /// <summary>Open spur with no return: no check, no adjustment.</summary>
-        WUWANGFUSHUIZHUNLUXIAN,
+        spur,
         /// <summary>Spur measured there and back; computed as a loop closing on its start.</summary>
-        h_eqa_back,
+        spurThereAndBack,
         /// <summary>Closed loop.</summary>
-        闭合水准路线,
+        closed,
         /// <summary>Route from one known height to another (附合).</summary>
-        LevelRouteIncludeLoop
+        attached
     }
 
     /// <summary>
@@ -72,7 +72,7 @@ namespace Algorithm
             }
 
             fh = 0;
-            if (type != LevelRouteType.WUWANGFUSHUIZHUNLUXIAN)
+            if (type != LevelRouteType.spur)
             {
                 fh = sumH - (points[n].height - points[0].height);
             }
@@ -81,7 +81,7 @@ namespace Algorithm
             {
                 double v = byDistance ? -fh * points[i].distance / distance_sum : -fh / n;
                 stations[i].modifiedDeltaH = stations[i].averageDeltaH + v;
-                if (i + 1 < n || type == LevelRouteType.WUWANGFUSHUIZHUNLUXIAN)
+                if (i + 1 < n || type == LevelRouteType.spur)
                 {
                     points[i + 1].height = points[i].height + stations[i].modifiedDeltaH;
                 }

@@ -7,11 +7,11 @@ namespace Algorithm
     /// </summary>
     public enum TraverseRouteType
     {
-        不闭合的导线,     // open traverse [A, B, P.., End]
+        open,             // open traverse [A, B, P.., End]
         Closed,           // closed loop from A with a given azimuth [A, P1..Pn]
         closedTraverse,   // closed loop on B, oriented by A-B [A, B, P1..Pn]
         join,             // connecting traverse, both ends oriented [A, B, P.., C, D]
-        TraverseB,        // connecting traverse, start oriented only [A, B, P.., C]
+        joinStartOriented, // connecting traverse, start oriented only [A, B, P.., C]
         noAspect          // connecting traverse without orientation [A, P.., E]
     }
 
@@ -43,7 +43,7 @@ namespace Algorithm
 
         /// <summary>
         /// Outputs by type: open { ΣD }; Closed, closedTraverse, join { fβ, ΣD, fx, fy, f, T };
-        /// TraverseB { ΣD, fx, fy, f, T }; noAspect { α, α′, L, L′, ΣD, L − L′, T }.
+        /// joinStartOriented { ΣD, fx, fy, f, T }; noAspect { α, α′, L, L′, ΣD, L − L′, T }.
         /// fβ = Σβ measured − Σβ theoretical (rad); T = f / ΣD.
         /// </summary>
         public double[] calculate()
@@ -60,7 +60,7 @@ namespace Algorithm
                     }
                 case TraverseRouteType.join:
                     return Join();
-                case TraverseRouteType.TraverseB:
+                case TraverseRouteType.joinStartOriented:
                     return OneEnd();
                 case TraverseRouteType.noAspect:
                     return NoAspect();
@@ -88,9 +88,9 @@ namespace Algorithm
             int index;
             switch (type)
             {
-                case TraverseRouteType.TraverseB: index = 4; break;
+                case TraverseRouteType.joinStartOriented: index = 4; break;
                 case TraverseRouteType.noAspect: index = 6; break;
-                case TraverseRouteType.不闭合的导线: return true;
+                case TraverseRouteType.open: return true;
                 default: index = 5; break;
             }
             return outputs[index] <= 1 / T_allow;
@@ -218,7 +218,7 @@ namespace Algorithm
         }
 
         /// <summary>
-        /// Shared part of join and TraverseB: azimuths at 1..angleEnd with the correction v,
+        /// Shared part of join and joinStartOriented: azimuths at 1..angleEnd with the correction v,
         /// legs B → C (C at index c), closure on C's known coordinates.
         /// </summary>
         private double[] Connect(double ab, int c, double v, double fb, bool withFb)

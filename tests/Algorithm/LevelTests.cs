@@ -27,9 +27,9 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(LevelRouteType.闭合水准路线, true, 4.2, 6.3)]
-        [InlineData(LevelRouteType.h_eqa_back, true, 4.2, 6.3)]
-        [InlineData(LevelRouteType.闭合水准路线, false, 5.25, 5.25)]
+        [InlineData(LevelRouteType.closed, true, 4.2, 6.3)]
+        [InlineData(LevelRouteType.spurThereAndBack, true, 4.2, 6.3)]
+        [InlineData(LevelRouteType.closed, false, 5.25, 5.25)]
         public void LoopIsAdjusted(LevelRouteType type, bool byDistance, double v0, double v1)
         {
             LevelPoint[] pts = Loop();
@@ -57,7 +57,7 @@ namespace Tests
                 P("TP1", 0, 300, new double[] { 1300 }, new double[] { 1200 }),
                 P("B", 100.010, 0, new double[1], new double[] { 1600 }),
             };
-            LevelCalculation cal = new LevelCalculation(LevelRouteType.LevelRouteIncludeLoop, pts, byDistance);
+            LevelCalculation cal = new LevelCalculation(LevelRouteType.attached, pts, byDistance);
             cal.calculate();
             Assert.Equal(-10, cal.fh * 1000, 9);
             Assert.Equal(0.3 + v0 / 1000, cal.stations[0].modifiedDeltaH, 9);
@@ -76,7 +76,7 @@ namespace Tests
                 P("TP1", 0, 120, new double[] { 1300, 1302 }, new double[] { 1200, 1200 }),
                 P("B", 0, 999, new double[2], new double[] { 1000, 1000 }),
             };
-            LevelCalculation cal = new LevelCalculation(LevelRouteType.WUWANGFUSHUIZHUNLUXIAN, pts, true);
+            LevelCalculation cal = new LevelCalculation(LevelRouteType.spur, pts, true);
             cal.calculate();
             Assert.Equal(0, cal.fh);
             Assert.Equal(220, cal.distance_sum, 9);
@@ -90,7 +90,7 @@ namespace Tests
         [InlineData(10.4, false)]
         public void FhRangeUsesAbsoluteMm(double allow, bool expected)
         {
-            LevelCalculation cal = new LevelCalculation(LevelRouteType.闭合水准路线, Loop(), false);
+            LevelCalculation cal = new LevelCalculation(LevelRouteType.closed, Loop(), false);
             cal.calculate();
             LevelCalculation.fh_allow = allow;
             Assert.Equal(expected, cal.isfhInRange());
@@ -105,7 +105,7 @@ namespace Tests
         public void StationAveragesPairedReadings(double[] back, double[] fore, double expected)
         {
             LevelPoint[] pts = { P("A", 50, 0, back, new double[0]), P("B", 0, 0, new double[0], fore) };
-            LevelCalculation cal = new LevelCalculation(LevelRouteType.WUWANGFUSHUIZHUNLUXIAN, pts, false);
+            LevelCalculation cal = new LevelCalculation(LevelRouteType.spur, pts, false);
             cal.calculate();
             Assert.Equal(expected, cal.stations[0].averageDeltaH, 9);
             Assert.Equal(50 + expected, pts[1].height, 9);

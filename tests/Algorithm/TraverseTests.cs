@@ -153,13 +153,13 @@ namespace Tests
         }
 
         [Fact]
-        public void TraverseBSpreadsClosureByLength()
+        public void JoinStartOrientedSpreadsClosureByLength()
         {
             var c = Chain.Take(5).ToArray();
             var pts = Build(c, false, false, 2, 3);
             pts[4].actualCor.x += 0.03;
             pts[4].actualCor.y -= 0.04;
-            var o = new TraverseCalculation(TraverseRouteType.TraverseB, pts, false).calculate();
+            var o = new TraverseCalculation(TraverseRouteType.joinStartOriented, pts, false).calculate();
             Assert.Equal(5, o.Length);
             double sum = pts[1].distance + pts[2].distance + pts[3].distance;
             Assert.Equal(sum, o[0], 9);
@@ -180,7 +180,7 @@ namespace Tests
             var pts = Build(c, true, false, 2, 3, 4);
             pts[4].distance = 999;
             pts[4].traverseAngle = 1;
-            var o = new TraverseCalculation(TraverseRouteType.不闭合的导线, pts, true).calculate();
+            var o = new TraverseCalculation(TraverseRouteType.open, pts, true).calculate();
             Assert.Equal(pts[1].distance + pts[2].distance + pts[3].distance, Assert.Single(o), 9);
             AssertAt(c, pts);
             Assert.Equal(Az(c[0], c[1]), pts[0].azimuth, 9);
@@ -211,9 +211,9 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(TraverseRouteType.不闭合的导线, 2)]
+        [InlineData(TraverseRouteType.open, 2)]
         [InlineData(TraverseRouteType.join, 4)]
-        [InlineData(TraverseRouteType.TraverseB, 3)]
+        [InlineData(TraverseRouteType.joinStartOriented, 3)]
         [InlineData(TraverseRouteType.noAspect, 2)]
         public void NoUnknownPointsDoesNotThrow(TraverseRouteType type, int n)
         {
@@ -225,14 +225,14 @@ namespace Tests
         [InlineData(TraverseRouteType.Closed, 40, 1 / 2000.0, true, true)]
         [InlineData(TraverseRouteType.join, -40, 1 / 2000.0, true, true)]
         [InlineData(TraverseRouteType.closedTraverse, 40.01, 1 / 1999.0, false, false)]
-        [InlineData(TraverseRouteType.TraverseB, 40.01, 1 / 1999.0, true, false)]
+        [InlineData(TraverseRouteType.joinStartOriented, 40.01, 1 / 1999.0, true, false)]
         [InlineData(TraverseRouteType.noAspect, 0, 1 / 1999.0, true, false)]
         public void ToleranceBoundaries(TraverseRouteType type, double fbSec, double t, bool fbOk, bool tOk)
         {
             var cal = new TraverseCalculation(type, new TraversePoint[0], true);
             double[] o = new double[7];
             o[0] = fbSec * Sec;
-            o[type == TraverseRouteType.TraverseB ? 4 : type == TraverseRouteType.noAspect ? 6 : 5] = t;
+            o[type == TraverseRouteType.joinStartOriented ? 4 : type == TraverseRouteType.noAspect ? 6 : 5] = t;
             Assert.Equal(fbOk, cal.isFbInRange(o));
             Assert.Equal(tOk, cal.isTInRange(o));
         }
